@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+
+namespace ZALLETO
+{
+    //a queue (FIFO) implementation that supports timeouts in its dequeue method
+    //all data is queued and dequeued in a thread-safe manner, to allow several
+    //threads to both place data into the queue, and extract it
+    public class TimeoutQueue<T> : Queue<T>
+    {
+        /// <summary>
+        /// Private lock; Queue's own SyncRoot is not used, so only calls through these new members
+        /// are synchronized.
+        /// </summary>
+        private readonly object SyncRoot = new object();
+
+        public TimeoutQueue(IEnumerable<T> col) : base(col)
+        {
+        }
+
+        public TimeoutQueue(int capacity) : base(capacity)
+        {
+        }
+
+        /// <summary>
+        /// Members hidden with new are bypassed when the object is used as Queue&lt;T&gt;, losing
+        /// locking and wakeups.
+        /// </summary>
+        public TimeoutQueue()
+        {
+        }
+
+        /// <summary>
+        /// Empties the queue
+        /// </summary>
+        new public void Clear()
+        {
+            lock (SyncRoot)
+            {
+                base.Clear();
+            }
+        }
+
+        /// <summary>
+        /// Gets and removes an item from the queue
+        /// </summary>
+        /// <returns></returns>
+        new public T Dequeue()
+        {
+            // -1 waits forever.
+            return Dequeue(-1);
+        }
+
+        /// <summary>
+        /// Gets and removes an item from the queue, waits if no item is available for 'timeout'
+        /// </summary>
+        /// <param name="timeout"></param>
+        /// <returns></returns>
+        public T Dequeue(TimeSpan timeout)
+        {
+            // Fractional milliseconds are truncated; spans beyond int range overflow the cast.
+            return Dequeue((int)timeout.TotalMilliseconds);
+        }
+
+        /// <summary>
+        /// Gets and removes an item from the queue, waits if no item is available for 'timeout' ms
+        /// </summary>
+        /// <param name="timeout"></param>
+        /// <returns></returns>
+        public T Dequeue(int timeout)
+        {
+            lock (SyncRoot)
+            {
+                // Rechecked after each wake, since another consumer may take the item first. Each
+                // wake waits the full timeout again.
+                while (Count == 0)
+                {
+                    // On timeout default(T) is returned, which for value types or null items
+                    // cannot be told from a real item.
+                    if (!Monitor.Wait(SyncRoot, timeout))
+                        return default(T);
+                }
+
+                return base.Dequeue();
+            }
+        }
+
+        /// <summary>
+        /// Inserts an item into the queue
+        /// </summary>
+        /// <param name="item"></param>
+        new public void Enqueue(T item)
+        {
+            lock (SyncRoot)
+            {
+                base.Enqueue(item);
+                // Wakes one waiting consumer per enqueued item.
+                Monitor.Pulse(SyncRoot);
+            }
+        }
+    }
+}

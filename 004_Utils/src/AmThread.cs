@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+
+namespace Utils
+{
+    public class AmThread
+    {
+        Thread thread;
+        ThreadStart threadStart;
+        AutoResetEvent exitEvent;
+        Boolean exiting;
+        IList<EventWaitHandle> eventWaitHandles;
+
+        public AmThread(ThreadStart threadStart)
+        {
+            this.threadStart = threadStart;
+            this.exiting = false;
+
+            this.exitEvent = new AutoResetEvent(false);
+            this.eventWaitHandles = new List<EventWaitHandle>();
+            this.eventWaitHandles.Add(this.exitEvent);
+        }
+
+        public void Start()
+        {
+            this.exiting = false;
+            // A new Thread is made on each Start because a finished Thread cannot be restarted.
+            this.thread = new Thread(this.threadStart);
+            this.thread.Start();
+        }
+
+        public void AddEventWait(EventWaitHandle eventWaitHandle)
+        {
+            this.eventWaitHandles.Add(eventWaitHandle);
+        }
+
+        public void ClearEventWaits()
+        {
+            // The exit event is put back at index 0 so Stop can still wake the worker after the
+            // extra handles are removed.
+            this.eventWaitHandles.Clear();
+            this.eventWaitHandles.Add(this.exitEvent);
+        }
+
+        [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.MayFail)]
+        public int WaitForExitOrEventWaits(Int32 millisecondsTimeout)
+        {
+            // The list is copied to an array on every call, so handles added or cleared later only
+            // take effect on the next wait.
+            var waits = this.eventWaitHandles.Cast<EventWaitHandle>().ToArray();
+            // Index 0 is always the exit event, so a return of 0 means Stop was called; an index
+            // of 1 or more is the handle added in that order minus nothing, and
+            // WaitHandle.WaitTimeout means the limit ran out.
+            return WaitHandle.WaitAny(waits, millisecondsTimeout);
+        }
+
+        [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.MayFail)]
+        public int WaitForExitOrEventWaits()
+        {
+            var waits = this.eventWaitHandles.Cast<EventWaitHandle>().ToArray();
+            return WaitHandle.WaitAny(waits);
+        }
+
+        [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.MayFail)]
+        public int WaitForExitOrEventWaits(TimeSpan timeout)
+        {
+            var waits = this.eventWaitHandles.Cast<EventWaitHandle>().ToArray();
+            return WaitHandle.WaitAny(waits, timeout);
+            
+        }
+
+        [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.MayFail)]
+        public int WaitForExitOrEventWaits(TimeSpan timeout, Boolean exitContext)
+        {
+            var waits = this.eventWaitHandles.Cast<EventWaitHandle>().ToArray();
+            return WaitHandle.WaitAny(waits, timeout, exitContext);
+        }
+
+        [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.MayFail)]
+        [System.Security.SecuritySafeCritical]
+        public int WaitForExitOrEventWaits(Int32 millisecondsTimeout, Boolean exitContext)
+        {
+            var waits = this.eventWaitHandles.Cast<EventWaitHandle>().ToArray();
+            return WaitHandle.WaitAny(waits, millisecondsTimeout, exitContext);
+        }
+
+        public Boolean IsExiting()
+        {
+            return exiting;
+        }
+
+        public void Stop()
+        {
+            // The flag is set before signalling so a worker woken by the event sees IsExiting
+            // return true.
+            this.exiting = true;
+            // The auto-reset event stays signalled until one wait consumes it, so a Stop issued
+            // before the worker reaches its wait is not lost.
+            this.exitEvent.Set();
+            if (this.thread.IsAlive)
+            {
+                /// Give a small amount of time for the thread to exit
+                Thread.Sleep(10);
+                // Join has no time limit, so Stop blocks until the routine returns.
+                this.thread.Join();
+            }
+        }
+    }
+}

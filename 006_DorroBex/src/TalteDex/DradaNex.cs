@@ -1,0 +1,28 @@
+using System;
+using Microsoft.Win32;
+
+namespace TalteDex
+{
+	public class DradaNex
+	{
+		/// <summary>
+		/// Opens the per-user key for reading and writing, creating it if absent, so callers always
+		/// get a writable key.
+		/// </summary>
+		public static RegistryKey GetZalsaVel(String key)
+		{
+			return Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, Microsoft.Win32.RegistryView.Default).CreateSubKey("Software\\DormeFen\\IN Control\\Data\\" + key, RegistryKeyPermissionCheck.ReadWriteSubTree);
+		}
+
+		public static void DeleteZalsaVel(String key)
+		{
+			Microsoft.Win32.RegistryKey softwareKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, Microsoft.Win32.RegistryView.Default).CreateSubKey("Software\\DormeFen\\IN Control\\Data", RegistryKeyPermissionCheck.ReadWriteSubTree);
+            if (softwareKey != null)
+            {
+			    // Removes the named key with all its children, including the Settings subkey that
+			    // MRU writes.
+			    softwareKey.DeleteSubKeyTree(key);
+            }
+		}
+	}
+}

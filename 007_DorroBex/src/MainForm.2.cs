@@ -1,0 +1,858 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+
+using VersionConstants = ZALLETO.VersionConstants;
+
+using Infragistics.Shared;
+using Infragistics.Win.UltraWinStatusBar;
+using Infragistics.Win.UltraWinToolbars;
+using Infragistics.Win.UltraWinTree;
+using Utils;
+
+using ZALLETO;
+using DorroBex.Properties;
+using AMLIDE;
+using Microsoft.Win32;
+using WindowsInstaller;
+
+namespace DorroBex {
+   public partial class MainForm : Form {
+
+      #region Constants
+      private const string UPDATE_URI = "http://updates.example/Renderers/ShowMedia.ashx?id=MediaArchive:/IN Control/";
+      private static readonly string LOG_TAG = typeof(MainForm).Name;
+
+      const int CONNECTED_EVENT_FIRED = 0x01;
+      const int DISCONNECTED_EVENT_FIRED = 0x02;
+      const int FLASH_FILE_UPLOAD_EVENT_FIRED = 0x03;
+
+      #endregion
+
+      #region private vars
+
+      private IpScanForm ipScanForm;
+      private AmThread upgradePackagedFirmwareThread = null;
+      private UpgradePacakgedFirmwareData upgradePacakgedFirmwareData = null;
+      private ProgressForm upgradeProgressForm = null;
+      private FLASHSTATUS upgradeFlashStatus;
+      #region ideList
+
+      /// <summary>
+      /// list of open IDE windows
+      /// </summary>
+      private readonly List<IDE> ideList = new List<IDE>();
+
+      #endregion --- ideList ---
+
+      #endregion
+
+      #region Class Data Members
+
+      internal static DebugWindow debugLogWindow = null;
+
+      #endregion
+
+      #region Properties
+
+      public static string InstalledVersion {
+         get;
+         private set;
+      }
+
+      /// <summary>
+      /// expose the form for members and friends
+      /// </summary>
+      public static MainForm AppMainForm { get; private set; }
+
+      public SynchronizationContext Context { get; }
+
+      #region public static property EngineeringMode
+
+      /// <summary>
+      /// Determines whether [the software is in engineering mode] or not.
+      /// </summary>
+      public static bool EngineeringMode { get; set; }
+
+      #endregion
+
+      #region EngineeringModeChanged
+
+      public delegate void EngineeringModeChangedEventHandler(bool engineeringMode);
+      public static event EngineeringModeChangedEventHandler EngineeringModeChanged;
+
+      #endregion
+
+      #endregion
+
+      private string upgradeTypeText = string.Empty;
+
+      public MainForm() {
+         KeyPreview = true;
+         EngineeringMode = false;
+         AppMainForm = this;
+         InitializeComponent();
+         InstalledVersion = string.Empty; //Set the default to nothing.
+
+         Context = SynchronizationContext.Current;
+
+         InitWindowTitle();
+         StartUpdateChecker();
+
+         #region Init device list
+
+         // Populate the project tree
+         var root = projTree.Nodes.Add("Discovering...");
+         var portDiscoAgent = new PortDiscoveryAgent();
+         portDiscoAgent.Discovered += delegate (Dictionary<string, Type> Ports) {
+            Context.Post(delegate {
+               root.Nodes.Clear();
+               foreach (KeyValuePair<string, Type> pair in Ports) {
+                  UltraTreeNode groupNode;
+                  string name = pair.Value.ToString();
+                  if (root.Nodes.IndexOf(name) < 0) {
+                     groupNode = root.Nodes.Add(name);
+                     groupNode.Nodes.Override.Sort = SortType.Ascending;
+                  } else {
+                     groupNode = root.Nodes[name];
+                  }
+                  // Find a nice name
+                  PortNode node = new PortNode(pair.Key, pair.Value);
+                  if (pair.Value == typeof(IP)) {
+                     string Name = string.Empty;
+                     string ipString = string.Empty;
+                     string Path = string.Empty;
+                     string tmpPort = pair.Key;
+                     if (tmpPort.Contains("}")) {
+                        Name = "Name: \'" + tmpPort.Substring(1,tmpPort.IndexOf("}")-1) + "'\n";
+                        tmpPort = tmpPort.Substring(tmpPort.IndexOf("}") + 2);
+                     }
+
+                     if (tmpPort.Contains("[")) {
+                        ipString = "IP: " + tmpPort.Substring(0, tmpPort.IndexOf(" ")) + "\n";
+                        Path = tmpPort.Substring(tmpPort.IndexOf("["));
+                     } else {
+                        ipString = "IP: " + tmpPort;
+                     }
+
+                     node.Text = Name + ipString + Path;
+
+                  }
+                  groupNode.Nodes.Add(node);
+               }
+
+               root.Text = "Project";
+               root.ExpandAll();
+            }, null);
+         };
+         portDiscoAgent.Start();
+         #endregion
+
+         projTree.MouseDoubleClick += projTree_MouseDoubleClick;
+         tabControl.MouseDown += new MouseEventHandler(tabControl_MouseDown);
+         
+      }
+
+      private void tabControl_MouseDown(object sender, MouseEventArgs e)
+      {
+         if (e.Button == MouseButtons.Right) {
+            for (int i = 0;i  < tabControl.TabCount;i++) {
+               if (tabControl.GetTabRect(i).Contains(e.Location)) {
+                  UTM.ShowPopup("Connection", tabControl.PointToScreen(e.Location));
+               }
+            }
+         }
+      }
+
+      private void projTree_MouseDoubleClick(object sender, MouseEventArgs e) {
+         UltraTreeNode node = projTree.GetNodeFromPoint(e.Location);
+         if (node == null)
+            return;
+         if (node is PortNode) {
+            if (tabControl.TabPages.ContainsKey(node.Key)) {
+               tabControl.SelectedTab = tabControl.TabPages[node.Key];
+            } else {
+               Main main = new Main();
+               var page = new TabPage();
+               page.Name = page.Text = node.Key;
+               tabControl.TabPages.Add(page);
+               tabControl.SelectedTab = page;
+               main.MdiParent = this;
+               main.Dock = DockStyle.Fill;
+               main.Parent = page;
+               main.ConnectTo(node.Tag as Type, node.Key);
+               main.Show();
+            }
+         }
+      }
+
+      private void InitWindowTitle() {
+         try {
+            var version = typeof(MainForm).Assembly.GetName().Version;
+            if (version.Revision == 0) {
+               InstalledVersion = string.Format(CultureInfo.InvariantCulture, "{0}.{1:D3}.{2:D5}", version.Major, version.Minor, version.Build);
+            } else {
+               InstalledVersion = string.Format(CultureInfo.InvariantCulture, "{0}.{1:D3}.{2:D5}.{3}", version.Major, version.Minor, version.Build, version.Revision);
+            }
+
+            var installer = (Installer)Activator.CreateInstance(Type.GetTypeFromProgID("WindowsInstaller.Installer"));
+            var installed = installer.RelatedProducts[VersionConstants.UpgradeCode];
+            foreach (var prodToCheck in installed) {
+               var version_InCache = installer.ProductInfo[prodToCheck.ToString(), "VersionString"];
+               if (version_InCache.CompareTo(InstalledVersion) > 0)
+                  InstalledVersion = version_InCache;
+            }
+         } catch (Exception e) {
+            global::Container.Logger.Log.E(LOG_TAG, "InitWindowTitle()", e);
+         }
+
+         if (string.CompareOrdinal(InstalledVersion, VersionConstants.ProductVersion) != 0)
+            InstalledVersion = string.Format("{0}, Installed {1}", VersionConstants.ProductVersion, InstalledVersion);
+
+         InstalledVersion = InstalledVersion.Trim();
+
+         var winTitle = (Text + " " + InstalledVersion).Trim();
+         global::Container.Logger.Log.I(LOG_TAG, winTitle);
+
+         UTM.Ribbon.Caption = winTitle;
+      }
+
+      private void StartUpdateChecker() {
+         var updateChecker = new BackgroundWorker() {WorkerReportsProgress = false, WorkerSupportsCancellation = false};
+         updateChecker.DoWork += (sender, e) => {
+            try {
+               XmlDocument document = new XmlDocument();
+               try {
+                  // Pull the XML file
+                  var request = (HttpWebRequest)WebRequest.Create(UPDATE_URI + "version.txt");
+                  request.Timeout = 5000;
+                  request.ReadWriteTimeout = 2000;
+                  using (var stream = ((HttpWebResponse)request.GetResponse()).GetResponseStream())
+                     document.Load(stream);
+               } catch (Exception) {
+                  return;
+               }
+               // Interpret Document
+               XmlNodeList list = document.SelectNodes("/version");
+               if (list.Count != 1 || list[0].InnerText.CompareTo(InstalledVersion) <= 0)
+                  return;
+               Context.Post(delegate {
+                  try {
+                     var key = Registry.ClassesRoot.OpenSubKey("htmlfile\\shell\\open\\command", false);
+                     if (key == null)
+                        return;
+                     string sExplorerPath = key.GetValue(null, null).ToString().Split('"')[1];
+                     var install = new Process();
+                     install.StartInfo.FileName = sExplorerPath;
+                     install.StartInfo.Arguments = UPDATE_URI + "IN Control Install.exe";
+                     var res = DorroBexUtil.getYesNo("An update to IN Control is available.  Do you want to download it?");
+                     if (res == DialogResult.No)
+                        return;
+                     DorroBexUtil.Info("IN Control will now shut down.  Please run the installer after you've downloaded the file.");
+                     install.Start();
+                     Close();
+                  } catch (Exception) {
+                  }
+
+               }, null);
+
+            } catch (Exception) {
+
+            }
+         };
+         if (InstalledVersion.Length > 0)
+            updateChecker.RunWorkerAsync();
+      }
+
+      private void MainForm_Load(object sender, EventArgs e) {
+         Invalidate();
+      }
+
+      private void MainForm_Shown(object sender, EventArgs e) {
+         DorroBexUtil.GeometryFromString(Settings.Default.WindowGeometry, this);
+      }
+
+      private void MainForm_FormClosing(object sender, FormClosingEventArgs e) {
+         foreach (var ide in ideList) {
+            ide.Close();
+            if (ide.Visible) { // User cancelled!
+               e.Cancel = true;
+               return;
+            }
+         }
+
+         while(tabControl.TabCount > 0) {
+            var form = tabControl.TabPages[0].Controls[0] as Form;
+            form.Close();
+         }
+         //We're closing
+         Settings.Default.WindowGeometry = DorroBexUtil.GeometryToString(this);
+         Settings.Default.Save();
+
+         if (null != upgradePackagedFirmwareThread) {
+            upgradePackagedFirmwareThread.Stop();
+         }
+
+      }
+
+      #region BootUpgrade
+      #region Thread event handling
+      private void UpdateProgressBar(int value, int maximum) {
+         Context.Post(delegate {
+            if (null != upgradeProgressForm) {
+               upgradeProgressForm.ProgressBar.Maximum = maximum;
+               upgradeProgressForm.ProgressBar.Value = value;
+            }
+         }, null);
+      }
+
+      private string ProgressText {
+         set {
+            Context.Post(delegate {
+               if (null != upgradeProgressForm) {
+                  upgradeProgressForm.ProgressText = value;
+               }
+            }, null);
+         }
+      }
+
+      #endregion
+
+      public void UpdatePackagedFirmware(Type connectionType, string connectionPort, Stream zipStream) {
+         upgradePackagedFirmwareThread = new AmThread(Run);
+         upgradePacakgedFirmwareData = new UpgradePacakgedFirmwareData(connectionType, connectionPort, zipStream);
+         upgradePackagedFirmwareThread.AddEventWait(upgradePacakgedFirmwareData.ConnectedEvent);
+         upgradePackagedFirmwareThread.AddEventWait(upgradePacakgedFirmwareData.DisconnectedEvent);
+         upgradePackagedFirmwareThread.AddEventWait(upgradePacakgedFirmwareData.FlashFileUploadEvent);
+         upgradePackagedFirmwareThread.Start();
+      }
+
+      protected void Run() {
+         if ((null != upgradePackagedFirmwareThread) &&
+             (null != upgradePacakgedFirmwareData)) {
+            // Create interface
+            IALLNET driveOrController = Activator.CreateInstance(upgradePacakgedFirmwareData.ConnectionType) as IALLNET;
+            driveOrController.ConnectionChanged += DriveOrController_ConnectionChanged;
+            driveOrController.FirmwareStatus += DriveOrController_FirmwareStatus;
+
+            // Connect to port
+            driveOrController.Connect(upgradePacakgedFirmwareData.ConnectionPort);
+
+            Context.Post(delegate {
+               upgradeProgressForm = new ProgressForm();
+               upgradeProgressForm.Text = "Update Progress";
+               upgradeProgressForm.ShowDialog();
+            }, null);
+
+            try {
+               int connAttempts = 5;
+               bool connected = false;
+               while (!connected && (!upgradePackagedFirmwareThread.IsExiting()) && (connAttempts > 0)) {
+                  int exitOrEventWaitsResult;
+                  exitOrEventWaitsResult = upgradePackagedFirmwareThread.WaitForExitOrEventWaits(1000);
+                  switch (exitOrEventWaitsResult) {
+                     case (AmThread.EVENT_WAIT + 0): {
+                           // connected
+                           connected = true;
+                           break;
+                        }
+                     case (AmThread.EVENT_WAIT + 1): {
+                           // disconnected, do nothing
+                           break;
+                        }
+                     case (AmThread.EVENT_WAIT + 2): {
+                           // flash file uploaded, do nothing
+                           break;
+                        }
+                     case AmThread.WAIT_TIMEOUT: {
+                           connAttempts--;
+                           ProgressText = string.Format("Waiting {0}s for Connection", connAttempts);
+                           break;
+                        }
+                  }
+               }
+
+               if ((connected) && (!upgradePackagedFirmwareThread.IsExiting())) {
+
+                  // Figure out what upgrades are available
+                  List<string> zippedFilenames = new List<string>();
+                  bool hasPrimaryFw = false;
+                  bool hasPrimaryFpga = false;
+                  bool hasSecondFpga = false;
+                  bool hasSecondFw = false;
+                  bool himemory_needed = false;
+                  using (ZipArchive archive = new ZipArchive(upgradePacakgedFirmwareData.ZipStream, ZipArchiveMode.Read)) {
+                     bool validFilesInZipFile = true;
+                     foreach (ZipArchiveEntry entry in archive.Entries) {
+                        zippedFilenames.Add(entry.FullName);
+                        if (entry.FullName.EndsWith(".BIN", StringComparison.OrdinalIgnoreCase)) {
+
+                           string properties = driveOrController.DriveProperties();
+                           string comparesTo = string.Empty;
+                           int fwcFirstIndex = properties.IndexOf("FWCI::");
+                           if (fwcFirstIndex < 0)
+                           {
+                              fwcFirstIndex = properties.IndexOf("PID::");
+                              if (fwcFirstIndex >= 0)
+                              {
+                                 properties = properties.Substring(fwcFirstIndex + 5);
+                                 properties = properties.Substring(0, properties.IndexOf("]")+1);
+                              }
+                              else
+                              {
+                                 properties = string.Empty;
+                              }
+                           }
+                           else 
+                           {
+                              properties = properties.Substring(fwcFirstIndex + 6);
+                              properties = properties.Substring(0, properties.IndexOf("]")+1);
+                           }
+
+                           byte[] data = new byte[entry.Length];
+                           using (var stream = entry.Open()) {
+                              stream.Read(data, 0, data.Length);
+                           }
+
+                           string temp = Encoding.ASCII.GetString(data);
+                           string filenameProperties = string.Empty;
+                           int index = filenameProperties.IndexOf("FWCI::");
+                           if (index < 0) {
+                              index = filenameProperties.IndexOf("PID::");
+                              if (index >= 0) {
+                                 filenameProperties = temp.Substring(index + 5);
+                                 filenameProperties = temp.Substring(0, properties.IndexOf("]")+1);
+                              } else {
+                                 filenameProperties = string.Empty;
+                              }
+                           } else {
+                              filenameProperties = filenameProperties.Substring(index + 6);
+                              filenameProperties = filenameProperties.Substring(0, filenameProperties.IndexOf("]")+1);
+                           }
+
+                           if (temp.Length == 0) {
+                              Context.Post(delegate {
+                                 // Close progress form
+                                 if (null != upgradeProgressForm) {
+                                    upgradeProgressForm.Close();
+                                 }
+                                 // Notify user
+                                 DorroBexUtil.Info("The file contained in the package does not appear to be a valid Firmware file.  Update aborted.");
+                              }, null);
+                              validFilesInZipFile = false;
+                           }
+
+                           if (properties.Length > 0 && temp.Length > 0 && !filenameProperties.Equals(comparesTo)) {
+                              Context.Post(delegate {
+                                 // Close progress form
+                                 if (null != upgradeProgressForm) {
+                                    upgradeProgressForm.Close();
+                                 }
+                                 // Notify user
+                                 DorroBexUtil.Info("The file contained in the package may not be suitable for the hardware.  Update aborted.");
+                              }, null);
+                              validFilesInZipFile = false;
+                           }                              
+
+                           if (validFilesInZipFile) {
+                              if (comparesTo.Equals("[SLV400.A00 F4]")) {
+                                 hasSecondFw = true;
+                              } else {
+                                 hasPrimaryFw = true;
+                              }
+                              if (filenameProperties.Equals("[SXC7.A00 0001]")) {
+                                 hasSecondFpga = true;
+                              } else if (filenameProperties.Equals("[MXM.A00 0001]")) {
+                                 hasSecondFpga = true;
+                                 himemory_needed = true;
+                              }
+                           }
+                        } else if (entry.FullName.EndsWith(".BIT", StringComparison.OrdinalIgnoreCase)) {
+                           hasPrimaryFpga = true;
+                        }
+                     }
+
+                     if (validFilesInZipFile && (!upgradePackagedFirmwareThread.IsExiting())) {
+                        // Notify user if no valid firmware files exist in the package
+                        if (!hasPrimaryFw) {
+                           validFilesInZipFile = false;
+                        }
+                        if ((validFilesInZipFile) && (hasSecondFpga) && (!hasPrimaryFpga)) {
+                           validFilesInZipFile = false;
+                        }
+                        if (validFilesInZipFile && himemory_needed && !hasSecondFw) {
+                           validFilesInZipFile = false;
+                        }
+                        if (!validFilesInZipFile) {
+                           string message = string.Empty;
+                           if (!hasPrimaryFw) {
+                              message = "Needed FW file is missing from package.  Update aborted.";
+                           } else {
+                              if (hasSecondFpga && !himemory_needed) {
+                                 message = "Needed FPGA file is missing from package.  Update aborted.";
+                              }
+                              if (!hasSecondFpga && himemory_needed) {
+                                 message = "Needed Slave FW file is missing from package.  Update aborted.";
+                              }
+                              if (hasSecondFpga && himemory_needed) {
+                                 message = "Needed FPGA and Slave FW file are missing from package.  Update aborted.";
+                              }
+                           }
+                           Context.Post(delegate {
+                              // Close progress form
+                              if (null != upgradeProgressForm) {
+                                 upgradeProgressForm.Close();
+                              }
+                              // Notify user
+                              DorroBexUtil.Info(message);
+                           }, null);
+                        }
+                     }
+
+                     if (validFilesInZipFile && (!upgradePackagedFirmwareThread.IsExiting())) {
+                        //lets start the upload
+                        int index;
+                        int lastIndex = zippedFilenames.Count - 1;
+                        bool uploadOk = true;
+                        for (index = 0; index <= lastIndex && (uploadOk); index++) {
+                           ZipArchiveEntry entry = archive.GetEntry(zippedFilenames[index]);
+                           if ((uploadOk) && (!upgradePackagedFirmwareThread.IsExiting())) {
+                              if (entry.FullName.EndsWith(".BIT", StringComparison.OrdinalIgnoreCase)) {
+                                 // Upgrade second FPGA image (if loaded as boot)
+                                 byte[] data = new byte[entry.Length];
+                                 if (data.Length > 1024) {
+                                    byte[] magicNumber = {0x00, 0x09, 0x0f, 0xf0, 0x0f, 0xf0};
+                                    bool hasMagicNumber;
+                                    using (var stream = entry.Open()) {
+                                       stream.Read(data, 0, data.Length);
+                                    }
+
+                                    hasMagicNumber = true;
+                                    for (int i = 0; (i < magicNumber.Length) && hasMagicNumber; i++) {
+                                       if (magicNumber[i] != data[i]) {
+                                          hasMagicNumber = false;
+                                       }
+                                    }
+
+                                    if (hasMagicNumber) {
+                                       global::Container.Logger.Log.D(LOG_TAG, string.Format(CultureInfo.InvariantCulture, "FPGA dataLength={0}", data.Length));
+                                       uploadOk = UploadAndWaitForUpgrade(driveOrController, 0, data, FWTYPE.FWTYPE_FPGA, (index == lastIndex));
+                                    } else {
+                                       uploadOk = false;
+                                       Context.Post(delegate {
+                                          // Close progress form
+                                          if (null != upgradeProgressForm) {
+                                             upgradeProgressForm.Close();
+                                          }
+                                          // Notify user
+                                          DorroBexUtil.Info("The file contained in the package not appear to be an FPGA file.  Update aborted.");
+                                       }, null);
+                                    }
+                                 } else {
+                                    uploadOk = false;
+                                    Context.Post(delegate {
+                                       // Close progress form
+                                       if (null != upgradeProgressForm) {
+                                          upgradeProgressForm.Close();
+                                       }
+                                       // Notify user
+                                       DorroBexUtil.Info("The file contained in the package does not appear to be an FPGA file.  Update aborted.");
+                                    }, null);
+                                 }
+                              } else if (entry.FullName.EndsWith(".BIN", StringComparison.OrdinalIgnoreCase)) {
+                                 byte[] data = new byte[entry.Length];
+                                 // Upgrade FW for this FPGA image
+                                 using (var stream = entry.Open()) {
+                                    stream.Read(data, 0, data.Length);
+                                 }
+
+                                 upgradeFlashStatus = FLASHSTATUS.FLASHSTATUS_ERASING;
+                                 string fileContents = Encoding.ASCII.GetString(data);
+                                 if (fileContents.Contains("FWCI::[SLV400.") || fileContents.Contains("PID::[SLV400.")) {
+                                    uploadOk = UploadAndWaitForUpgrade(driveOrController, 0, data, FWTYPE.FWTYPE_SLAVEFW, (index == lastIndex)); //Slave FW
+                                 } else {
+                                    uploadOk = UploadAndWaitForUpgrade(driveOrController, 0, data, FWTYPE.FWTYPE_FW, (index == lastIndex)); //Primary Main FW
+                                 }
+
+                              }
+                           }
+                        }
+                     }
+                  }
+               } else {
+                  Context.Post(delegate {
+                     // Close progress form
+                     if (null != upgradeProgressForm) {
+                        upgradeProgressForm.Close();
+                     }
+                     // Notify user
+                     DorroBexUtil.Info("No connection to drive or controller established.");
+                  }, null);
+               }
+            }
+            finally {
+               driveOrController.FirmwareStatus -= DriveOrController_FirmwareStatus;
+               driveOrController.ConnectionChanged -= DriveOrController_ConnectionChanged;
+               upgradePackagedFirmwareThread = null;
+               Context.Post(delegate {
+                  // Close progress form
+                  if (null != upgradeProgressForm) {
+                     upgradeProgressForm.Close();
+                  }
+               }, null);
+               global::Container.Logger.Log.D(LOG_TAG, "upgradePackagedFirmwareThread.Run() completed.");
+            }
+         }
+      }
+
+      private bool UploadAndWaitForUpgrade(IALLNET driveOrController, int address, byte[] data, FWTYPE fwType, bool lastUpload) {
+         bool uploadOk = true;
+
+         upgradeFlashStatus = FLASHSTATUS.FLASHSTATUS_ERASING;
+
+         switch (fwType) {
+            case FWTYPE.FWTYPE_FW: {
+                  upgradeTypeText = "FW";
+                  break;
+               }
+            case FWTYPE.FWTYPE_SLAVEFW: {
+                  upgradeTypeText = "Slave FW";
+                  break;
+               }
+            case FWTYPE.FWTYPE_FPGA: {
+                  upgradeTypeText = "FPGA";
+                  break;
+               }
+            case FWTYPE.FWTYPE_MX: {
+                  upgradeTypeText = "Slave FPGA";
+                  break;
+               }
+         }
+
+         global::Container.Logger.Log.D(LOG_TAG, string.Format(CultureInfo.InvariantCulture, "{0} dataLength={1}", upgradeTypeText, data.Length));
+         driveOrController.SubmitWork(new QWI_LOADFW() {
+            addr = address,
+            bytes = data,
+            totalbytes = data.Length,
+            type = fwType
+         });
+
+         #region Wait for the upgrade to finish
+         int secondsLeft = (20);
+         int exitOrEventWaitsResult;
+         bool firstProgram = false;
+         bool stillConnected = true;
+         while (uploadOk && stillConnected && (!upgradePackagedFirmwareThread.IsExiting()) && (secondsLeft > 0)) {
+            exitOrEventWaitsResult = upgradePackagedFirmwareThread.WaitForExitOrEventWaits(1000);
+
+            switch (exitOrEventWaitsResult) {
+               case AmThread.EVENT_WAIT + 1: {
+                     // disconnected, abort
+                     stillConnected = false;
+                     break;
+                  }
+               case AmThread.EVENT_WAIT + 2: {
+                     // flash file uploaded
+                     if (upgradeFlashStatus == FLASHSTATUS.FLASHSTATUS_PROGRAMMED) {
+                        firstProgram = true;
+                     } else {
+                        uploadOk = false;
+                     }
+                     break;
+                  }
+               case AmThread.WAIT_TIMEOUT: {
+                     if (firstProgram) {
+                        secondsLeft--;
+                        ProgressText = string.Format("Waiting {0}s for {1} to Disconnect due to first Reboot", secondsLeft, upgradeTypeText);
+                     }
+                     break;
+                  }
+            }
+         }
+
+
+         uploadOk = ((secondsLeft > 0) && (firstProgram) && (!stillConnected));
+         if (uploadOk && (!upgradePackagedFirmwareThread.IsExiting())) {
+            // Wait for the FW image to program and the reboot to finish
+            secondsLeft = (35);
+            while ((!upgradePackagedFirmwareThread.IsExiting()) && (secondsLeft > 0)) {
+               exitOrEventWaitsResult = upgradePackagedFirmwareThread.WaitForExitOrEventWaits(1000);
+               secondsLeft--;
+               ProgressText = string.Format("Waiting {0}s for {1} to Program and Reboot", secondsLeft, upgradeTypeText);
+
+            }
+            if (lastUpload) {
+               driveOrController.Disconnect();
+            } else {
+               // Reconnect to port
+               driveOrController.Connect(upgradePacakgedFirmwareData.ConnectionPort);
+               bool connected = false;
+               secondsLeft = 10;
+               while (!connected && (!upgradePackagedFirmwareThread.IsExiting()) && (secondsLeft > 0)) {
+                  exitOrEventWaitsResult = upgradePackagedFirmwareThread.WaitForExitOrEventWaits(1000);
+                  switch (exitOrEventWaitsResult) {
+                     case AmThread.EVENT_WAIT: {
+                           // connected
+                           connected = true;
+                           break;
+                        }
+                     case (AmThread.EVENT_WAIT + 1): {
+                           // disconnected, do nothing
+                           break;
+                        }
+                     case (AmThread.EVENT_WAIT + 2): {
+                           // flash file uploaded, do nothing
+                           break;
+                        }
+                     case AmThread.WAIT_TIMEOUT: {
+                           secondsLeft--;
+                           ProgressText = string.Format("Waiting {0}s for {1} to Reconnect", secondsLeft, upgradeTypeText);
+                           break;
+                        }
+                  }
+               }
+            }
+
+         }
+         #endregion
+
+         return uploadOk;
+      }
+
+      private void DriveOrController_FirmwareStatus(IALLNET driveOrController, FLASHSTATUS flashStatus, int progress, int maximum) {
+         upgradeFlashStatus = flashStatus;
+         switch (upgradeFlashStatus) {
+            case FLASHSTATUS.FLASHSTATUS_PROGRAMMING: {
+                  var progText = string.Format("Programming {0}...", upgradeTypeText);
+                  global::Container.Logger.Log.D(LOG_TAG, progText);
+                  ProgressText = progText;
+                  Context.Post(delegate {
+                     Application.DoEvents();
+                  }, null);
+                  break;
+               }
+            case FLASHSTATUS.FLASHSTATUS_PROGRAMMED: {
+                  var progText = string.Format("{0} programmed and verified", upgradeTypeText);
+                  global::Container.Logger.Log.D(LOG_TAG, progText);
+                  ProgressText = progText;
+                  upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
+                  break;
+               }
+            case FLASHSTATUS.FLASHSTATUS_WRITING: {
+                  var progText = string.Format("Uploading {0}...", upgradeTypeText);
+                  global::Container.Logger.Log.D(LOG_TAG, progText);
+                  ProgressText = progText;
+                  UpdateProgressBar(progress, maximum);
+                  break;
+               }
+            case FLASHSTATUS.FLASHSTATUS_WRITE_FAILED: {
+                  var progText = string.Format("Failed to write {0} (FAILED)", upgradeTypeText);
+                  global::Container.Logger.Log.D(LOG_TAG, progText);
+                  ProgressText = progText;
+                  upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
+                  break;
+               }
+            case FLASHSTATUS.FLASHSTATUS_WRITE_ERROR: {
+                  var progText = string.Format("Failed to write {0} (ERROR)", upgradeTypeText);
+                  global::Container.Logger.Log.D(LOG_TAG, progText);
+                  ProgressText = progText;
+                  upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
+                  break;
+               }
+            case FLASHSTATUS.FLASHSTATUS_UPLOAD_ERROR: {
+                  var progText = string.Format("Error uploading {0}", upgradeTypeText);
+                  global::Container.Logger.Log.D(LOG_TAG, progText);
+                  ProgressText = progText;
+                  upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
+                  break;
+               }
+            case FLASHSTATUS.FLASHSTATUS_PROGRAM_ERROR: {
+                  var progText = string.Format("Error programming {0}", upgradeTypeText);
+                  global::Container.Logger.Log.D(LOG_TAG, progText);
+                  ProgressText = progText;
+                  upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
+                  break;
+               }
+            case FLASHSTATUS.FLASHSTATUS_VERIFY_ERROR: {
+                  var progText = string.Format("Error verifying {0}", upgradeTypeText);
+                  global::Container.Logger.Log.D(LOG_TAG, progText);
+                  ProgressText = progText;
+                  upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
+                  break;
+               }
+            case FLASHSTATUS.FLASHSTATUS_ERASING: {
+                  var progText = "Erasing...";
+                  global::Container.Logger.Log.D(LOG_TAG, progText);
+                  ProgressText = progText;
+                  break;
+               }
+         }
+      }
+
+      private void DriveOrController_ConnectionChanged(IALLNET driveOrController, CONNECTSTATUS connectStatus, int progress, int maximum, object obj) {
+         global::Container.Logger.Log.D(LOG_TAG, string.Format(CultureInfo.InvariantCulture, "ConnectionChanged={0}", connectStatus.ToString()));
+         switch (connectStatus) {
+            case CONNECTSTATUS.CONNECTSTATUS_CONNECT: {
+                  // Set the connected event
+                  upgradePacakgedFirmwareData.ConnectedEvent.Set();
+                  break;
+               }
+            case CONNECTSTATUS.CONNECTSTATUS_DISCONNECT: {
+                  // Set the disconnected event
+                  upgradePacakgedFirmwareData.DisconnectedEvent.Set();
+                  break;
+               }
+         }
+      }
+
+      #endregion --- BootUpgrade ---
+
+      private void UTM_ToolClick(object sender, ToolClickEventArgs e) {
+         switch (e.Tool.Key) {
+            case "AML": {
+                  var ide = new IDE();
+                  ide.Show();
+                  ide.ShowInTaskbar = true;
+                  ideList.Add(ide);
+                  break;
+               }
+            case "IPScan": {
+                  if (ipScanForm == null) {
+                     ipScanForm = new IpScanForm();
+                     ipScanForm.Owner = this;
+                     ipScanForm.FormClosed += IpScanForm_FormClosed;
+                     ipScanForm.Show();
+                  }
+
+                  break;
+               }
+
+         }
+      }
+
+      private void IpScanForm_FormClosed(object sender, FormClosedEventArgs e) {
+         ipScanForm = null;
+      }
+
+      private void MainForm_KeyDown(object sender, KeyEventArgs e) {
+         if (e.KeyData == (Keys.E | Keys.Control | Keys.Alt)) {
+            EngineeringMode = !EngineeringMode;
+            OnEngineeringModeChanged(EngineeringMode);
+         }
+         e.Handled = false;
+      }
+
+      protected virtual void OnEngineeringModeChanged(bool engineeringMode) {
+         EngineeringModeChanged?.Invoke(engineeringMode);
+      }
+   }
+}
