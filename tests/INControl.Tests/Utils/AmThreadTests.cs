@@ -1,0 +1,11 @@
+using NUnit.Framework;
+
+namespace INControl.Tests.Utils
+{
+    [TestFixture]
+    public class AmThreadTests
+    {
+        [Test]
+        public void Placeholder() { Assert.Pass(); }
+    }
+}
