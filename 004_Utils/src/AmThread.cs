@@ -7,6 +7,11 @@ namespace Utils
 {
     public class AmThread
     {
+        /// <summary>Wait result of the first handle added with AddEventWait; index 0 is the exit event.</summary>
+        public const int EVENT_WAIT = 1;
+        /// <summary>Wait result when the time limit runs out.</summary>
+        public const int WAIT_TIMEOUT = WaitHandle.WaitTimeout;
+
         Thread thread;
         ThreadStart threadStart;
         AutoResetEvent exitEvent;

@@ -18,9 +18,9 @@ namespace Container
         /// </summary>
         protected static ILog log;
 
-        public static void Init(ILog log)
+        public static void Init(ILog newLog)
         {
-            Logger.log = log;
+            Logger.log = newLog;
         }
 
         public static ILog Log 

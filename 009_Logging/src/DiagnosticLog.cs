@@ -24,6 +24,10 @@ namespace Logging
         {
             this.logFileInfo = logFileInfo;
             this.SetLogLevel(logFileInfo.LogLevel);
+            foreach (string tag in (logFileInfo.TagsToLog ?? string.Empty).Split(';'))
+            {
+                this.AddTagToLog(tag);
+            }
         }
 
         /// <summary>

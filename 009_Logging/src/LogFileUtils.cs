@@ -12,7 +12,7 @@ namespace Logging
     /// </summary>
     internal class LogFileUtils
     {
-        private const string LOG_DIR_PATH = @"IN Control\Logs";
+        private static readonly string LOG_DIR_PATH = Path.Combine("IN Control", "Logs");
         private const string DEFAULT_LOG_FILE_NAME_PREFIX = "DiagLog";
         private const string LOG_INDEX_FILE_EXT = ".idx";
         private const string LOG_FILE_EXT = ".log";

@@ -52,8 +52,8 @@ namespace Logging
                 {
                     try
                     {
-                        // Writes only when the wait times out. An exit signal or event wakes it
-                        // without writing, and anything still queued on exit is not written.
+                        // Writes when the wait times out; what is still queued on exit is written
+                        // below.
                         if (this.thread.WaitForExitOrEventWaits(PAUSE_TIME) == WaitHandle.WaitTimeout)
                         {
                             this.LogToFile();
@@ -63,6 +63,8 @@ namespace Logging
                     {
                     }
                 }
+
+                this.LogToFile();
             }
         }
 
