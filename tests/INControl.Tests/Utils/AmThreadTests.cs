@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Threading;
 using NUnit.Framework;
+using Utils;
 
 namespace INControl.Tests.Utils
 {
@@ -6,6 +9,36 @@ namespace INControl.Tests.Utils
     public class AmThreadTests
     {
         [Test]
-        public void Placeholder() { Assert.Pass(); }
+        public void WorkerIsWokenByAddedEventsTimesOutAndStops()
+        {
+            var results = new List<int>();
+            var first = new AutoResetEvent(false);
+            var second = new AutoResetEvent(false);
+            var seen = new AutoResetEvent(false);
+            AmThread thread = null;
+            thread = new AmThread(() =>
+            {
+                int result;
+                do
+                {
+                    result = thread.WaitForExitOrEventWaits(300);
+                    lock (results) results.Add(result);
+                    seen.Set();
+                }
+                while (result != 0);
+            });
+            thread.AddEventWait(first);
+            thread.AddEventWait(second);
+            thread.Start();
+            Assert.IsTrue(seen.WaitOne(2000));
+            second.Set();
+            Assert.IsTrue(seen.WaitOne(2000));
+            first.Set();
+            Assert.IsTrue(seen.WaitOne(2000));
+            thread.Stop();
+            Assert.IsTrue(thread.IsExiting());
+            CollectionAssert.AreEqual(new[] { AmThread.WAIT_TIMEOUT, AmThread.EVENT_WAIT + 1, AmThread.EVENT_WAIT }, results.GetRange(0, 3));
+            Assert.AreEqual(0, results[results.Count - 1]);
+        }
     }
 }
