@@ -41,6 +41,7 @@ namespace DorroBex {
       #region private vars
 
       private IpScanForm ipScanForm;
+      private TabPage connectionMenuPage;
       private AmThread upgradePackagedFirmwareThread = null;
       private UpgradePacakgedFirmwareData upgradePacakgedFirmwareData = null;
       private ProgressForm upgradeProgressForm = null;
@@ -167,6 +168,7 @@ namespace DorroBex {
          if (e.Button == MouseButtons.Right) {
             for (int i = 0;i  < tabControl.TabCount;i++) {
                if (tabControl.GetTabRect(i).Contains(e.Location)) {
+                  connectionMenuPage = tabControl.TabPages[i];
                   UTM.ShowPopup("Connection", tabControl.PointToScreen(e.Location));
                }
             }
@@ -186,7 +188,8 @@ namespace DorroBex {
                page.Name = page.Text = node.Key;
                tabControl.TabPages.Add(page);
                tabControl.SelectedTab = page;
-               main.MdiParent = this;
+               main.TopLevel = false;
+               main.FormBorderStyle = FormBorderStyle.None;
                main.Dock = DockStyle.Fill;
                main.Parent = page;
                main.ConnectTo(node.Tag as Type, node.Key);
@@ -420,7 +423,7 @@ namespace DorroBex {
 
                            byte[] data = new byte[entry.Length];
                            using (var stream = entry.Open()) {
-                              stream.Read(data, 0, data.Length);
+                              stream.CopyTo(new MemoryStream(data));
                            }
 
                            string temp = Encoding.ASCII.GetString(data);
@@ -533,7 +536,7 @@ namespace DorroBex {
                                     byte[] magicNumber = {0x00, 0x09, 0x0f, 0xf0, 0x0f, 0xf0};
                                     bool hasMagicNumber;
                                     using (var stream = entry.Open()) {
-                                       stream.Read(data, 0, data.Length);
+                                       stream.CopyTo(new MemoryStream(data));
                                     }
 
                                     hasMagicNumber = true;
@@ -545,7 +548,7 @@ namespace DorroBex {
 
                                     if (hasMagicNumber) {
                                        global::Container.Logger.Log.D(LOG_TAG, string.Format(CultureInfo.InvariantCulture, "FPGA dataLength={0}", data.Length));
-                                       uploadOk = UploadAndWaitForUpgrade(driveOrController, 0, data, FWTYPE.FWTYPE_FPGA, (index == lastIndex));
+                                       uploadOk = UploadAndWaitForUpgrade(driveOrController, 0, data, FWTYPE.PRIMARY_FPGA, (index == lastIndex));
                                     } else {
                                        uploadOk = false;
                                        Context.Post(delegate {
@@ -572,19 +575,27 @@ namespace DorroBex {
                                  byte[] data = new byte[entry.Length];
                                  // Upgrade FW for this FPGA image
                                  using (var stream = entry.Open()) {
-                                    stream.Read(data, 0, data.Length);
+                                    stream.CopyTo(new MemoryStream(data));
                                  }
 
-                                 upgradeFlashStatus = FLASHSTATUS.FLASHSTATUS_ERASING;
+                                 upgradeFlashStatus = FLASHSTATUS.ERASING;
                                  string fileContents = Encoding.ASCII.GetString(data);
                                  if (fileContents.Contains("FWCI::[SLV400.") || fileContents.Contains("PID::[SLV400.")) {
-                                    uploadOk = UploadAndWaitForUpgrade(driveOrController, 0, data, FWTYPE.FWTYPE_SLAVEFW, (index == lastIndex)); //Slave FW
+                                    uploadOk = UploadAndWaitForUpgrade(driveOrController, 0, data, FWTYPE.SECONDARY, (index == lastIndex)); //Slave FW
                                  } else {
-                                    uploadOk = UploadAndWaitForUpgrade(driveOrController, 0, data, FWTYPE.FWTYPE_FW, (index == lastIndex)); //Primary Main FW
+                                    uploadOk = UploadAndWaitForUpgrade(driveOrController, 0, data, FWTYPE.PRIMARY, (index == lastIndex)); //Primary Main FW
                                  }
 
                               }
                            }
+                        }
+                        if (uploadOk && (!upgradePackagedFirmwareThread.IsExiting())) {
+                           Context.Post(delegate {
+                              if (null != upgradeProgressForm) {
+                                 upgradeProgressForm.Close();
+                              }
+                              DorroBexUtil.Info("Packaged firmware update completed.");
+                           }, null);
                         }
                      }
                   }
@@ -600,6 +611,7 @@ namespace DorroBex {
                }
             }
             finally {
+               driveOrController.StopCommunications();
                driveOrController.FirmwareStatus -= DriveOrController_FirmwareStatus;
                driveOrController.ConnectionChanged -= DriveOrController_ConnectionChanged;
                upgradePackagedFirmwareThread = null;
@@ -617,22 +629,22 @@ namespace DorroBex {
       private bool UploadAndWaitForUpgrade(IALLNET driveOrController, int address, byte[] data, FWTYPE fwType, bool lastUpload) {
          bool uploadOk = true;
 
-         upgradeFlashStatus = FLASHSTATUS.FLASHSTATUS_ERASING;
+         upgradeFlashStatus = FLASHSTATUS.ERASING;
 
          switch (fwType) {
-            case FWTYPE.FWTYPE_FW: {
+            case FWTYPE.PRIMARY: {
                   upgradeTypeText = "FW";
                   break;
                }
-            case FWTYPE.FWTYPE_SLAVEFW: {
+            case FWTYPE.SECONDARY: {
                   upgradeTypeText = "Slave FW";
                   break;
                }
-            case FWTYPE.FWTYPE_FPGA: {
+            case FWTYPE.PRIMARY_FPGA: {
                   upgradeTypeText = "FPGA";
                   break;
                }
-            case FWTYPE.FWTYPE_MX: {
+            case FWTYPE.SECONDARY_FPGA: {
                   upgradeTypeText = "Slave FPGA";
                   break;
                }
@@ -662,7 +674,7 @@ namespace DorroBex {
                   }
                case AmThread.EVENT_WAIT + 2: {
                      // flash file uploaded
-                     if (upgradeFlashStatus == FLASHSTATUS.FLASHSTATUS_PROGRAMMED) {
+                     if (upgradeFlashStatus == FLASHSTATUS.VERIFIED) {
                         firstProgram = true;
                      } else {
                         uploadOk = false;
@@ -725,13 +737,24 @@ namespace DorroBex {
          }
          #endregion
 
+         if (!uploadOk && (!upgradePackagedFirmwareThread.IsExiting())) {
+            string message = upgradeFlashStatus == FLASHSTATUS.VERIFIED
+               ? string.Format("{0} was programmed and verified, but the device did not reboot.  Update aborted.", upgradeTypeText)
+               : string.Format("Update of {0} failed ({1}).  Update aborted.", upgradeTypeText, upgradeFlashStatus);
+            Context.Post(delegate {
+               if (null != upgradeProgressForm) {
+                  upgradeProgressForm.Close();
+               }
+               DorroBexUtil.Info(message);
+            }, null);
+         }
          return uploadOk;
       }
 
       private void DriveOrController_FirmwareStatus(IALLNET driveOrController, FLASHSTATUS flashStatus, int progress, int maximum) {
          upgradeFlashStatus = flashStatus;
          switch (upgradeFlashStatus) {
-            case FLASHSTATUS.FLASHSTATUS_PROGRAMMING: {
+            case FLASHSTATUS.PROGRAMMING: {
                   var progText = string.Format("Programming {0}...", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
@@ -740,56 +763,56 @@ namespace DorroBex {
                   }, null);
                   break;
                }
-            case FLASHSTATUS.FLASHSTATUS_PROGRAMMED: {
+            case FLASHSTATUS.VERIFIED: {
                   var progText = string.Format("{0} programmed and verified", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
                   upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
                   break;
                }
-            case FLASHSTATUS.FLASHSTATUS_WRITING: {
+            case FLASHSTATUS.LOADING: {
                   var progText = string.Format("Uploading {0}...", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
                   UpdateProgressBar(progress, maximum);
                   break;
                }
-            case FLASHSTATUS.FLASHSTATUS_WRITE_FAILED: {
+            case FLASHSTATUS.FAILED: {
                   var progText = string.Format("Failed to write {0} (FAILED)", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
                   upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
                   break;
                }
-            case FLASHSTATUS.FLASHSTATUS_WRITE_ERROR: {
+            case FLASHSTATUS.ERROR: {
                   var progText = string.Format("Failed to write {0} (ERROR)", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
                   upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
                   break;
                }
-            case FLASHSTATUS.FLASHSTATUS_UPLOAD_ERROR: {
+            case FLASHSTATUS.ERRORLOADING: {
                   var progText = string.Format("Error uploading {0}", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
                   upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
                   break;
                }
-            case FLASHSTATUS.FLASHSTATUS_PROGRAM_ERROR: {
+            case FLASHSTATUS.ERRORPROGRAMMING: {
                   var progText = string.Format("Error programming {0}", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
                   upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
                   break;
                }
-            case FLASHSTATUS.FLASHSTATUS_VERIFY_ERROR: {
+            case FLASHSTATUS.ERRORVERIFYING: {
                   var progText = string.Format("Error verifying {0}", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
                   upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
                   break;
                }
-            case FLASHSTATUS.FLASHSTATUS_ERASING: {
+            case FLASHSTATUS.ERASING: {
                   var progText = "Erasing...";
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
@@ -801,12 +824,12 @@ namespace DorroBex {
       private void DriveOrController_ConnectionChanged(IALLNET driveOrController, CONNECTSTATUS connectStatus, int progress, int maximum, object obj) {
          global::Container.Logger.Log.D(LOG_TAG, string.Format(CultureInfo.InvariantCulture, "ConnectionChanged={0}", connectStatus.ToString()));
          switch (connectStatus) {
-            case CONNECTSTATUS.CONNECTSTATUS_CONNECT: {
+            case CONNECTSTATUS.CONNECTED: {
                   // Set the connected event
                   upgradePacakgedFirmwareData.ConnectedEvent.Set();
                   break;
                }
-            case CONNECTSTATUS.CONNECTSTATUS_DISCONNECT: {
+            case CONNECTSTATUS.DISCONNECTED: {
                   // Set the disconnected event
                   upgradePacakgedFirmwareData.DisconnectedEvent.Set();
                   break;
@@ -825,6 +848,17 @@ namespace DorroBex {
                   ideList.Add(ide);
                   break;
                }
+            case "Reconnect":
+            case "Close": {
+                  var main = connectionMenuPage?.Controls[0] as Main;
+                  if (main == null)
+                     break;
+                  if (e.Tool.Key == "Close")
+                     main.Close();
+                  else
+                     main.ConnectTo(main.DriveOrController.GetType(), main.DriveOrController.Port);
+                  break;
+               }
             case "IPScan": {
                   if (ipScanForm == null) {
                      ipScanForm = new IpScanForm();
@@ -837,6 +871,13 @@ namespace DorroBex {
                }
 
          }
+      }
+
+      internal static void ShowDebugWindow() {
+         if (debugLogWindow == null || debugLogWindow.IsDisposed)
+            debugLogWindow = new DebugWindow();
+         debugLogWindow.Show();
+         debugLogWindow.Activate();
       }
 
       private void IpScanForm_FormClosed(object sender, FormClosedEventArgs e) {
