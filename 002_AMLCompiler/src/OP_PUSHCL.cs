@@ -10,7 +10,7 @@ namespace AMLCompiler
     {
       bop = new ushort[5];
       bop[0] = 257;   // OPC_PUSHCL
-      loadbop(1,(float)x);
+      loadbop(1,x);
       value = x;
     }
   }
