@@ -29,7 +29,7 @@ namespace DorroBex {
    public partial class MainForm : Form {
 
       #region Constants
-      private const string UPDATE_URI = "http://updates.example/Renderers/ShowMedia.ashx?id=MediaArchive:/IN Control/";
+      private static readonly string UPDATE_URI = Settings.Default.UpdateUri;
       private static readonly string LOG_TAG = typeof(MainForm).Name;
 
       const int CONNECTED_EVENT_FIRED = 0x01;

@@ -3,7 +3,8 @@ namespace DorroBex.Properties {
     
     /// <summary>
     /// The program's settings: the diagnostic log (level as Logging.Interface.LogLevel, Info = 2; size in MB; tags
-    /// ';'-separated), the main window's geometry, and whether the IP Scan tool only scans loopback adapters.
+    /// ';'-separated), the main window's geometry, where the update checker looks (this machine), and whether the IP
+    /// Scan tool only offers loopback adapters.
     /// </summary>
     internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
         
@@ -63,6 +64,14 @@ namespace DorroBex.Properties {
             }
             set {
                 this["WindowGeometry"] = value;
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/Renderers/ShowMedia.ashx?id=MediaArchive:/IN Control/")]
+        public string UpdateUri {
+            get {
+                return ((string)(this["UpdateUri"]));
             }
         }
         
