@@ -109,7 +109,7 @@ namespace AMLCompiler
 				if(i<t.Count)
 				{
 					string m=t[i].Value.ToUpperInvariant();
-					Type type=typeof(OP).Assembly.GetType("AMLCompiler.OP_"+m);
+					Type type=Operand(m,typeof(string))==null?null:typeof(OP).Assembly.GetType("AMLCompiler.OP_"+m);
 					if(type==null || type.IsAbstract || !type.IsSubclassOf(typeof(OP)) || type==typeof(OP_STACKFIX) || type==typeof(OP_LABEL))
 					{
 						Syntax("Unknown mnemonic '"+t[i].Value+"'",lineStart,t[i]);
