@@ -117,7 +117,7 @@ namespace ZALLETO {
 		#endregion
 
 		#region CALLBACK TRIGGERS
-		protected void OnConnectionChanged(CONNECTSTATUS connectStatus, int progress, int max, object obj) {
+		protected void OnConnectionChanged(CONNECTSTATUS connectStatus, int progress, int max, object obj = null) {
             if (ConnectionChanged != null) {
 				ConnectionChanged(this, connectStatus, progress, max, obj);
 			}
@@ -135,7 +135,7 @@ namespace ZALLETO {
 			}
 		}
 		
-		protected void OnCaptureProgress(CAPTURESTATUS captureStatus, int progress, int max, object obj) {
+		protected void OnCaptureProgress(CAPTURESTATUS captureStatus, int progress, int max, object obj = null) {
             if (CaptureProgress != null) {
 				CaptureProgress(this, captureStatus, progress, max, obj);
 			}
@@ -392,7 +392,7 @@ namespace ZALLETO {
 					    if(s.Equals(address)) {
 						    n = new IP();
 						    n.SkipDictionaryRead = skipDictionary;
-						    if(n.Open(address)) {
+						    if(n.Open(q)) {
 							    return n;
 						    }
 						    n.StopCommunications();
@@ -486,7 +486,7 @@ namespace ZALLETO {
 						int i = 0;
 						foreach(String name in namesToRead) {
 							OnConnectionChanged(CONNECTSTATUS.PARAMETERREAD, i, namesToRead.Count, null);
-							if(name == null) {
+							if(values[i] == null) {
 								Log.D(LOG_TAG, "Dictionary ValuesFor() failed: " + name + " (ignored)");
 								pvalues[name] = 0;
 							}
@@ -655,7 +655,7 @@ namespace ZALLETO {
 		/// </summary>
 		public virtual string[] EnumeratedValues(string name) {
             PARAM param = Dictionary[name];
-			if (param.AltType == ALTTYPE.None) {
+			if (param.AltType == ALTTYPE._NONE) {
 				return new string[0];
 			}
             if (param.AltType == ALTTYPE._HASH && param.PType == PTYPE.UINT32) {
@@ -689,7 +689,7 @@ namespace ZALLETO {
 		}
 
         public virtual object HashedValueForParameter(string name) {
-            if (Dictionary[name].AltType == ALTTYPE.None) {
+            if (Dictionary[name].AltType == ALTTYPE._NONE) {
                 // For non-enumerated parameters this returns the PARAM descriptor, not the value.
                 return Dictionary[name];
             }

@@ -13,7 +13,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Reflection;
 
-using Container.Logger;
+using static Container.Logger;
 
 /// <summary>
 /// ZALLETO Internet Protocol definition.
@@ -487,7 +487,7 @@ namespace ZALLETO
                 HasUPOB = false,
                 HasPPC = true,
                 HasRTC = (info.Value.features & (1 << 6)) != 0,
-                CapType = string.CompareOrdinal(info.Value.name, "SXC7") == 0 ? CAPTYPE.C1000x10000 : CAPTYPE.C500x10000,
+                CapType = string.CompareOrdinal(info.Value.name, "SXC7") == 0 ? CAPTYPE.C250x10000 : CAPTYPE.C500x10000,
                 FPGA_DT = info.Value.fpga_version,
                 ConfigCapable = true,
             };
@@ -1093,7 +1093,7 @@ namespace ZALLETO
                     {
                         case PTYPE.STATUS:
                         case PTYPE.UINT8:
-                            v[0] = (byte)newValues[i];
+                            v[0] = Convert.ToByte(newValues[i]);
                             tooBig = v[0] < minValue[i] || v[0] > maxValue[i];
                             break;
                         case PTYPE.ENUM:

@@ -118,7 +118,7 @@ namespace ZALLETO
         public string ToString(IFormatProvider provider)
         {
             // Alternate-type parameters, or those without a Format, use the value's own ToString.
-            if (AltType != ALTTYPE.NONE || Format == null)
+            if (AltType != ALTTYPE._NONE || Format == null)
                 return DriveOrController.ParameterValues[Name].ToString();
 
             // Invariant culture keeps decimal points as '.' whatever the thread culture.

@@ -1,5 +1,5 @@
 using ZALLETO;
-using Container.Logger;
+using static Container.Logger;
 using Logging.Interface;
 using NUnit.Framework;
 using System;
@@ -35,8 +35,8 @@ namespace ZALLETO
         public const int ALTFW_TIMEOUT = 2000;
         private static readonly byte FW_F = Convert.ToByte('F');
         private static readonly byte FW_X = Convert.ToByte('X');
-        private static readonly byte FW_G = Convert.ToByte('X');
-        private static readonly byte FW_Y = Convert.ToByte('X');
+        private static readonly byte FW_G = Convert.ToByte('G');
+        private static readonly byte FW_Y = Convert.ToByte('Y');
         private static readonly byte DL = Convert.ToByte('D');
         private static readonly byte PCHANGE = Convert.ToByte('=');
         private static readonly byte CAPTURE = Convert.ToByte('C');
@@ -207,7 +207,7 @@ namespace ZALLETO
                         // LOAD CAPTURE BUFFER
                         CAPDATA? data = getCaptureBuffer(delegate (int pi, int max, object NullObject)
                         {
-                            OnCaptureProgress(CAPTURESTATUS.LOADING, pi, max);
+                            OnCaptureProgress(CAPTURESTATUS.DOWNLOADING, pi, max);
                         });
                         if (!data.HasValue)
                         {
@@ -808,9 +808,9 @@ namespace ZALLETO
                 Flush();
                 return false;
             }
-            // On success, lasterr ends up holding the decoded status digit, which is 0 when the
-            // drive accepted the request.
-            lasterr = status;
+            // On success, lasterr is 0 when the drive accepted the request and NAK when the status
+            // digit was non-zero.
+            lasterr = status != 0 ? NAK : 0;
             return true;
         }
 

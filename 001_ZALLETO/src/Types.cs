@@ -63,6 +63,14 @@ namespace ZALLETO
         /// Status UNKNOWN
         /// </summary>
         UNKNOWN = 0x06,
+        /// <summary>
+        /// Online but the axis state could not be read ("NO COMM"), last seen enabled
+        /// </summary>
+        ONLINE_ENABLED_FAULTED = 0x07,
+        /// <summary>
+        /// Online but the axis state could not be read ("NO COMM"), last seen disabled
+        /// </summary>
+        ONLINE_DISABLED_FAULTED = 0x08,
     }
 
     /// <summary>
@@ -227,7 +235,23 @@ namespace ZALLETO
         /// <summary>
         /// PFLAGS NT
         /// </summary>
-        NT = 0x80000
+        NT = 0x80000,
+        /// <summary>
+        /// Listed only among advanced parameters
+        /// </summary>
+        ADVANCED = 0x100000,
+        /// <summary>
+        /// Listed among basic parameters even when also ADVANCED
+        /// </summary>
+        BASIC = 0x200000,
+        /// <summary>
+        /// Shown without units
+        /// </summary>
+        UNITLESS = 0x400000,
+        /// <summary>
+        /// Read-only on this unit (current-loop gains)
+        /// </summary>
+        PROTECTED = 0x800000
     }
 
     /// <summary>

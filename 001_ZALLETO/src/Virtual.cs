@@ -180,11 +180,11 @@ namespace ZALLETO
 
                             break;
 
-                        // Submode 2 reads the buffer and reports each block as LOADING progress,
+                        // Submode 2 reads the buffer and reports each block as DOWNLOADING progress,
                         // then completes or fails.
                         case 2:
 
-                            AMComCallback callback = new AMComCallback((pi, max, NullObject) => OnCaptureProgress(CAPTURESTATUS.LOADING, pi, max, null));
+                            AMComCallback callback = new AMComCallback((pi, max, NullObject) => OnCaptureProgress(CAPTURESTATUS.DOWNLOADING, pi, max, null));
 
                             CAPDATA? cdata = getCaptureBuffer(callback);
 
@@ -578,7 +578,7 @@ namespace ZALLETO
 				return null;
 			
 			if (parameter.StartsWith ("ADC"))
-				return 0.01 * (rand.NextDouble () - 0.5) + 5.0 / Convert.ToDouble (parameter.Substring (3));
+				return 0.01 * (rand.NextDouble () - 0.5) + 5.0 / Convert.ToDouble (parameter.Substring (3).Split ('@') [0]);
 
 			if (parameter.StartsWith ("SECTOR"))
 				return 1 + rand.Next (6);
@@ -793,11 +793,13 @@ namespace ZALLETO
 			cdata.Info.Rows = cap_depth;
 			cdata.Info.Progress = cap_depth;
 			cdata.Info.Interval = cap_interval;
-			// Rows by four columns; vars needs at least four names or the loop throws. The
-			// callback is never called.
+			// Rows by four columns; vars needs at least four names or the loop throws. Progress
+			// goes to the callback every 100 rows.
 			cdata.Data = new float[cap_depth, 4];
 			
 			for (int i = 0; i < cap_depth; i++) {
+				if (callback != null && i % 100 == 0)
+					callback (i, cap_depth, null);
 				cdata.Data [i, 0] = Convert.ToSingle (ValueFor (cap_vars [0]));
 				cdata.Data [i, 1] = Convert.ToSingle (ValueFor (cap_vars [1]));
 				cdata.Data [i, 2] = Convert.ToSingle (ValueFor (cap_vars [2]));

@@ -1,6 +1,13 @@
 namespace ZALLETO
 {
     /// <summary>
+    /// Base of every work item; the worker tells items apart by their type.
+    /// </summary>
+    public abstract class QWI
+    {
+    }
+
+    /// <summary>
     /// Work item types queued for processing; each subclass carries only the fields its operation
     /// needs.
     /// </summary>
@@ -50,6 +57,19 @@ namespace ZALLETO
         public int totalbytes;
         public byte[] bytes;
 
+    }
+
+    /// <summary>
+    /// Polls the flash status again for the firmware of the given type.
+    /// </summary>
+    public class QWI_FWPROGRESS : QWI
+    {
+        public FWTYPE type;
+
+        public QWI_FWPROGRESS(FWTYPE type)
+        {
+            this.type = type;
+        }
     }
 
     public class QWI_FWPROGRESS_ALT : QWI

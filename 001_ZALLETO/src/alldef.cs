@@ -89,6 +89,10 @@ namespace ZALLETO
         FAILED,
         ABORTED,
         WAITING,
+        /// <summary>
+        /// Reading the captured buffer, with progress against the row count.
+        /// </summary>
+        DOWNLOADING,
     }
     
     /// <summary>
