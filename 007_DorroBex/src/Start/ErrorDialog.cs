@@ -19,6 +19,7 @@ namespace ExceptionProcessing {
             Controls.Add(details);
             Controls.Add(ok);
             AcceptButton = ok;
+            ActiveControl = ok;
         }
 
         internal static string Describe(Exception ex) {
