@@ -394,11 +394,11 @@ namespace DorroBex
                 ZALLETO.PARAM p = drive.Dictionary[parameter.ToUpper()];
                 // Hex parameters are shown as "(hex)", quoted parameters get no units, and all
                 // others are looked up in the database.
-                if ((p.PFlags & ZALLETO.ParamFlags.IN_HEX) == ZALLETO.ParamFlags.IN_HEX)
+                if ((p.PFlags & ZALLETO.PFLAGS.VIEWHEX) == ZALLETO.PFLAGS.VIEWHEX)
                 {
                     return "(hex)";
                 }
-                if ((p.PFlags & ZALLETO.ParamFlags.IN_QUOTE) == ZALLETO.ParamFlags.IN_QUOTE)
+                if ((p.PFlags & ZALLETO.PFLAGS.UNITLESS) == ZALLETO.PFLAGS.UNITLESS)
                 {
                     return String.Empty;
                 }

@@ -35,7 +35,7 @@ namespace DorroBex
         public int totalStreamPoints = 0, maxStreamPoints = 0;
         private ChartDataSeries rt_cds1, rt_cds2, rt_cds3, rt_cds4;
         private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-        private CAPTYPE CapType = CAPTYPE.STANDARD;
+        private CAPTYPE CapType = CAPTYPE.C100x2500;
         private ToolStripItem[] nonrt_intervals_100, nonrt_intervals_250, nonrt_intervals_500, rt_intervals, depth2500, depth10000;
         private string[] rtvars;
         private List<ChartDataSeries> rtds;
@@ -118,14 +118,11 @@ namespace DorroBex
                         };
                     }
                 }
-                // These timer settings sit inside the control loop, so they run once for each
-                // child of the panel. They are idempotent except for the Tick subscription, which
-                // is added again on every pass.
-                recip_freq = 1.0f / (float)Stopwatch.Frequency;
-                timer.Interval = 100;
-                timer.Enabled = false;
-                timer.Tick += new System.EventHandler(timer_Tick);
             }
+            recip_freq = 1.0f / (float)Stopwatch.Frequency;
+            timer.Interval = 100;
+            timer.Enabled = false;
+            timer.Tick += new System.EventHandler(timer_Tick);
 
             /* Set up list of variables for fixed capture */
             String[] fixedCapList = IALLNET.FixedCaptureVariableNames;
@@ -325,7 +322,7 @@ namespace DorroBex
                     return dc.DriveInfo.Value.CapType;
                 }
             }
-            return ZALLETO.CAPTYPE.STANDARD;  
+            return ZALLETO.CAPTYPE.C100x2500;  
         }
 
         internal bool isOnlyRealtime(ZALLETO.IALLNET dc)
@@ -764,12 +761,12 @@ namespace DorroBex
                     if (changedInfo == ChangedInfo.All)
                     {
                         CAPDEPTH.DropDownItems.Clear();
-                        // For HITEMP and RTAS500, the extended depth list is used; other types use
+                        // For C250x10000 and C500x10000, the extended depth list is used; other types use
                         // the standard list.
                         switch (CapType)
                         {
-                            case CAPTYPE.HITEMP:
-                            case CAPTYPE.RTAS500:
+                            case CAPTYPE.C250x10000:
+                            case CAPTYPE.C500x10000:
                                 CAPDEPTH.DropDownItems.AddRange(depth10000);
                                 CAPDEPTH.Text = depth10000[0].Text;
                                 CAPDEPTH.Tag = depth10000[0];
@@ -808,7 +805,7 @@ namespace DorroBex
                 ToolStripItem depthTobeSet;
                 switch (CapType)
                 {
-                    case ZALLETO.CAPTYPE.HITEMP:
+                    case ZALLETO.CAPTYPE.C250x10000:
                         varis = nonrt_intervals_250;
                         intToBeSet = varis[1];
                         depths = depth10000;
@@ -816,7 +813,7 @@ namespace DorroBex
                         // arrays start with those same items.
                         depthTobeSet = depth10000[6];
                         break;
-                    case ZALLETO.CAPTYPE.RTAS500:
+                    case ZALLETO.CAPTYPE.C500x10000:
                         varis = nonrt_intervals_500;
                         intToBeSet = varis[1];
                         depths = depth10000;
@@ -854,12 +851,12 @@ namespace DorroBex
                         CAPDEPTH.Tag = depthTobeSet;
                     }
                 }
-                // HITEMP and RTAS500 offer only the fixed capture variable list, and other types
+                // C250x10000 and C500x10000 offer only the fixed capture variable list, and other types
                 // offer the device dictionary.
                 switch (CapType)
                 {
-                    case CAPTYPE.HITEMP:
-                    case CAPTYPE.RTAS500:
+                    case CAPTYPE.C250x10000:
+                    case CAPTYPE.C500x10000:
                         updateVariables(FixedCapList);
                         break;
                     default:

@@ -11,8 +11,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Infragistics.Shared;
 using Infragistics.Win;
-using Infragistics.Win.AppStyling;
-using Infragistics.Win.AppStyling.Runtime;
 using Infragistics.Win.Misc;
 using Infragistics.Win.UltraWinDataSource;
 using Infragistics.Win.UltraWinGauge;
@@ -799,6 +797,7 @@ namespace DorroBex
 			this.rightanalyzelabel.TabIndex = 8;
 			this.rightanalyzelabel.Text = "Right Axis";
 			this.rightanalyzelabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.rightanalyzelabel.Click += new System.EventHandler(this.rightaxisQuickLoad_Click);
 			//
 			// achart
 			//
@@ -996,6 +995,7 @@ namespace DorroBex
 			this.leftanalyzelabel.TabIndex = 7;
 			this.leftanalyzelabel.Text = "Left Axis";
 			this.leftanalyzelabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.leftanalyzelabel.Click += new System.EventHandler(this.leftaxisQuickLoad_Click);
 			//
 			// CapTrigLayoutPanel
 			//

@@ -7,8 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using ZALLETO;
-using ZALLETO.Communications;
-using ZALLETO.Compilers;
 using Infragistics.Win.UltraWinDataSource;
 using Infragistics.Win.UltraWinGauge;
 using Infragistics.UltraGauge.Resources;
@@ -26,9 +24,8 @@ using Container;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Shared;
-using TalteDex = global::TalteDex.TalteDex;
 using UIUtil = global::TalteDex.UIUtil;
-using Log = global::Container.Logger.Log;
+using static Container.Logger;
 
 namespace DorroBex {
     public partial class Main : System.Windows.Forms.Form, DriveOrControllerUI {
@@ -39,11 +36,11 @@ namespace DorroBex {
         /// ends can run the refresh below.
         /// </summary>
         private void DriveOrController_ExtendedPingStatusUpdate(IALLNET dcon, EXTPFLAGS flags) {
-            if ((flags & EXTPFLAGS.ACC) == EXTPFLAGS.ACC) {
+            if ((flags & EXTPFLAGS.INACC) == EXTPFLAGS.INACC) {
                 SetExtendedStatus(Color.Black, Color.Gold, "IN ACC");
                 inAcc = true;
             } else {
-                if ((flags & EXTPFLAGS.AMPACC) == EXTPFLAGS.AMPACC) {
+                if ((flags & EXTPFLAGS.INACC_FAIL) == EXTPFLAGS.INACC_FAIL) {
                     SetExtendedStatus(Color.Black, Color.Red, "ACC Fail");
                     inAcc = false;
                 }
@@ -66,13 +63,13 @@ namespace DorroBex {
                 // The status text is chosen by priority: overtravel, then quick stop, then current
                 // limit, then torque limit, then moving. Only the highest flag that is set is
                 // shown, and with no flag set the status text is cleared.
-                if ((flags & EXTPFLAGS.OVTRV) == EXTPFLAGS.OVTRV) {
+                if ((flags & EXTPFLAGS.OTACTIVE) == EXTPFLAGS.OTACTIVE) {
                     SetExtendedStatus(Color.White, Color.Red, "OVTRAV");
-                } else if ((flags & EXTPFLAGS.QKSTP) == EXTPFLAGS.QKSTP) {
+                } else if ((flags & EXTPFLAGS.QSTOP) == EXTPFLAGS.QSTOP) {
                     SetExtendedStatus(Color.White, Color.Red, "QKSTOP");
-                } else if ((flags & EXTPFLAGS.CRTLMT) == EXTPFLAGS.CRTLMT) {
+                } else if ((flags & EXTPFLAGS.ILIMIT) == EXTPFLAGS.ILIMIT) {
                     SetExtendedStatus(Color.Black, Color.Yellow, "CURLIM");
-                } else if ((flags & EXTPFLAGS.TRQLMT) == EXTPFLAGS.TRQLMT) {
+                } else if ((flags & EXTPFLAGS.TLIMIT) == EXTPFLAGS.TLIMIT) {
                     SetExtendedStatus(Color.Black, Color.Yellow, "TRQLIM");
                 } else if ((flags & EXTPFLAGS.MOVING) == EXTPFLAGS.MOVING) {
                     SetExtendedStatus(defaultForeColor, defaultBackingColor, "MOVING");
@@ -98,23 +95,23 @@ namespace DorroBex {
                     // rather than updated.
                     Context.Post((state) => { Application.DoEvents(); }, null);
                     break;
-                case FLASHSTATUS.PROGRAMMED:
+                case FLASHSTATUS.VERIFIED:
                     LastInfo = "FW/FPGA programmed and verified";
                     HideProgressBar();
                     break;
-                case FLASHSTATUS.UPLOADING:
+                case FLASHSTATUS.LOADING:
                     LastInfo = "Uploading FW/FPGA...";
                     UpdateProgressBar(progress, maximum);
                     break;
-                case FLASHSTATUS.FAILEDWRITE:
+                case FLASHSTATUS.FAILED:
                     LastInfo = "Failed to write FW/FPGA (FAILED)";
                     HideProgressBar();
                     break;
-                case FLASHSTATUS.MEMERROR:
+                case FLASHSTATUS.ERROR:
                     LastInfo = "Failed to write FW/FPGA (ERROR)";
                     HideProgressBar();
                     break;
-                case FLASHSTATUS.ERRORUPLOADING:
+                case FLASHSTATUS.ERRORLOADING:
                     LastInfo = "Error uploading FW/FPGA";
                     HideProgressBar();
                     break;
@@ -122,7 +119,7 @@ namespace DorroBex {
                     LastInfo = "Error programming FW/FPGA";
                     HideProgressBar();
                     break;
-                case FLASHSTATUS.ERRORVERIFY:
+                case FLASHSTATUS.ERRORVERIFYING:
                     LastInfo = "Error verifying FW/FPGA";
                     HideProgressBar();
                     break;
@@ -144,15 +141,15 @@ namespace DorroBex {
                     LastInfo = "Loading POB...";
                     UpdateProgressBar(progress, max);
                     break;
-                case UPOBSTATUS.READY:
+                case UPOBSTATUS.VERIFIED:
                     LastInfo = "POB loaded and ready.";
                     HideProgressBar();
                     break;
-                case UPOBSTATUS.ERRHEAP:
+                case UPOBSTATUS.ALLOCFAILED:
                     LastInfo = "Failed to allocate heap for POB";
                     HideProgressBar();
                     break;
-                case UPOBSTATUS.ERRLOAD:
+                case UPOBSTATUS.ERRORLOADING:
                     LastInfo = "Failed to load POB";
                     HideProgressBar();
                     break;
@@ -169,7 +166,7 @@ namespace DorroBex {
             if (i >= 0 && i < paramDS.Rows.Count) {
                 // Read-only parameters show the dictionary entry itself. Other parameters show the
                 // stored value and reset the grid's cached value so the new one is shown.
-                if (driveOrController.Dictionary[parameter].AltType == ALTTYPE.READONLY) {
+                if (driveOrController.Dictionary[parameter].AltType == ALTTYPE._NONE) {
                     paramDS.Rows[i]["Value"] = driveOrController.Dictionary[parameter];
                 } else {
                     paramDS.Rows[i]["Value"] = driveOrController.ParameterValues[parameter];
@@ -395,7 +392,7 @@ namespace DorroBex {
                 foreach (string item in defaultGauges) {
                     box.ValueList.ValueListItems.Add(item);
                 }
-                string filename = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\GaugeList.txt";
+                string filename = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "GaugeList.txt");
                 if (File.Exists(filename)) {
                     using (StreamReader sr = new StreamReader(filename)) {
                         while (sr.ReadLine() is string item) {
@@ -474,6 +471,36 @@ namespace DorroBex {
             monitorGaugeIndex += monitorGaugeUpdatesPerPing;
         }
 
+        private void UTM_AfterRibbonTabSelected(object sender, RibbonTabEventArgs e) {
+            SelectTSTab();
+        }
+
+        /// <summary>
+        /// Toolbars are not customized at run time, so the toolbar list is never shown.
+        /// </summary>
+        private void UTM_BeforeToolbarListDropdown(object sender, BeforeToolbarListDropdownEventArgs e) {
+            e.Cancel = true;
+        }
+
+        /// <summary>
+        /// Fills the Monitor page with the gauges of the chosen loop: MonCLOOP the current loop,
+        /// MonVLOOP the velocity loop, MonPLOOP the position loop with its monitor channels.
+        /// </summary>
+        private void MonitorVariables(string key) {
+            monitorGaugeIndex = 0;
+            switch (key) {
+                case "MonCLOOP":
+                    SetMonitorGauges(key, new List<CATEGORY> { CATEGORY.CILOOP }, new List<string>(), new List<string>());
+                    break;
+                case "MonVLOOP":
+                    SetMonitorGauges(key, new List<CATEGORY> { CATEGORY.CVLOOP }, new List<string>(), new List<string>());
+                    break;
+                case "MonPLOOP":
+                    SetMonitorGauges(key, new List<CATEGORY> { CATEGORY.CPLOOP }, _PLOOP_MON, new List<string>());
+                    break;
+            }
+        }
+
         private void zeroDefaultGauges() {
             ((user1.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
             ((user2.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
@@ -492,8 +519,8 @@ namespace DorroBex {
 
             // Secured parameters are never shown. READONLYENG parameters are shown only in
             // engineering mode, and names in omit are left out even when their category matches.
-            foreach (PARAM p in DriveOrController.Dictionary.Values.Where(p => (p.PFlags & PModes.SECURED) == 0).ToList()) {
-                if ((p.PFlags & PModes.READONLYENG) != PModes.READONLYENG || MainForm.EngineeringMode) { //don't add if NOT in ENGMODE AND READONLYENG. READONLYENG is hidden in not ENGMODE
+            foreach (PARAM p in DriveOrController.Dictionary.Values.Where(p => (p.PFlags & PFLAGS.SECURE) == 0).ToList()) {
+                if ((p.PFlags & PFLAGS.HIDEUI) != PFLAGS.HIDEUI || MainForm.EngineeringMode) { //don't add if NOT in ENGMODE AND READONLYENG. READONLYENG is hidden in not ENGMODE
                     if (!omit.Contains(p.Name)) {
                         if (cat.Contains(p.Category) || plist.Contains(p.Name)) {
                             // Construct the gauge

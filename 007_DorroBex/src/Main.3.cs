@@ -52,7 +52,7 @@ namespace DorroBex
             else if (e.Tool.SharedProps.Category.Equals("AQL"))
             {
                 string itemText = e.Tool.Key;
-                string menuName = (e.Tool.OwningMenu as Infragistics.Win.UltraWinToolbars.MenuTool).Tag as string;
+                string menuName = (e.Tool.OwningMenu as Infragistics.Win.UltraWinToolbars.PopupMenuTool).Tag as string;
                 analyze.setVars(menuName, itemText);
             }
             // The AQL branch falls through to here. Capture-file tools carry the file name in
@@ -78,9 +78,10 @@ namespace DorroBex
                         if (DriveOrController != null)
                         {
                             UTM.Tools["Reconnect"].SharedProps.Enabled = UTM.Tools["Close"].SharedProps.Enabled = false;
-                            // The reconnect uses the same driver type and port as the current
-                            // connection. It does nothing when there is no connection object.
-                            ConnectTo(DriveOrController.GetType(), DriveOrController.Port);
+                            // The reconnect uses the driver type and port stored by ConnectTo, so
+                            // it also works after a failed connection. It does nothing when there
+                            // is no connection object.
+                            ConnectTo(connectionType, connectionPort);
                         }
                         break;
                     case "LLF1":
@@ -102,7 +103,7 @@ namespace DorroBex
                         DriveOrController.LLF("M");
                         break;
                     case "SinCos":
-                        DriveOrController.CalConfig(ZALLETO.CALCONFIG.SINCOS, (DriveOrController.IsController) ? ZALLETO.Util.GetAxis((UTM.Tools["Axis Selector"] as Infragistics.Win.UltraWinToolbars.ComboBoxTool).SelectedIndex) : -1);
+                        DriveOrController.CalConfig(ZALLETO.CALCONFIG.SINCOSCAL, (DriveOrController.IsController) ? ZALLETO.Util.GetAxis((UTM.Tools["Axis Selector"] as Infragistics.Win.UltraWinToolbars.ComboBoxTool).SelectedIndex) : -1);
                         // After the sin/cos calibration, SOM is re-read from the unit and the
                         // change handler is raised so that the grid shows the new value. The
                         // "@axis" suffix is added only when the axis selector has an index of 0 or
@@ -264,7 +265,7 @@ namespace DorroBex
                                     {
                                         // Ask the user if they really want to proceed..
                                         if (DorroBexUtil.getYesNoCancel("Are you sure you want to update the Xilinx firmware?") == DialogResult.Yes)
-                                            DriveOrController.SubmitWork(new ZALLETO.QWI_LOADFW { addr = 0, bytes = bytes, totalbytes = bytes.Length, type = ZALLETO.FWTYPE.XILINX });
+                                            DriveOrController.SubmitWork(new ZALLETO.QWI_LOADFW { addr = 0, bytes = bytes, totalbytes = bytes.Length, type = ZALLETO.FWTYPE.PRIMARY_FPGA });
                                     }
                                     else DorroBexUtil.Info("This does not appear to be an FPGA file.  Update aborted.");
                                 }
@@ -293,7 +294,7 @@ namespace DorroBex
                                 {
                                     // Ask the user if they really want to proceed..
                                     if (DorroBexUtil.getYesNoCancel("Are you sure you want to update the slave firmware?") == DialogResult.Yes)
-                                        DriveOrController.SubmitWork(new ZALLETO.QWI_LOADFW { addr = 0, bytes = bytes, totalbytes = bytes.Length, type = ZALLETO.FWTYPE.SLAVE });
+                                        DriveOrController.SubmitWork(new ZALLETO.QWI_LOADFW { addr = 0, bytes = bytes, totalbytes = bytes.Length, type = ZALLETO.FWTYPE.SECONDARY });
                                 }
                                 else DorroBexUtil.Info("This does not appear to be a slave firmware file.  Update aborted.");
 
@@ -359,7 +360,7 @@ namespace DorroBex
                                 // calculation, because the gains it would write are read-only on
                                 // this unit.
                                 ulong flags = (ulong)DriveOrController.Dictionary["IKPQ" + axisname].PFlags;
-                                if ((flags & (ulong)ZALLETO.PARAMFLAG.PROTECTED) != 0)
+                                if ((flags & (ulong)ZALLETO.PFLAGS.LOCKREQD) != 0)
                                 {
                                     DorroBexUtil.Error("Current-loop gains are read-only.  Can't calculate new gains.");
                                     break;

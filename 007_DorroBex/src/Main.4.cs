@@ -93,7 +93,7 @@ namespace DorroBex
           {
             // Writable "@0" parameters are left out unless the name matches R, a digit and one
             // more character.
-            if ((p.PFlags & ZALLETO.PFLAGS.WRITE) == ZALLETO.PFLAGS.WRITE && p.Name.Contains("@0")
+            if ((p.PFlags & ZALLETO.PFLAGS.WRITEABLE) == ZALLETO.PFLAGS.WRITEABLE && p.Name.Contains("@0")
                 && !Regex.IsMatch(p.Name, "R(\\d.)"))
             {
               continue;
@@ -464,7 +464,7 @@ namespace DorroBex
         PARAM p = DriveOrController.Dictionary[parameter.ToUpper()];
         // HEX takes precedence over UNITLESS. Names not in the dictionary fall through to the
         // database lookup in their original case.
-        if ((p.PFlags & ZALLETO.PFLAGS.HEX) == ZALLETO.PFLAGS.HEX)
+        if ((p.PFlags & ZALLETO.PFLAGS.VIEWHEX) == ZALLETO.PFLAGS.VIEWHEX)
         {
           return "(hex)";
         }

@@ -9,15 +9,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.ComponentModel;
 using ZALLETO;
-using ZALLETO.UI.Chart;
 using Infragistics.Win.UltraWinToolbars;
-using LSPTRACING = ZALLETO.Logging.LSPTRACING;
 using C1.C1Pdf;
-using static ZALLETO.EXCEPTIONLOG;
-using OxyPlot.WindowsForms;
-using OxyPlot;
-using OxyPlot.Series;
-using OxyPlot.Axes;
 
 /*  associated with MDIChart and Gauge dock-able windows   */
 namespace DorroBex
@@ -57,8 +50,8 @@ namespace DorroBex
 
             ((ButtonTool)UTM.Tools["EN=ON"]).SharedProps.Enabled = cbt.SelectedIndex >= 0;
             ((ButtonTool)UTM.Tools["EN=OFF"]).SharedProps.Enabled = cbt.SelectedIndex >= 0;
-            ((ButtonTool)UTM.Tools["SinCos"]).SharedProps.Enabled = DriveOrController.CalConfigCapable(CALCONFIG.SIN_COS, DriveOrController.IsController ? Util.GetAxis(((ComboBoxTool)UTM.Tools["Axis Selector"]).SelectedIndex) : -1);
-            ((ButtonTool)UTM.Tools["Brushless"]).SharedProps.Enabled = DriveOrController.CalConfigCapable(CALCONFIG.BRLSS_STATUS, DriveOrController.IsController ? Util.GetAxis(((ComboBoxTool)UTM.Tools["Axis Selector"]).SelectedIndex) : -1);
+            ((ButtonTool)UTM.Tools["SinCos"]).SharedProps.Enabled = DriveOrController.CalConfigCapable(CALCONFIG.SINCOSCAL, DriveOrController.IsController ? Util.GetAxis(((ComboBoxTool)UTM.Tools["Axis Selector"]).SelectedIndex) : -1);
+            UTM.Tools["Brushless"].SharedProps.Enabled = DriveOrController.CalConfigCapable(CALCONFIG.BRUSHLESS, DriveOrController.IsController ? Util.GetAxis(((ComboBoxTool)UTM.Tools["Axis Selector"]).SelectedIndex) : -1);
             // The parameter filter is refreshed after the tool states are set.
             ParamFilterBy(null);
         }

@@ -216,6 +216,12 @@ namespace DorroBex
         private ToolStripMenuItem capdRT;
         private string preloadGauges = String.Empty;
 
+        /// <summary>
+        /// Set while an edited value is written, so the value the device reports back is not
+        /// written again.
+        /// </summary>
+        private bool updatingValue = false;
+
         #endregion Fields
 
         #region Constructors
@@ -583,7 +589,7 @@ namespace DorroBex
                 var row = this.paramGrid.DisplayLayout.Rows[rowIter];
                 // Only parameters with an alternate type and a non-null enumerated list get a
                 // drop-down. All other cells keep the default editor.
-                if (param.AltType == ALTTYPE.ALT_NONE)
+                if (param.AltType == ALTTYPE._NONE)
                 {
                     continue;
                 }
@@ -595,7 +601,7 @@ namespace DorroBex
                 var combo = new UltraComboEditor();
                 combo.DropDownButtonDisplayStyle = ButtonDisplayStyle.Always;
                 row.Cells["Value"].EditorComponent = combo;
-                row.Cells["Value"].Style = ColumnStyle.DropDownList;
+                row.Cells["Value"].Style = Infragistics.Win.UltraWinGrid.ColumnStyle.DropDownList;
 
                 foreach (var val in list)
                 {
@@ -641,7 +647,7 @@ namespace DorroBex
 
                 var param = this.DriveOrController.Dictionary[this.DriveOrController.ParameterNames[indexForDm]];
                 var row = this.paramGrid.DisplayLayout.Rows[indexForDm];
-                if (param.AltType == ALTTYPE.ALT_NONE)
+                if (param.AltType == ALTTYPE._NONE)
                 {
                     continue;
                 }
@@ -693,7 +699,214 @@ namespace DorroBex
                 }
             }
         }
+
+        /// <summary>
+        /// Grid rows are the device's ParameterNames, in order; each cell comes from the
+        /// parameter data helpers.
+        /// </summary>
+        private void paramDS_CellDataRequested(object sender, CellDataRequestedEventArgs e)
+        {
+            var name = this.DriveOrController.ParameterNames[e.Row.Index];
+            switch (e.Column.Key)
+            {
+                case "Parameter": e.Data = this.ParameterNameOf(name); break;
+                case "Category": e.Data = this.CategoryOf(name); break;
+                case "Value": e.Data = this.ValueOf(name); break;
+                case "Units": e.Data = this.UnitsOf(name); break;
+                case "Description": e.Data = this.DescriptionOf(name); break;
+                case "Axis": e.Data = this.AxisNameOf(name); break;
+            }
+        }
+
+        /// <summary>
+        /// An edited value is written to the device, which reports the value it holds back
+        /// through ParameterChanged. With Auto Capture checked, a capture follows.
+        /// </summary>
+        private void paramDS_CellDataUpdating(object sender, CellDataUpdatingEventArgs e)
+        {
+            if (e.Column.Key != "Value" || this.updatingValue)
+            {
+                return;
+            }
+            this.updatingValue = true;
+            this.DriveOrController.ChangeParameter(this.DriveOrController.ParameterNames[e.Row.Index], e.NewValue);
+            this.updatingValue = false;
+            if ((this.UTM.Tools["Auto Capture"] as StateButtonTool).Checked)
+            {
+                this.analyze.DoCapture();
+            }
+        }
+
+        private void paramGrid_InitializeLayout(object sender, InitializeLayoutEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// A value chosen from a drop-down is written at once.
+        /// </summary>
+        private void paramGrid_CellChange(object sender, CellEventArgs e)
+        {
+            if (e.Cell.EditorComponent != null)
+            {
+                this.paramGrid.UpdateData();
+            }
+        }
+
+        private void paramGrid_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter)
+            {
+                this.paramGrid.UpdateData();
+                e.Handled = true;
+            }
+        }
+
+        private void paramGrid_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            // Enter is handled in KeyDown; this keeps it from beeping.
+            e.Handled = e.KeyChar == (char)Keys.Enter;
+        }
+
+        /// <summary>
+        /// Shows only the rows of the parameter group whose tool key is given (null keeps the
+        /// last group): rows of the group's categories, on a controller only those of the axis
+        /// chosen in the Axis Selector, and HIDEUI parameters only in engineering mode.
+        /// </summary>
+        private void ParamFilterBy(string key)
+        {
+            this.lastFilterKey = key ?? this.lastFilterKey;
+            this.paramGrid.DisplayLayout.Bands[0].Header.Caption = this.lastFilterKey;
+            if (this.DriveOrController == null)
+            {
+                return;
+            }
+            var categories = paramGroups[this.lastFilterKey];
+            var axis = (this.UTM.Tools["Axis Selector"] as ComboBoxTool).SelectedItem?.ToString();
+            foreach (var row in this.paramGrid.DisplayLayout.Rows)
+            {
+                var name = this.DriveOrController.ParameterNames[row.ListIndex];
+                var param = this.DriveOrController.Dictionary[name];
+                row.Hidden = !categories.Contains(param.Category)
+                    || (this.DriveOrController.IsController && this.AxisNameOf(name) != axis)
+                    || ((param.PFlags & PFLAGS.HIDEUI) == PFLAGS.HIDEUI && !MainForm.EngineeringMode);
+            }
+        }
+
+        /// <summary>
+        /// The categories each parameter group tool shows.
+        /// </summary>
+        private static readonly Dictionary<string, CATEGORY[]> paramGroups = new Dictionary<string, CATEGORY[]>
+        {
+            { "Motor Parameters", new[] { CATEGORY.MOTOR } },
+            { "Current Loop", new[] { CATEGORY.CILOOP } },
+            { "Configuration", new[] { CATEGORY.CONFIG, CATEGORY.PLAT, CATEGORY.STAT, CATEGORY.FEEDM, CATEGORY.FEEDE, CATEGORY.UART, CATEGORY.OS, CATEGORY.DEBUG, CATEGORY.NOSAVEDCF, CATEGORY.CAPTURE } },
+            { "Velocity Loop", new[] { CATEGORY.CVLOOP } },
+            { "Position Loop", new[] { CATEGORY.CPLOOP } },
+            { "Command", new[] { CATEGORY.TGEN, CATEGORY.CMD } },
+            { "IO", new[] { CATEGORY.IO } },
+            { "Aux PID", new[] { CATEGORY.AUXPID } },
+        };
+
+        /// <summary>
+        /// Writes the configuration file (*.dcf): one "NAME=VALUE" line for each writable,
+        /// non-secure parameter that belongs in a DCF.
+        /// </summary>
+        private void SaveConfiguration(Stream fs)
+        {
+            var writer = new StreamWriter(fs);
+            foreach (var name in this.DriveOrController.ParameterNames)
+            {
+                if (this.DriveOrController.Dictionary[name].Category != CATEGORY.NOSAVEDCF)
+                {
+                    writer.WriteLine(name + "=" + Convert.ToString(this.DriveOrController.ParameterValues[name], CultureInfo.InvariantCulture));
+                }
+            }
+            writer.Flush();
+        }
+
+        /// <summary>
+        /// Reads a configuration file written by SaveConfiguration and writes each value the
+        /// device knows, showing progress while it runs.
+        /// </summary>
+        private void LoadConfiguration(Stream fs, string fileName)
+        {
+            var lines = new StreamReader(fs).ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+            this.Cursor = Cursors.WaitCursor;
+            this.LastInfo = "Loading " + Path.GetFileName(fileName) + "...";
+            for (var i = 0; i < lines.Length; i++)
+            {
+                var eq = lines[i].IndexOf('=');
+                if (eq > 0 && this.DriveOrController.ParameterNames.Contains(lines[i].Substring(0, eq)))
+                {
+                    this.DriveOrController.ChangeParameter(lines[i].Substring(0, eq), lines[i].Substring(eq + 1));
+                }
+                this.UpdateProgressBar(i + 1, lines.Length);
+            }
+            this.HideProgressBar();
+            this.LastInfo = "Loaded " + Path.GetFileName(fileName);
+        }
         #endregion Grid
+
+        #region Connection State
+
+        /// <summary>
+        /// The window without a device: no rows, cleared status, the blank page. Reconnect and
+        /// Close are offered again.
+        /// </summary>
+        private void Unconnected()
+        {
+            this.paramDS.Rows.SetCount(0);
+            this.ConnectionStatus = this.EnableStatus = this.FaultStatus = String.Empty;
+            this.TickStatus = TickStatusColors.CLEAR;
+            this.SetExtendedStatus(this.defaultForeColor, this.defaultBackingColor, String.Empty);
+            this.connectionStatus.Appearance.Image = null;
+            this.mainTS.SelectedTab = this.mainTS.Tabs["blank"];
+            this.UTM.Tools["Reconnect"].SharedProps.Enabled = this.UTM.Tools["Close"].SharedProps.Enabled = true;
+        }
+
+        /// <summary>
+        /// The window for the connected device: one grid row per parameter, the axis choice, the
+        /// tools the device offers, the preloaded gauges and the selected ribbon tab's page.
+        /// </summary>
+        private void Connected()
+        {
+            this.paramDS.Rows.SetCount(this.DriveOrController.ParameterNames.Count);
+            this.InitGrid();
+            var axisSelector = this.UTM.Tools["Axis Selector"] as ComboBoxTool;
+            axisSelector.SharedProps.Enabled = this.DriveOrController.IsController;
+            axisSelector.SelectedIndex = this.DriveOrController.IsController ? 1 : -1;
+            this.UTM.Tools["Reconnect"].SharedProps.Enabled = this.UTM.Tools["Close"].SharedProps.Enabled = true;
+            this.UTM.Tools["UPOB"].SharedProps.Enabled = this.DriveOrController.DriveInfo.HasValue && this.DriveOrController.DriveInfo.Value.HasUPOB;
+            this.ConnectionStatus = this.DriveOrController.Port;
+            this.connectionStatus.Appearance.Image = this.mainIL.Images["COM_CONNECTION"];
+            var gauges = this.preloadGauges.Length > 0 ? this.preloadGauges : this.defaultGauges[0];
+            this.SetGauges(gauges.Substring(gauges.IndexOf("-") + 2).Split(','));
+            this.ParamFilterBy(null);
+            this.SelectTSTab();
+        }
+
+        /// <summary>
+        /// Shows the progress panel with the given progress; may be called from any thread.
+        /// </summary>
+        private void UpdateProgressBar(int progress, int maximum)
+        {
+            this.Context.Post((object state) =>
+            {
+                this.progressStatus.Visible = true;
+                this.progressStatus.ProgressBarInfo.Maximum = maximum;
+                this.progressStatus.ProgressBarInfo.Value = Math.Min(progress, maximum);
+            }, null);
+        }
+
+        private void HideProgressBar()
+        {
+            this.Context.Post((object state) =>
+            {
+                this.progressStatus.Visible = false;
+            }, null);
+        }
+
+        #endregion Connection State
         #region ZALLETO Delegates
 
         /// <summary>
@@ -716,23 +929,23 @@ namespace DorroBex
             var driveInfo = _driveOrController.DriveInfo;
             switch (_status)
             {
-                case CONNECTSTATUS.CONNECT_CONNECTING:
+                case CONNECTSTATUS.CONNECTING:
                     this.LastInfo = "Connecting...";
                     this.EnableStatus = this.FaultStatus = String.Empty;
                     this.TickStatus = TickStatusColors.CLEAR;
                     break;
 
-                case CONNECTSTATUS.CONNECT_READING_DICT:
+                case CONNECTSTATUS.DICTIONARYREAD:
                     this.LastInfo = "Reading dictionary...";
                     this.UpdateProgressBar(_progress, _maximum);
                     break;
 
-                case CONNECTSTATUS.CONNECT_READING_PARAMS:
+                case CONNECTSTATUS.PARAMETERREAD:
                     this.LastInfo = "Reading parameters...";
                     this.UpdateProgressBar(_progress, _maximum);
                     break;
 
-                case CONNECTSTATUS.CONNECT_SUCCESSFUL:
+                case CONNECTSTATUS.CONNECTED:
                     // Connected is posted to the UI thread, while the status text below goes
                     // through the posting setters.
                     this.Context.Post((object state) =>
@@ -760,7 +973,7 @@ namespace DorroBex
                     }
                     break;
 
-                case CONNECTSTATUS.CONNECT_DISCONNECTED:
+                case CONNECTSTATUS.DISCONNECTED:
                     this.Context.Post((object state) =>
                     {
                         this.Unconnected();
@@ -771,7 +984,7 @@ namespace DorroBex
                     this.inAcc = false;
                     break;
 
-                case CONNECTSTATUS.CONNECT_UNSUCCESSFUL:
+                case CONNECTSTATUS.FAILED:
                     this.HideProgressBar();
                     this.Context.Post((object state) =>
                     {
@@ -794,7 +1007,7 @@ namespace DorroBex
             }
             switch (pingstatus)
             {
-                case PINGSTATUS.PING_OFFLINE:
+                case PINGSTATUS.DISCONNECTED:
                     this.OnlineStatus = "OFFLINE";
                     this.EnableStatus = this.FaultStatus = String.Empty;
                     // Going offline also resets the form to its unconnected layout.
@@ -805,14 +1018,13 @@ namespace DorroBex
                     this.SetExtendedStatus(this.defaultForeColor, this.defaultBackingColor, String.Empty);
                     break;
 
-                case PINGSTATUS.PING_ONLINE:
+                case PINGSTATUS.OK:
                     this.OnlineStatus = "ONLINE";
                     switch (drivestatus)
                     {
-                        case STATUS.ONLINE_DISABLED_FAULTED:
-                        case STATUS.ONLINE_ENABLED_FAULTED:
-                            // Both faulted states show "NO COMM", clear the enable and fault text,
-                            // and set a solid red tick.
+                        case STATUS.ERROR:
+                            // An error status shows "NO COMM", clears the enable and fault text,
+                            // and sets a solid red tick.
                             this.OnlineStatus = "NO COMM";
                             this.LastInfo = this.EnableStatus = this.FaultStatus = String.Empty;
                             this.TickStatus =
@@ -827,7 +1039,7 @@ namespace DorroBex
                             // zeroed instead.
                             return;
 
-                        case STATUS.ONLINE_ENABLED_NOFAULT:
+                        case STATUS.ENABLED:
                             // A controller shows no enable or fault text of its own. Only drives
                             // report ENA/DIS and OK/FLT here.
                             if (dcon.IsController)
@@ -842,7 +1054,7 @@ namespace DorroBex
                             this.TickStatus = TickStatusColors.GREEN_ON;
                             break;
 
-                        case STATUS.ONLINE_DISABLED_NOFAULT:
+                        case STATUS.DISABLED:
                             if (dcon.IsController)
                             {
                                 this.EnableStatus = this.FaultStatus = String.Empty;
@@ -858,7 +1070,7 @@ namespace DorroBex
                             this.TickStatus = this.TickStatus == TickStatusColors.GREEN_OFF ? TickStatusColors.GREEN_ON : TickStatusColors.GREEN_OFF;
                             break;
 
-                        case STATUS.ONLINE_DISABLED_FAULT:
+                        case STATUS.FAULTED:
                             if (dcon.IsController)
                             {
                                 this.EnableStatus = this.FaultStatus = String.Empty;
@@ -871,7 +1083,7 @@ namespace DorroBex
                             this.TickStatus = TickStatusColors.RED;
                             break;
 
-                        case STATUS.ONLINE_MULTIAXIS_STATUS:
+                        case STATUS.MULTIAXIS:
                         {
                             // A single-axis drive reporting multi-axis status has its enable and
                             // fault text cleared and shows red.
@@ -892,11 +1104,11 @@ namespace DorroBex
                             {
                                 switch (dcon.AxisStatus(i))
                                 {
-                                    case STATUS.ONLINE_ENABLED_NOFAULT:
+                                    case STATUS.ENABLED:
                                         en += i;
                                         break;
 
-                                    case STATUS.ONLINE_DISABLED_FAULT:
+                                    case STATUS.FAULTED:
                                         fl += i;
                                         break;
 
@@ -955,14 +1167,14 @@ namespace DorroBex
                     }, null);
                     break;
 
-                case PINGSTATUS.PING_INVALID:
+                case PINGSTATUS.REPEATFAILURE:
                     this.OnlineStatus = "COM ERR";
                     this.LastInfo = "Communication error";
                     this.EnableStatus = this.FaultStatus = String.Empty;
                     this.SetExtendedStatus(this.defaultForeColor, this.defaultBackingColor, String.Empty);
                     break;
 
-                case PINGSTATUS.PING_FAILED:
+                case PINGSTATUS.FAILED:
                     this.OnlineStatus = "COM FAIL";
                     this.LastInfo = "Communication failed";
                     this.EnableStatus = this.FaultStatus = String.Empty;

@@ -14,7 +14,7 @@ namespace DorroBex
         /// </summary>
         internal static DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Local);
 
-        public static async Task updateGaugeAsync(DriveOrControllerUI ui, UltraGauge g, string param, string format, string units)
+        public static async Task updateGaugeAsync(DriveOrControllerUI ui, UltraGauge g, string param = null, string format = null, string units = null)
         {
             SegmentedDigitalGauge sdg = g.Gauges[1] as SegmentedDigitalGauge;
             BoxAnnotation paramLabel = g.Annotations[0] as BoxAnnotation;
