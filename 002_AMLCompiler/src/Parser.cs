@@ -92,6 +92,7 @@ namespace AMLCompiler
 				if(t.Count==0)
 					continue;
 				AMLStatement s=new AMLStatement(lineStart+t[0].Index,lineStart+t[t.Count-1].Index+t[t.Count-1].Length);
+				Statements.Add(s);
 				int i=0;
 				if(t[0].Value.EndsWith(":"))
 				{
@@ -156,7 +157,6 @@ namespace AMLCompiler
 						if(args[j] is string)
 							refs.Add(new KeyValuePair<OP,ParseError>(op,new ParseError("Undefined label '"+args[j]+"'",lineStart+t[i+1+j].Index,t[i+1+j].Length)));
 				}
-				Statements.Add(s);
 			}
 			if(!data)
 			{
