@@ -101,7 +101,12 @@ namespace ActiproSoftware.SyntaxEditor
             box.Text = document == null ? String.Empty : document.Text;
             box.Select(caret, 0);
             syncing = false;
-            margin.Width = TextRenderer.MeasureText(new string('0', Math.Max(3, (box.Lines.Length).ToString().Length)), Font).Width + 8;
+            Redraw();
+        }
+
+        void Redraw()
+        {
+            margin.Width = TextRenderer.MeasureText(new string('0', Math.Max(3, (box.GetLineFromCharIndex(box.TextLength) + 1).ToString().Length)), Font).Width + 8;
             margin.Invalidate();
             box.Invalidate();
         }
@@ -120,10 +125,7 @@ namespace ActiproSoftware.SyntaxEditor
                 ShowText(text.Length - tail);
             }
             else
-            {
-                margin.Invalidate();
-                box.Invalidate();
-            }
+                Redraw();
             OnDocumentTextChanged(new DocumentModificationEventArgs());
         }
 
