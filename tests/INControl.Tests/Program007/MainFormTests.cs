@@ -1,0 +1,181 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Container;
+using DorroBex;
+using DorroBex.Properties;
+using Infragistics.Win.UltraWinToolbars;
+using Infragistics.Win.UltraWinTree;
+using Logging.Interface;
+using NUnit.Framework;
+using ZALLETO;
+
+namespace INControl.Tests.Program007
+{
+    /// <summary>The main window's jobs, each run through MainForm as the program joins it.</summary>
+    [TestFixture, Apartment(ApartmentState.STA), NonParallelizable]
+    public class MainFormTests
+    {
+        private static readonly string LogDir = Path.Combine(Path.GetTempPath(), "INControl.Tests.007." + Guid.NewGuid().ToString("N"));
+        private MainForm form;
+
+        [SetUp]
+        public void Open()
+        {
+            Logger.Init(newLog: new Logging.DiagnosticLog(new LogFileInfo(level: LogLevel.Info, filePath: LogDir, fileSize: 5, numberOfLogFiles: 5, tags: "")));
+            Logger.Log.Start();
+            Settings.Default.WindowGeometry = "";
+            form = new MainForm();
+            form.Show();
+        }
+
+        [TearDown]
+        public void Close()
+        {
+            if (!form.IsDisposed)
+                form.Close();
+            form.Dispose();
+            Logger.Log.Stop();
+        }
+
+        private static T Get<T>(object o, string name) =>
+            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(o);
+
+        private static void Call(object o, string name, params object[] args) =>
+            (o as Type ?? o.GetType()).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).Invoke(o is Type ? null : o, args);
+
+        private static bool Pump(Func<bool> done, int ms = 10000)
+        {
+            var end = DateTime.Now.AddMilliseconds(ms);
+            while (!done() && DateTime.Now < end) {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return done();
+        }
+
+        private static string LogText() =>
+            string.Concat(Directory.GetFiles(LogDir, "*.log", SearchOption.AllDirectories).Select(f => {
+                using (var r = new StreamReader(new FileStream(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))) return r.ReadToEnd();
+            }));
+
+        private void Tool(string key) =>
+            Call(form, "UTM_ToolClick", form, new ToolClickEventArgs(Get<UltraToolbarsManager>(form, "UTM").Tools[key], null));
+
+        private UltraTreeNode Discovered()
+        {
+            var root = Get<UltraTree>(form, "projTree").Nodes[0];
+            Assert.IsTrue(Pump(() => root.Text == "Project" && root.Nodes.IndexOf(typeof(Virtual).ToString()) >= 0), "discovery");
+            return root;
+        }
+
+        [Test]
+        public void StartShowsRibbonWithVersionTitleAndWritesLog()
+        {
+            var utm = Get<UltraToolbarsManager>(form, "UTM");
+            StringAssert.StartsWith("IN Control 3.001.00002", utm.Ribbon.Caption);
+            Assert.AreEqual("IP Scan", utm.Tools["IPScan"].SharedProps.Caption);
+            Assert.AreEqual("AML IDE", utm.Tools["AML"].SharedProps.Caption);
+            Assert.IsTrue(Pump(() => Directory.Exists(LogDir) && LogText().Contains(utm.Ribbon.Caption), 5000), "log file");
+        }
+
+        [Test]
+        public void DiscoveryGroupsPortsByType()
+        {
+            var root = Discovered();
+            var group = root.Nodes[typeof(Virtual).ToString()];
+            Assert.IsInstanceOf<PortNode>(group.Nodes["Virtual"]);
+            Assert.AreEqual(typeof(Virtual), group.Nodes["Virtual"].Tag);
+        }
+
+        [Test]
+        public void VirtualPortOpensConnectedTabAndConnectionMenuReconnectsAndCloses()
+        {
+            var node = Discovered().Nodes[typeof(Virtual).ToString()].Nodes["Virtual"];
+            var tree = Get<UltraTree>(form, "projTree");
+            var tabs = Get<TabControl>(form, "tabControl");
+            Call(form, "projTree_MouseDoubleClick", tree, new MouseEventArgs(MouseButtons.Left, 2, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
+            var main = tabs.TabPages["Virtual"].Controls[0] as Main;
+            Assert.IsTrue(Pump(() => main.DriveOrController.IsConnected()), "connect");
+            var first = main.DriveOrController;
+            var tab = tabs.GetTabRect(0);
+            Call(form, "tabControl_MouseDown", tabs, new MouseEventArgs(MouseButtons.Right, 1, tab.X + 2, tab.Y + 2, 0));
+            Tool("Reconnect");
+            Assert.AreNotSame(first, main.DriveOrController);
+            Assert.IsTrue(Pump(() => main.DriveOrController.IsConnected()), "reconnect");
+            Tool("Close");
+            Assert.AreEqual(0, tabs.TabCount);
+        }
+
+        [Test]
+        public void IpScanToolOpensScanWindowOfferingOnlyLoopback()
+        {
+            Tool("IPScan");
+            var scan = Get<IpScanForm>(form, "ipScanForm");
+            Assert.IsTrue(scan.Visible);
+            var adapters = scan.Controls.OfType<ComboBox>().Single().Items.Cast<NetworkAdapterInfo>().ToList();
+            Assert.IsTrue(adapters.Count > 0 && adapters.All(a => System.Net.IPAddress.IsLoopback(a.IpAddress)));
+            var task = scan.Scan(adapters[0]);
+            Assert.IsTrue(Pump(() => task.IsCompleted, 30000), "scan");
+            Assert.IsNotNull(IP.ConnectDeviceInfos);
+        }
+
+        [Test]
+        public void CtrlAltETogglesEngineeringMode()
+        {
+            bool? seen = null;
+            MainForm.EngineeringModeChangedEventHandler handler = mode => seen = mode;
+            MainForm.EngineeringModeChanged += handler;
+            try {
+                Call(form, "MainForm_KeyDown", form, new KeyEventArgs(Keys.E | Keys.Control | Keys.Alt));
+                Assert.IsTrue(MainForm.EngineeringMode);
+                Assert.AreEqual(true, seen);
+                Call(form, "MainForm_KeyDown", form, new KeyEventArgs(Keys.E | Keys.Control | Keys.Alt));
+                Assert.IsFalse(MainForm.EngineeringMode);
+            } finally {
+                MainForm.EngineeringModeChanged -= handler;
+            }
+        }
+
+        [Test]
+        public void ClosingClosesIdesAndSavesGeometryThatTheNextWindowRestores()
+        {
+            Tool("AML");
+            var ide = Get<System.Collections.Generic.List<AMLIDE.IDE>>(form, "ideList").Single();
+            form.Location = new System.Drawing.Point(40, 30);
+            form.Size = new System.Drawing.Size(900, 600);
+            form.Close();
+            Assert.IsFalse(ide.Visible);
+            StringAssert.StartsWith("40|30|900|600|Normal|", Settings.Default.WindowGeometry);
+            using (var next = new MainForm()) {
+                next.Show();
+                Application.DoEvents();
+                Assert.AreEqual(new System.Drawing.Point(40, 30), next.Location);
+                next.Close();
+            }
+        }
+
+        [Test]
+        public void UnhandledExceptionShowsErrorDialogAndIsLogged()
+        {
+            string shown = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 200, Enabled = true };
+            timer.Tick += (s, e) => {
+                var dialog = Application.OpenForms.OfType<ExceptionProcessing.ErrorDialog>().FirstOrDefault();
+                if (dialog == null)
+                    return;
+                shown = dialog.Text + dialog.Controls.OfType<TextBox>().Single().Text;
+                dialog.Close();
+            };
+            Call(typeof(MainForm).Assembly.GetType("DorroBex.Program"), "Application_ThreadException", null,
+                 new ThreadExceptionEventArgs(new InvalidOperationException("broken job")));
+            timer.Dispose();
+            StringAssert.Contains("Fatal Exception", shown);
+            StringAssert.Contains("broken job", shown);
+            StringAssert.Contains("broken job", LogText());
+        }
+    }
+}
