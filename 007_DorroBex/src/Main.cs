@@ -216,12 +216,6 @@ namespace DorroBex
         private ToolStripMenuItem capdRT;
         private string preloadGauges = String.Empty;
 
-        /// <summary>
-        /// Set while an edited value is written, so the value the device reports back is not
-        /// written again.
-        /// </summary>
-        private bool updatingValue = false;
-
         #endregion Fields
 
         #region Constructors
@@ -724,13 +718,11 @@ namespace DorroBex
         /// </summary>
         private void paramDS_CellDataUpdating(object sender, CellDataUpdatingEventArgs e)
         {
-            if (e.Column.Key != "Value" || this.updatingValue)
+            if (e.Column.Key != "Value")
             {
                 return;
             }
-            this.updatingValue = true;
             this.DriveOrController.ChangeParameter(this.DriveOrController.ParameterNames[e.Row.Index], e.NewValue);
-            this.updatingValue = false;
             if ((this.UTM.Tools["Auto Capture"] as StateButtonTool).Checked)
             {
                 this.analyze.DoCapture();
@@ -741,30 +733,16 @@ namespace DorroBex
         {
         }
 
-        /// <summary>
-        /// A value chosen from a drop-down is written at once.
-        /// </summary>
         private void paramGrid_CellChange(object sender, CellEventArgs e)
         {
-            if (e.Cell.EditorComponent != null)
-            {
-                this.paramGrid.UpdateData();
-            }
         }
 
         private void paramGrid_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Enter)
-            {
-                this.paramGrid.UpdateData();
-                e.Handled = true;
-            }
         }
 
         private void paramGrid_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // Enter is handled in KeyDown; this keeps it from beeping.
-            e.Handled = e.KeyChar == (char)Keys.Enter;
         }
 
         /// <summary>
@@ -784,7 +762,7 @@ namespace DorroBex
             var axis = (this.UTM.Tools["Axis Selector"] as ComboBoxTool).SelectedItem?.ToString();
             foreach (var row in this.paramGrid.DisplayLayout.Rows)
             {
-                var name = this.DriveOrController.ParameterNames[row.ListIndex];
+                var name = this.DriveOrController.ParameterNames[row.Index];
                 var param = this.DriveOrController.Dictionary[name];
                 row.Hidden = !categories.Contains(param.Category)
                     || (this.DriveOrController.IsController && this.AxisNameOf(name) != axis)
