@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Threading;
 using ZALLETO;
 using TalteDex;
+using DorroBex;
 using Infragistics.Shared;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinDock;
@@ -12,7 +13,7 @@ using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTree;
 using Utils;
 
-using log = Container.Logger.Log;
+using static Container.Logger;
 
 namespace AMLIDE {
     public partial class IDE : Form {
@@ -205,6 +206,24 @@ namespace AMLIDE {
                 UpdateTitleBarAndTools();
             };
 
+            // Editor -> context menu of the edit tabs (the designer attaches "POBDocument").
+            PopupMenuTool pobDocument = new PopupMenuTool("POBDocument");
+            this.UTM.Tools.Add(pobDocument);
+            foreach (string key in new string[] { "Cut", "Copy", "Paste", "Undo", "Redo" }) {
+                ButtonTool editTool = new ButtonTool(key);
+                editTool.SharedProps.Caption = key;
+                this.UTM.Tools.Add(editTool);
+                pobDocument.Tools.AddTool(key);
+            }
+            pobDocument.BeforeToolDropdown += delegate(Object sender, BeforeToolDropdownEventArgs e) {
+                bool hasDocument = this.codeEditor.Document != null;
+                this.UTM.Tools["Cut"].SharedProps.Enabled = hasDocument && this.codeEditor.CanCut();
+                this.UTM.Tools["Copy"].SharedProps.Enabled = hasDocument && this.codeEditor.CanCopy();
+                this.UTM.Tools["Paste"].SharedProps.Enabled = hasDocument && this.codeEditor.CanPaste();
+                this.UTM.Tools["Undo"].SharedProps.Enabled = hasDocument && this.codeEditor.CanUndo();
+                this.UTM.Tools["Redo"].SharedProps.Enabled = hasDocument && this.codeEditor.CanRedo();
+            };
+
             // Runs last because it needs codeEditor and the toolbar tools.
             this.NewProject();
         }
@@ -224,7 +243,7 @@ namespace AMLIDE {
         /// </summary>
         void driveOrController_ConnectionChanged(IALLNET driveOrController, CONNECTSTATUS status, int progress, int max, object obj) {
             switch (status) {
-                case CONNECTSTATUS.SUCCESS: {
+                case CONNECTSTATUS.CONNECTED: {
                         // Schedule task to run on UI thread
                         this.context.Post(
                             state => {
@@ -234,7 +253,7 @@ namespace AMLIDE {
                         break;
                     }
                 case CONNECTSTATUS.FAILED:
-                case CONNECTSTATUS.ABORT: {
+                case CONNECTSTATUS.DISCONNECTED: {
                         // Schedule task to run on UI thread
                         this.context.Post(
                             state => {
@@ -263,7 +282,7 @@ namespace AMLIDE {
                     this.posStatusReceivedEvent.Set();
                 }
             } catch (Exception e) {
-                log.E(LOG_TAG, "driveOrController_CommandProcess failed.", e);
+                Log.E(LOG_TAG, "driveOrController_CommandProcess failed.", e);
             }
         }
 
@@ -299,7 +318,7 @@ namespace AMLIDE {
                 this.UpdateTitleBarAndTools();
                 return true;
             } catch (Exception e) {
-                log.E(LOG_TAG, "ReloadState failed.", e);
+                Log.E(LOG_TAG, "ReloadState failed.", e);
             }
             return false;
         }
@@ -316,7 +335,7 @@ namespace AMLIDE {
                 this.mruList.Insert(filename);
                 return true;
             } catch (Exception e) {
-                log.E(LOG_TAG, "SaveState failed.", e);
+                Log.E(LOG_TAG, "SaveState failed.", e);
             }
             return false;
         }
@@ -464,7 +483,7 @@ namespace AMLIDE {
             bool runOnTheFly = (this.connected && !debugMode) & hasPOBs & !hasErrors & !hasDataRegion;
             this.UTM.Tools["Run On-The-Fly"].SharedProps.Enabled = runOnTheFly;
 
-            log.D(LOG_TAG, String.Format("runDebug:{0}, debug:{1}, runOnTheFly:{2}", runDebug, debug, runOnTheFly));
+            Log.D(LOG_TAG, String.Format("runDebug:{0}, debug:{1}, runOnTheFly:{2}", runDebug, debug, runOnTheFly));
         }
 
         /// <summary>
@@ -519,7 +538,7 @@ namespace AMLIDE {
         }
 
         internal void Disconnected() {
-            log.D(LOG_TAG, "Disconnect called.");
+            Log.D(LOG_TAG, "Disconnect called.");
             this.connected = false;
             this.UDM.ControlPanes[this.POBPanel].Text = "Not connected.";
             this.POBList.Items.Clear();
@@ -537,7 +556,7 @@ namespace AMLIDE {
             // The thread is stopped only if it is not already exiting, then dropped; Connected
             // creates a new one.
             if(this.commThread != null) {
-                log.D(LOG_TAG, "CommThread.Stop called.");
+                Log.D(LOG_TAG, "CommThread.Stop called.");
                 if (!this.commThread.IsExiting()) {
                     this.commThread.Stop();
                 }
@@ -577,7 +596,7 @@ namespace AMLIDE {
                 AMLEditorDocument doc = this.documents[docKey];
                 this.controller.ExecuteOTFPOB(Math.Abs(val), val < 0 ? false : true, doc.CompileResult.POBasBytes());
             } else {
-                switch (e.Tool.SharedProps.Key) {
+                switch (e.Tool.Key) {
                     #region New
                     case "New": {
                             if (this.edited) {
@@ -660,6 +679,7 @@ namespace AMLIDE {
                             }
 
                             this.project.POBs.Nodes.Remove(this.project.POBs.Nodes[guid]);
+                            this.documents.Remove(guid);
                             Edited(true);
                             break;
                         }
@@ -677,13 +697,13 @@ namespace AMLIDE {
                             if((this.UTM.Tools["Upload on Run"] as StateButtonTool).Checked) {
                                 this.UploadPOBs();
                             }
-                            this.controller.POBControl(POBOPERATION.RUN_FG, 0, "MAIN");
+                            this.controller.POBControl(POBOPERATION.STARTFG, 0, "MAIN");
                             break;
                         }
                     #endregion RunMain
                     #region Stop
                     case "Stop": {
-                            this.controller.POBControl(POBOPERATION.STOP, -1);
+                            this.controller.POBControl(POBOPERATION.STOPALL, -1);
                             break;
                         }
                     #endregion Stop
@@ -698,13 +718,13 @@ namespace AMLIDE {
                     #endregion DebugMain
                     #region Step
                     case "Step": {
-                            this.controller.POBControl(POBOPERATION.DEBUG_STEP_OVER, 0, "MAIN");
+                            this.controller.POBControl(POBOPERATION.STEP, 0, "MAIN");
                             break;
                         }
                     #endregion Step
                     #region Continue
                     case "Continue": {
-                            this.controller.POBControl(POBOPERATION.DEBUG_CONTINUE, 0, "MAIN");
+                            this.controller.POBControl(POBOPERATION.CONTINUE, 0, "MAIN");
                             break;
                         }
                     #endregion Continue
@@ -763,6 +783,28 @@ namespace AMLIDE {
                             break;
                         }
                     #endregion OpCode
+                    #region EditCommands
+                    case "Cut": {
+                            this.codeEditor.Cut();
+                            break;
+                        }
+                    case "Copy": {
+                            this.codeEditor.Copy();
+                            break;
+                        }
+                    case "Paste": {
+                            this.codeEditor.Paste();
+                            break;
+                        }
+                    case "Undo": {
+                            this.codeEditor.Undo();
+                            break;
+                        }
+                    case "Redo": {
+                            this.codeEditor.Redo();
+                            break;
+                        }
+                    #endregion EditCommands
                 }
             }
         }
@@ -770,19 +812,20 @@ namespace AMLIDE {
         /// <summary>
         /// Uploads every open document as its upper-cased name plus ".POB", so "main" goes up as
         /// "MAIN.POB", the name UpdatePOBList looks for. Uploads run only when POBPrepare returns
-        /// false. Because of |=, the result is true once any single upload reports true.
+        /// false. IP returns true on failure, so the result is true only when POBPrepare and every
+        /// upload succeed.
         /// </summary>
         internal bool UploadPOBs() {
-            bool allLoaded = false;
+            bool allLoaded = true;
             // First put the line ups at addr 1 in the table for this POB.
             if (!this.controller.POBPrepare()) {
                 foreach (string key in documents.Keys) {
                     AMLEditorDocument edit = documents[key];
                     String name = edit.Name.ToUpper() + ".POB";
-                    allLoaded |= this.controller.UploadPOBFile(name, edit.CompileResult.POBasBytes(), true);
+                    allLoaded &= !this.controller.UploadPOBFile(name, edit.CompileResult.POBasBytes(), true);
                 }
             } else {
-                allLoaded = true;
+                allLoaded = false;
             }
 
             // Refreshes the file list so hasMain reflects what is now on the controller, then
@@ -894,7 +937,7 @@ namespace AMLIDE {
             }
 
             if (this.commThread != null) {
-                log.D(LOG_TAG, "FC: CommThread.Stop called.");
+                Log.D(LOG_TAG, "FC: CommThread.Stop called.");
                 if (!this.commThread.IsExiting()) {
                     this.commThread.Stop();
                 }
@@ -976,10 +1019,10 @@ namespace AMLIDE {
                         }
                     } catch (Exception e) {
                         // Not supposed to happen.
-                        log.E(LOG_TAG, string.Empty, e);
+                        Log.E(LOG_TAG, string.Empty, e);
                     }
                 }
-                log.D(LOG_TAG, "commThread exiting");
+                Log.D(LOG_TAG, "commThread exiting");
             }
         }
     }
