@@ -603,6 +603,9 @@ namespace DorroBex
                     case "Update Gauges":
                         UpdateGauges();
                         break;
+                    case "Open Debug Window":
+                        MainForm.ShowDebugWindow();
+                        break;
 
                 }
         }

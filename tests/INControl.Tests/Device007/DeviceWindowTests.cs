@@ -1,0 +1,235 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using C1.Win.C1Chart;
+using Container;
+using DorroBex;
+using DorroBex.Properties;
+using Infragistics.UltraGauge.Resources;
+using Infragistics.Win.UltraWinDataSource;
+using Infragistics.Win.UltraWinGauge;
+using Infragistics.Win.UltraWinGrid;
+using Infragistics.Win.UltraWinStatusBar;
+using Infragistics.Win.UltraWinTabControl;
+using Infragistics.Win.UltraWinToolbars;
+using Infragistics.Win.UltraWinTree;
+using Logging.Interface;
+using NUnit.Framework;
+using ZALLETO;
+
+namespace INControl.Tests.Device007
+{
+    /// <summary>The device window's jobs on the Virtual drive, each through Main as MainForm opens it.</summary>
+    [TestFixture, Apartment(ApartmentState.STA), NonParallelizable]
+    public class DeviceWindowTests
+    {
+        private static readonly string Home = Path.Combine(Path.GetTempPath(), "INControl.Tests.Device." + Guid.NewGuid().ToString("N"));
+        private string oldHome;
+        private MainForm form;
+        private Main main;
+
+        [SetUp]
+        public void Open()
+        {
+            oldHome = Environment.GetEnvironmentVariable("HOME");
+            Directory.CreateDirectory(Home);
+            Environment.SetEnvironmentVariable("HOME", Home);
+            Logger.Init(newLog: new Logging.DiagnosticLog(new LogFileInfo(level: LogLevel.Info, filePath: Home, fileSize: 5, numberOfLogFiles: 5, tags: "")));
+            Logger.Log.Start();
+            Settings.Default.WindowGeometry = "";
+            form = new MainForm();
+            form.Show();
+            var tree = Get<UltraTree>(form, "projTree");
+            Assert.IsTrue(Pump(() => tree.Nodes[0].Text == "Project" && tree.Nodes[0].Nodes.IndexOf(typeof(Virtual).ToString()) >= 0), "discovery");
+            var node = tree.Nodes[0].Nodes[typeof(Virtual).ToString()].Nodes["Virtual"];
+            Call(form, "projTree_MouseDoubleClick", tree, new MouseEventArgs(MouseButtons.Left, 2, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
+            main = Get<TabControl>(form, "tabControl").TabPages["Virtual"].Controls[0] as Main;
+            Assert.IsTrue(Pump(() => main.DriveOrController.IsConnected() && Panel("onlinestat").Text == "ONLINE"), "connect");
+        }
+
+        [TearDown]
+        public void Close()
+        {
+            if (!form.IsDisposed)
+                form.Close();
+            form.Dispose();
+            Logger.Log.Stop();
+            Environment.SetEnvironmentVariable("HOME", oldHome);
+        }
+
+        private static T Get<T>(object o, string name) =>
+            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+
+        private static object Call(object o, string name, params object[] args) =>
+            o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+
+        private static bool Pump(Func<bool> done, int ms = 10000)
+        {
+            var end = DateTime.Now.AddMilliseconds(ms);
+            while (!done() && DateTime.Now < end) {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return done();
+        }
+
+        /// <summary>Runs act on the first shown form of type T once a modal loop is running.</summary>
+        private static void OnDialog<T>(Action<T> act) where T : Form
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) => {
+                var f = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible);
+                if (f == null) return;
+                timer.Stop();
+                act(f);
+            };
+            timer.Start();
+        }
+
+        private UltraToolbarsManager UTM => Get<UltraToolbarsManager>(main, "UTM");
+        private UltraStatusPanel Panel(string key) => Get<UltraStatusBar>(main, "statusBar").Panels[key];
+        private void Tool(string key) => Call(main, "UTM_ToolClick", UTM, new ToolClickEventArgs(UTM.Tools[key]));
+
+        private void Ribbon(string key)
+        {
+            var tab = UTM.Ribbon.NonInheritedRibbonTabs[key];
+            UTM.Ribbon.SelectedTab = tab;
+            Call(main, "UTM_AfterRibbonTabSelected", UTM, new RibbonTabEventArgs(tab));
+        }
+
+        private string Page => Get<UltraTabControl>(main, "mainTS").SelectedTab.Key;
+
+        [Test]
+        public void ConnectShowsStatusAndRibbonTabsSwitchPages()
+        {
+            Assert.AreEqual("Virtual", Panel("constat").Text);
+            Assert.IsTrue(Pump(() => Panel("enastat").Text == "ENA" && Panel("fltstat").Text == "OK" && Panel("tickstat").Appearance.Image != null));
+            StringAssert.StartsWith("Connected to", Panel("lastinfo").Text);
+            foreach (var tab in new[] { "Monitor", "Analyze", "Diagnose", "Maintain", "Configure" }) {
+                Ribbon(tab);
+                Assert.AreEqual(new[] { "monitor", "analyze", "diagnose", "blank", "default" }[Array.IndexOf(new[] { "Monitor", "Analyze", "Diagnose", "Maintain", "Configure" }, tab)], Page);
+            }
+        }
+
+        [Test]
+        public void ParameterGridFiltersShowsEditsAndKeepsValueOnInvalidEntry()
+        {
+            var ds = Get<UltraDataSource>(main, "paramDS");
+            var grid = Get<UltraGrid>(main, "paramGrid");
+            var names = main.DriveOrController.ParameterNames;
+            Tool("Current Loop");
+            Assert.AreEqual("Current Loop", grid.DisplayLayout.Bands[0].Header.Caption);
+            var shown = grid.DisplayLayout.Rows.Where(r => !r.Hidden).Select(r => names[r.Index]).ToList();
+            CollectionAssert.Contains(shown, "IKPQ");
+            Assert.IsTrue(shown.All(n => main.Dictionary[n].Category == CATEGORY.CILOOP));
+            int rm = names.IndexOf("RM");
+            Assert.AreEqual("RM", ds.Rows[rm]["Parameter"]);
+            Assert.AreEqual(main.UnitsOf("RM"), ds.Rows[rm]["Units"]);
+            Assert.AreEqual(main.DescriptionOf("RM"), ds.Rows[rm]["Description"]);
+            Call(main, "paramDS_CellDataUpdating", ds, new CellDataUpdatingEventArgs(ds.Rows[rm], ds.Band.Columns["Value"], "3.5"));
+            Assert.AreEqual(3.5, Convert.ToDouble(main.DriveOrController.ValueFor("RM")));
+            Call(main, "paramDS_CellDataUpdating", ds, new CellDataUpdatingEventArgs(ds.Rows[rm], ds.Band.Columns["Value"], "abc"));
+            Assert.AreEqual(3.5, Convert.ToDouble(main.DriveOrController.ValueFor("RM")));
+            var combo = grid.DisplayLayout.Rows[names.IndexOf("CVCS")].Cells["Value"].EditorComponent as ComboBox;
+            CollectionAssert.AreEqual(main.DriveOrController.EnumeratedValues("CVCS"), combo.Items.Cast<string>());
+        }
+
+        [Test]
+        public void GaugesUpdatePickParameterLoadListsAndMonitorLoops()
+        {
+            File.WriteAllText(Path.Combine(Home, "GaugeList.txt"), "*Mine - VELF,ADC2\n");
+            Call(main, "UpdateGauges");
+            var list = UTM.Tools["Gauge List"] as ComboBoxTool;
+            list.SelectedIndex = list.ValueList.ValueListItems.Count - 1;
+            Call(main, "eu", UTM, new ToolDropdownEventArgs(list));
+            var user1 = Get<UltraGauge>(main, "user1");
+            Assert.AreEqual("VELF", (user1.Annotations[1] as BoxAnnotation).Label.FormatString);
+            Assert.IsTrue(Pump(() => (user1.Gauges[1] as SegmentedDigitalGauge).Text.Length > 0), "gauge value");
+            Call(main, "userGaugeClick", user1, EventArgs.Empty);
+            var tree = Get<Infragistics.Win.Misc.UltraPopupControlContainer>(main, "upop").PopupControl as UltraTree;
+            foreach (UltraTreeNode n in tree.Nodes[0].Nodes[1].Nodes.Cast<UltraTreeNode>().SelectMany(c => c.Nodes.Cast<UltraTreeNode>()))
+                n.Selected = n.Key == "IQ";
+            Call(main, "upop_Closed", null, EventArgs.Empty);
+            Assert.AreEqual("IQ", (user1.Annotations[1] as BoxAnnotation).Label.FormatString);
+            Ribbon("Monitor");
+            Tool("MonCLOOP");
+            Assert.IsTrue(Get<TableLayoutPanel>(main, "monitorLayoutPanel").Controls.OfType<UltraGauge>().Any());
+        }
+
+        [Test]
+        public void ToolMenusWriteTheDeviceAndOpenTheirDialogs()
+        {
+            Tool("SLCalibration");
+            Assert.AreEqual(-1, Convert.ToInt32(main.DriveOrController.ValueFor("S.READY")));
+            OnDialog<IOEdit>(d => { d.Controls.OfType<Panel>().First().Controls[0].Controls.OfType<CheckBox>().First().Checked = true; d.AcceptButton.PerformClick(); });
+            Tool("Output Config");
+            Assert.AreEqual(0x80, main.DriveOrController.GetDriveConfiguration().Value.Outs[0] & 0x80);
+            OnDialog<SensoredRMLM>(d => {
+                d.Controls.OfType<Button>().First().PerformClick();
+                Pump(() => d.Controls.OfType<Label>().Any(l => l.Text.Contains("complete")));
+                d.Close();
+            });
+            Tool("Auto RM/LM");
+            OnDialog<FileManager>(d => d.Close());
+            Tool("File Manager");
+            var fs = new FreqStimulus(main, 0);
+            var data = FreqStimulus.Sweep(main.DriveOrController, new FFTData { IType = 0, Period = 0.001f, Depth = 8, Steps = 3, FStart = 1, FEnd = 10, Amplitude = 0.1f }, "");
+            Assert.AreEqual(3, data.N);
+            Assert.AreEqual(10, data.FreqGainPhase[2].Freq, 0.01);
+            fs.Dispose();
+        }
+
+        [Test]
+        public void SavedConfigurationLoadsBack()
+        {
+            var file = new MemoryStream();
+            main.DriveOrController.ChangeParameter("RM", 1.25);
+            Call(main, "SaveConfiguration", file);
+            StringAssert.Contains("RM=1.25", System.Text.Encoding.UTF8.GetString(file.ToArray()));
+            main.DriveOrController.ChangeParameter("RM", 9.0);
+            Call(main, "LoadConfiguration", new MemoryStream(file.ToArray()), "x.dcf");
+            Assert.AreEqual(1.25, Convert.ToDouble(main.DriveOrController.ValueFor("RM")));
+        }
+
+        [Test]
+        public void DiagnosePageShowsFaultsAndHistory()
+        {
+            Ribbon("Diagnose");
+            var faults = Get<TextBox>(main, "faultTB");
+            StringAssert.StartsWith("FAULTS:", faults.Text);
+            StringAssert.Contains("PREVIOUS FAULTS:", faults.Text);
+        }
+
+        [Test]
+        public void AnalyzeCaptureEnablesSavesAndQuickLoadSetsVariables()
+        {
+            Ribbon("Analyze");
+            var label = Get<Label>(main, "leftanalyzelabel");
+            Call(main, "leftaxisQuickLoad_Click", label, EventArgs.Empty);
+            Assert.AreEqual("left", UTM.Tools["Axis Quick Load"].Tag);
+            Tool("VCMD,VELF");
+            Assert.IsTrue(Pump(() => (Get<ComboBox>(main, "cpanel2").SelectedItem as string) == "VELF"));
+            Assert.IsFalse(UTM.Tools["Save As CSV"].SharedProps.Enabled);
+            var capture = Get<DorroBex.Capture>(main, "analyze");
+            capture._CaptureComplete(main.DriveOrController, new CAPDATA { Info = new CAPINFO { Rows = 2, Interval = 0.001f, ColumnNames = new[] { "VCMD", "VELF", "NONE", "NONE" } }, Data = new float[,] { { 1, 2, 0, 0 }, { 3, 4, 0, 0 } } });
+            Assert.IsTrue(Pump(() => UTM.Tools["Save As CSV"].SharedProps.Enabled && UTM.Tools["Save As PDF"].SharedProps.Enabled));
+            var csv = new MemoryStream();
+            capture.saveCSV(csv);
+            StringAssert.StartsWith("TIME,VCMD", System.Text.Encoding.UTF8.GetString(csv.ToArray()));
+        }
+
+        [Test]
+        public void FirmwareUpdateReportsProgrammedAndEngineeringModeShowsTools()
+        {
+            main.SubmitWork(new QWI_LOADFW { addr = 0, bytes = new byte[64], totalbytes = 64, type = FWTYPE.PRIMARY });
+            Assert.IsTrue(Pump(() => Panel("lastinfo").Text == "FW/FPGA programmed and verified"));
+            Call(main, "MainForm_EngineeringModeChanged", true);
+            Assert.IsTrue(UTM.Tools["Update Firmware"].SharedProps.Visible && UTM.Tools["LLF"].SharedProps.Visible && Panel("engmode").Visible);
+            Call(main, "MainForm_EngineeringModeChanged", false);
+            Assert.IsFalse(UTM.Tools["Update Firmware"].SharedProps.Visible);
+        }
+    }
+}
