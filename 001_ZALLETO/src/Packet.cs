@@ -7,7 +7,7 @@ namespace ZALLETO
     /// One YMODEM block for the alternate firmware path: SOH with 128 data bytes or STX with 1024,
     /// the block number and its complement, the data area and its CRC16-CCITT, high byte first.
     /// </summary>
-    internal class Packet
+    public class Packet
     {
         public bool isinit;
         public bool isend;
