@@ -118,6 +118,8 @@ namespace DorroBex
 				}
 
 				String[] valueNames = settings.GetValueNames();
+				// Names are the list positions "0", "1", ...; the registry need not return them in order.
+				Array.Sort(valueNames, (a, b) => a.Length != b.Length ? a.Length - b.Length : String.CompareOrdinal(a, b));
 				foreach (String name in valueNames)
 				{
 					this.Items.Add(settings.GetValue(name).ToString());

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DorroBex;
+using Infragistics.Win.UltraWinToolbars;
+using NUnit.Framework;
+using TalteDex;
+
+namespace INControl.Tests.DorroBex006
+{
+    [TestFixture]
+    public class MRUTests
+    {
+        private string suffix;
+
+        [SetUp]
+        public void SetUp()
+        {
+            this.suffix = "Test" + Guid.NewGuid().ToString("N");
+        }
+
+        [TearDown]
+        public void TearDown()
+        {
+            DradaNex.DeleteZalsaVel("MRU_" + this.suffix);
+        }
+
+        private static List<string> Captions(PopupMenuTool menu)
+        {
+            return menu.Tools.Select(t => t.SharedProps.Caption).ToList();
+        }
+
+        [Test]
+        public void InsertedFilesShowNewestFirstUpToTheLimitAndAreReadBack()
+        {
+            var manager = new UltraToolbarsManager();
+            var recent = new PopupMenuTool("Recent");
+            manager.Tools.Add(recent);
+            var mru = new MRU(this.suffix);
+            mru.Attach(recent);
+            mru.MaxItems = 3;
+            Assert.That(recent.SharedProps.Enabled, Is.False, "an empty list leaves the menu disabled");
+
+            foreach (string file in new[] { "/p/a.aml", "/p/b.aml", "/p/c.aml", "/p/b.aml", "/p/d.aml" })
+            {
+                mru.Insert(file);
+            }
+
+            // Loading keeps MaxItems - 1 entries, leaving room for the next insert.
+            Assert.That(Captions(recent), Is.EqualTo(new[] { "/p/d.aml", "/p/b.aml" }));
+            Assert.That(recent.SharedProps.Enabled, Is.True);
+            Assert.That(recent.Tools.All(t => t.SharedProps.Category == "MRU"));
+            Assert.That(manager.Tools.Count(t => t.SharedProps.Category == "MRU"), Is.EqualTo(2), "tools of the old list are removed");
+
+            var again = new MRU(this.suffix);
+            again.Load();
+            Assert.That(again.Items, Is.EqualTo(new[] { "/p/d.aml", "/p/b.aml" }));
+            Assert.That(again.MaxItems, Is.EqualTo(3));
+        }
+    }
+}
