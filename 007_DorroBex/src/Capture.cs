@@ -188,7 +188,7 @@ namespace DorroBex
                 for (int j = 1; j <= axes; j++)
                 {
                     // Axis choices are listed as "@1"..."@axes". Util.GetAxis turns the selected
-                    // index back into an axis number.
+                    // index plus one into an axis number, because the Axis Selector's index 0 is Master.
                     ax.Items.Add("@" + j.ToString());
                 }
                 ax.SelectedIndex = 0;
@@ -434,9 +434,9 @@ namespace DorroBex
                     // rtds[i].
                     if (cp1.SelectedItem.ToString() != "NONE")
                     {
-                        sl.Add(cp1.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax1.SelectedIndex).ToString() : string.Empty));
+                        sl.Add(cp1.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax1.SelectedIndex + 1).ToString() : string.Empty));
                         rt_cds1 = achart.ChartGroups[0].ChartData.SeriesList.AddNewSeries();
-                        rt_cds1.Label = cp1.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax1.SelectedIndex).ToString() : string.Empty);
+                        rt_cds1.Label = cp1.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax1.SelectedIndex + 1).ToString() : string.Empty);
                         rt_cds1.LineStyle.Color = cp1.ForeColor;
                         rt_cds1.SymbolStyle.Shape = SymbolShapeEnum.None;
                         rtds.Add(rt_cds1);
@@ -447,9 +447,9 @@ namespace DorroBex
                     }
                     if (cp2.SelectedItem.ToString() != "NONE")
                     {
-                        sl.Add(cp2.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax2.SelectedIndex).ToString() : string.Empty));
+                        sl.Add(cp2.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax2.SelectedIndex + 1).ToString() : string.Empty));
                         rt_cds2 = achart.ChartGroups[0].ChartData.SeriesList.AddNewSeries();
-                        rt_cds2.Label = cp2.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax2.SelectedIndex).ToString() : string.Empty);
+                        rt_cds2.Label = cp2.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax2.SelectedIndex + 1).ToString() : string.Empty);
                         rt_cds2.LineStyle.Color = cp2.ForeColor;
                         rt_cds2.SymbolStyle.Shape = SymbolShapeEnum.None;
                         rtds.Add(rt_cds2);
@@ -460,9 +460,9 @@ namespace DorroBex
                     }
                     if (cp3.SelectedItem.ToString() != "NONE")
                     {
-                        sl.Add(cp3.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax3.SelectedIndex).ToString() : string.Empty));
+                        sl.Add(cp3.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax3.SelectedIndex + 1).ToString() : string.Empty));
                         rt_cds3 = achart.ChartGroups[1].ChartData.SeriesList.AddNewSeries();
-                        rt_cds3.Label = cp3.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax3.SelectedIndex).ToString() : string.Empty);
+                        rt_cds3.Label = cp3.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax3.SelectedIndex + 1).ToString() : string.Empty);
                         rt_cds3.LineStyle.Color=cp3.ForeColor;
                         rt_cds3.SymbolStyle.Shape = SymbolShapeEnum.None;
                         rtds.Add(rt_cds3);
@@ -473,9 +473,9 @@ namespace DorroBex
                     }
                     if (cp4.SelectedItem.ToString() != "NONE")
                     {
-                        sl.Add(cp4.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax4.SelectedIndex).ToString() : string.Empty));
+                        sl.Add(cp4.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax4.SelectedIndex + 1).ToString() : string.Empty));
                         rt_cds4 = achart.ChartGroups[1].ChartData.SeriesList.AddNewSeries();
-                        rt_cds4.Label = cp4.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax4.SelectedIndex).ToString() : string.Empty);
+                        rt_cds4.Label = cp4.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax4.SelectedIndex + 1).ToString() : string.Empty);
                         rt_cds4.LineStyle.Color = cp4.ForeColor;
                         rt_cds4.SymbolStyle.Shape = SymbolShapeEnum.None;
                         rtds.Add(rt_cds4);
@@ -515,11 +515,11 @@ namespace DorroBex
                         ComboBox ax4 = panel.Controls["ax4"] as ComboBox;
                         if (cp1.SelectedItem.ToString() != "NONE")
                         {
-                            capname = cp1.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax1.SelectedIndex).ToString() : string.Empty);
+                            capname = cp1.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax1.SelectedIndex + 1).ToString() : string.Empty);
                             sl.Add(capname);
                             units = Util.lookupInDB(ui.DriveOrController, capname, "units");
                             rt_cds1 = achart.ChartGroups[0].ChartData.SeriesList.AddNewSeries();
-                            rt_cds1.Label = cp1.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax1.SelectedIndex).ToString() : string.Empty) + "(" + units + ")";
+                            rt_cds1.Label = cp1.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax1.SelectedIndex + 1).ToString() : string.Empty) + "(" + units + ")";
                             rt_cds1.LineStyle.Color = cp1.ForeColor;
                             rt_cds1.SymbolStyle.Shape = SymbolShapeEnum.None;
                             rtds.Add(rt_cds1);
@@ -530,11 +530,11 @@ namespace DorroBex
                         }
                         if (cp2.SelectedItem.ToString() != "NONE")
                         {
-                            capname = cp2.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax2.SelectedIndex).ToString() : string.Empty);
+                            capname = cp2.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax2.SelectedIndex + 1).ToString() : string.Empty);
                             sl.Add(capname);
                             units = Util.lookupInDB(ui.DriveOrController, capname, "units");
                             rt_cds2 = achart.ChartGroups[0].ChartData.SeriesList.AddNewSeries();
-                            rt_cds2.Label = cp2.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax2.SelectedIndex).ToString() : string.Empty) + "(" +units +")";
+                            rt_cds2.Label = cp2.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax2.SelectedIndex + 1).ToString() : string.Empty) + "(" +units +")";
                             rt_cds2.LineStyle.Color = cp2.ForeColor;
                             rt_cds2.SymbolStyle.Shape = SymbolShapeEnum.None;
                             rtds.Add(rt_cds2);
@@ -545,11 +545,11 @@ namespace DorroBex
                         }
                         if (cp3.SelectedItem.ToString() != "NONE")
                         {
-                            capname = cp3.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax3.SelectedIndex).ToString() : string.Empty);
+                            capname = cp3.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax3.SelectedIndex + 1).ToString() : string.Empty);
                             sl.Add(capname);
                             units = Util.lookupInDB(ui.DriveOrController, capname, "units");
                             rt_cds3 = achart.ChartGroups[1].ChartData.SeriesList.AddNewSeries();
-                            rt_cds3.Label = cp3.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax3.SelectedIndex).ToString() : string.Empty) + "(" +units +")";
+                            rt_cds3.Label = cp3.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax3.SelectedIndex + 1).ToString() : string.Empty) + "(" +units +")";
                             rt_cds3.LineStyle.Color = cp3.ForeColor;
                             rt_cds3.SymbolStyle.Shape = SymbolShapeEnum.None;
                             rtds.Add(rt_cds3);
@@ -560,11 +560,11 @@ namespace DorroBex
                         }
                         if (cp4.SelectedItem.ToString() != "NONE")
                         {
-                            capname = cp4.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax4.SelectedIndex).ToString() : string.Empty);
+                            capname = cp4.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax4.SelectedIndex + 1).ToString() : string.Empty);
                             sl.Add(capname);
                             units = Util.lookupInDB(ui.DriveOrController, capname, "units");
                             rt_cds4 = achart.ChartGroups[1].ChartData.SeriesList.AddNewSeries();
-                            rt_cds4.Label = cp4.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax4.SelectedIndex).ToString() : string.Empty) + "(" +units +")";
+                            rt_cds4.Label = cp4.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax4.SelectedIndex + 1).ToString() : string.Empty) + "(" +units +")";
                             rt_cds4.LineStyle.Color = cp4.ForeColor;
                             rt_cds4.SymbolStyle.Shape = SymbolShapeEnum.None;
                             rtds.Add(rt_cds4);
@@ -622,7 +622,7 @@ namespace DorroBex
             capturework.informatory = informatory;
             // An empty trigger selection is sent as "NONE". The axis suffix is added only when
             // per-axis variables are in use.
-            capturework.trig = (TRIGVAR.Text.Length == 0 ? "NONE" : TRIGVAR.Text) + (upto2 ? "@" +  Util.GetAxis(TRIGAX.SelectedIndex).ToString() : string.Empty);
+            capturework.trig = (TRIGVAR.Text.Length == 0 ? "NONE" : TRIGVAR.Text) + (upto2 ? "@" +  Util.GetAxis(TRIGAX.SelectedIndex + 1).ToString() : string.Empty);
             capturework.trigmode = TRIGMODE.SelectedIndex;
             // Assumes TRIG1 and TRIG2 contain parseable numbers. Their Validating handler resets
             // bad input to "0".
@@ -665,7 +665,7 @@ namespace DorroBex
                 }
                 else
                 {
-                    v[i] = cp.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax.SelectedIndex).ToString() : string.Empty);
+                    v[i] = cp.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax.SelectedIndex + 1).ToString() : string.Empty);
                 }
             }
             capturework.vars = v;

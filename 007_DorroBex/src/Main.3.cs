@@ -360,7 +360,7 @@ namespace DorroBex
                                 // calculation, because the gains it would write are read-only on
                                 // this unit.
                                 ulong flags = (ulong)DriveOrController.Dictionary["IKPQ" + axisname].PFlags;
-                                if ((flags & (ulong)ZALLETO.PFLAGS.LOCKREQD) != 0)
+                                if ((flags & (ulong)ZALLETO.PFLAGS.PROTECTED) != 0)
                                 {
                                     DorroBexUtil.Error("Current-loop gains are read-only.  Can't calculate new gains.");
                                     break;

@@ -73,7 +73,7 @@ namespace DorroBex
       foreach (var p in DriveOrController.Dictionary.Values.Select(p => p).ToList())
       {
         // Debug parameters are listed only in engineering mode, and always under the hidden node.
-        if ((p.PFlags & ZALLETO.PFLAGS.DEBUG) == ZALLETO.PFLAGS.DEBUG)
+        if ((p.PFlags & ZALLETO.PFLAGS.HIDEUI) == ZALLETO.PFLAGS.HIDEUI)
         {
           if (MainForm.EngineeringMode)
           {
