@@ -1,17 +1,19 @@
 // Stand-in for Infragistics.Win.UltraWinGauge and Infragistics.UltraGauge.Resources, written for
 // this project from its callers; it is not the vendor's library. The gauge control paints its linear
 // gauges' gradient brushes, its digital gauges' text (over unlit digits) and its box annotations'
-// label text, in the colours of their brush elements. LoadPreset builds the structure the program's
-// own user gauges have (units and name annotations, a framed linear gauge and a seven-segment
-// readout); no preset format is known, so the preset text is read but its content is not used.
+// label text, in the colours of their brush elements. LoadPreset reads the program's own preset
+// format (an XML list of annotations and gauges, see LoadPreset).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Infragistics.UltraGauge.Resources;
 
 namespace Infragistics.UltraGauge.Resources
@@ -272,33 +274,53 @@ namespace Infragistics.Win.UltraWinGauge
         public GaugeElementsCollection<Gauge> Gauges { get { return gauges; } }
         public GaugeElementsCollection<Annotation> Annotations { get { return annotations; } }
 
-        /// <summary>Reads a preset and gives the gauge the program's gauge structure: annotation 0 for
-        /// the units, annotation 1 for the name, gauge 0 the frame and gauge 1 the digital readout.</summary>
+        /// <summary>Builds the gauge from a preset: an XML element holding Annotations (BoxAnnotation:
+        /// Bounds, BoundsMeasure, Color, FormatString) and Gauges (LinearGauge: CornerExtent, StartColor,
+        /// EndColor; SegmentedDigitalGauge: Digits, DigitSpacing, Mode, Margin, Color, UnlitColor, Text).
+        /// With clearExisting the gauge's present annotations and gauges go first.</summary>
         public void LoadPreset(TextReader reader, bool clearExisting)
         {
-            reader.ReadToEnd();
+            XElement root = XElement.Load(reader);
             if (clearExisting)
             {
                 annotations.Clear();
                 gauges.Clear();
             }
-            var units = new BoxAnnotation { Bounds = new Rectangle(80, 70, 15, 35), BoundsMeasure = Measure.Percent };
-            units.Label.BrushElements.Add(new SolidFillBrushElement { Color = Color.White });
-            var name = new BoxAnnotation { Bounds = new Rectangle(0, 70, 25, 35), BoundsMeasure = Measure.Percent };
-            name.Label.BrushElements.Add(new SolidFillBrushElement { Color = Color.GreenYellow });
-            annotations.Add(units);
-            annotations.Add(name);
-            var frameBrushes = new BrushElementGroup();
-            frameBrushes.BrushElements.Add(new SimpleGradientBrushElement { StartColor = Color.Black, EndColor = Color.DimGray });
-            frameBrushes.BrushElements.Add(new SimpleGradientBrushElement { StartColor = Color.DimGray, EndColor = Color.Black, RelativeBounds = new Rectangle(1, 4, 98, 92), RelativeBoundsMeasure = Measure.Percent });
-            frameBrushes.BrushElements.Add(new SimpleGradientBrushElement { StartColor = Color.FromArgb(110, 255, 255, 255), EndColor = Color.FromArgb(30, 255, 255, 255), RelativeBounds = new Rectangle(0, 4, 100, 50), RelativeBoundsMeasure = Measure.Percent });
-            var frame = new LinearGauge { CornerExtent = 12D, Margin = new Margin(0D, 0D, 0D, 0D, Measure.Pixels) };
-            frame.BrushElements.Add(frameBrushes);
-            var digital = new SegmentedDigitalGauge { Digits = 12, DigitSpacing = 7D, Mode = SegmentMode.SevenSegment, Margin = new Margin(5D, 5D, 0D, 20D, Measure.Percent) };
-            digital.FontBrushElements.Add(new SolidFillBrushElement { Color = Color.GreenYellow });
-            digital.UnlitBrushElements.Add(new SolidFillBrushElement { Color = Color.FromArgb(50, 90, 90, 90) });
-            gauges.Add(frame);
-            gauges.Add(digital);
+            BackColor = Attr(root, "BackColor", BackColor);
+            foreach (XElement e in root.Elements("Annotations").Elements("BoxAnnotation"))
+            {
+                var box = new BoxAnnotation { Bounds = Attr(e, "Bounds", Rectangle.Empty), BoundsMeasure = Attr(e, "BoundsMeasure", Measure.Percent) };
+                box.Label.BrushElements.Add(new SolidFillBrushElement { Color = Attr(e, "Color", ForeColor) });
+                box.Label.FormatString = Attr(e, "FormatString", string.Empty);
+                annotations.Add(box);
+            }
+            foreach (XElement e in root.Elements("Gauges").Elements())
+            {
+                Gauge gauge;
+                if (e.Name == "LinearGauge")
+                {
+                    gauge = new LinearGauge { CornerExtent = Attr(e, "CornerExtent", 0D) };
+                    gauge.BrushElements.Add(new SimpleGradientBrushElement { StartColor = Attr(e, "StartColor", Color.Black), EndColor = Attr(e, "EndColor", Color.Black) });
+                }
+                else
+                {
+                    var digital = new SegmentedDigitalGauge { Digits = Attr(e, "Digits", 6), DigitSpacing = Attr(e, "DigitSpacing", 0D), Mode = Attr(e, "Mode", SegmentMode.SevenSegment), Text = Attr(e, "Text", string.Empty) };
+                    digital.FontBrushElements.Add(new SolidFillBrushElement { Color = Attr(e, "Color", ForeColor) });
+                    digital.UnlitBrushElements.Add(new SolidFillBrushElement { Color = Attr(e, "UnlitColor", Color.Empty) });
+                    gauge = digital;
+                }
+                string[] m = Attr(e, "Margin", "0, 0, 0, 0, Pixels").Split(',');
+                gauge.Margin = new Margin(double.Parse(m[0], CultureInfo.InvariantCulture), double.Parse(m[1], CultureInfo.InvariantCulture),
+                    double.Parse(m[2], CultureInfo.InvariantCulture), double.Parse(m[3], CultureInfo.InvariantCulture), (Measure)Enum.Parse(typeof(Measure), m[4].Trim()));
+                gauges.Add(gauge);
+            }
+        }
+
+        /// <summary>An attribute converted from its invariant text, or fallback when it is absent.</summary>
+        private static T Attr<T>(XElement e, string name, T fallback)
+        {
+            XAttribute a = e.Attribute(name);
+            return a == null ? fallback : (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(a.Value);
         }
 
         protected override void OnPaint(PaintEventArgs e)

@@ -329,7 +329,7 @@ namespace Infragistics.Win.UltraWinGrid
             Controls.Add(View);
             Controls.Add(caption);
             View.CellValueNeeded += View_CellValueNeeded;
-            View.CellValuePushed += (s, e) => dataSource.Rows[e.RowIndex].Update(View.Columns[e.ColumnIndex].Name, e.Value);
+            View.CellValuePushed += View_CellValuePushed;
             View.CurrentCellDirtyStateChanged += View_CurrentCellDirtyStateChanged;
             View.DataError += (s, e) => e.ThrowException = false;
             View.KeyDown += (s, e) => OnKeyDown(e);
@@ -437,6 +437,14 @@ namespace Infragistics.Win.UltraWinGrid
                 cell.Items.Clear();
                 cell.Items.AddRange(items.ToArray());
             }
+        }
+
+        /// <summary>Hands an edit on to the data source, unless the text is the one shown already.</summary>
+        private void View_CellValuePushed(object sender, DataGridViewCellValueEventArgs e)
+        {
+            UltraDataRow row = dataSource.Rows[e.RowIndex];
+            string key = View.Columns[e.ColumnIndex].Name;
+            if (Convert.ToString(e.Value, CultureInfo.InvariantCulture) != Convert.ToString(row[key], CultureInfo.InvariantCulture)) row.Update(key, e.Value);
         }
 
         private void View_CurrentCellDirtyStateChanged(object sender, EventArgs e)

@@ -118,6 +118,8 @@ namespace Infragistics.Win.UltraWinStatusBar
         {
             panels = new UltraStatusPanelsCollection(this);
             SizingGrip = false;
+            AutoSize = false;
+            Height = 24;
             timer.Tick += (s, e) => { foreach (UltraStatusPanel p in panels) p.Sync(); };
             timer.Start();
         }
