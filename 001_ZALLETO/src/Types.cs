@@ -63,14 +63,6 @@ namespace ZALLETO
         /// Status UNKNOWN
         /// </summary>
         UNKNOWN = 0x06,
-        /// <summary>
-        /// Online but the axis state could not be read ("NO COMM"), last seen enabled
-        /// </summary>
-        ONLINE_ENABLED_FAULTED = 0x07,
-        /// <summary>
-        /// Online but the axis state could not be read ("NO COMM"), last seen disabled
-        /// </summary>
-        ONLINE_DISABLED_FAULTED = 0x08,
     }
 
     /// <summary>
