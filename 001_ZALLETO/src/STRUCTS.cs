@@ -124,6 +124,11 @@ namespace ZALLETO
             // Invariant culture keeps decimal points as '.' whatever the thread culture.
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, Format, DriveOrController.ParameterValues[Name]);
         }
+
+        public override string ToString()
+        {
+            return ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
         #endregion
 
         private double AsDouble()

@@ -118,6 +118,7 @@ namespace INControl.Tests.ZALLETO
             Assert.That(drive.ChangeParameter("RM", 2.5));
             Assert.That(Seen("param "), Is.EqualTo(new[] { "param SBUFD=65", "param RM=2.5" }));
             Assert.That(drive.ParameterValues["RM"], Is.EqualTo(2.5));
+            Assert.That(drive.HashedValueForParameter("RM").ToString(), Is.EqualTo("2.500"));
             Assert.That(drive.Dictionary.ContainsKey("NOSUCH"), Is.False);
             Assert.That(drive.ValueFor("NOSUCH"), Is.EqualTo(0));
             Assert.That(drive.ValueFor("None"), Is.Null);
