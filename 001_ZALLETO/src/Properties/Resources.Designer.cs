@@ -52,7 +52,7 @@ namespace ZALLETO.Properties {
         
         /// <summary>
         ///   Looks up a localized string similar to &lt;?xml version=&quot;1.0&quot; encoding=&quot;utf-8&quot;?&gt;
-        ///&lt;SerializableDictionary&gt;&lt;item key=&quot;SW_SMFSELECT&quot; pid=&quot;SW_SMFSELECT&quot;&gt;&lt;value PTYPE=&quot;ENUM&quot; ARRAYLEN=&quot;1&quot; EDITABLE=&quot;TRUE&quot; PERSISTANT=&quot;TRUE&quot; DESCRIPTION=&quot;Set SMF selection&quot; UNITS=&quot;&quot; MIN=&quot;&quot; MAX=&quot;&quot; STOREDEFAULT=&quot;&quot; FACTORYDEFAULT=&quot;0&quot; CATEGORY=&quot;CONFIG&quot; RWFLAGS=&quot;7F&quot; ERROR_LOW=&quot;&quot; ERROR_HIGH=&quot;&quot; WARNING_LOW=&quot;&quot; WARNING_HIGH=&quot;&quot; ENUMS=&quot;NONE,FSGB100T025_10T100,FSGC100T025_10T100,F [rest of string was truncated]&quot;;.
+        ///&lt;dictionary&gt;&lt;item&gt;&lt;key&gt;&lt;string&gt;EN&lt;/string&gt;&lt;/key&gt;&lt;value&gt;&lt;PARAM&gt;&lt;AltType&gt;_ONOFF&lt;/AltType&gt;&lt;Category&gt;CONFIG&lt;/Category&gt;&lt;EValu [rest of string was truncated]&quot;;.
         /// </summary>
         internal static string VirtualDictionary {
             get {
@@ -62,7 +62,7 @@ namespace ZALLETO.Properties {
         
         /// <summary>
         ///   Looks up a localized string similar to &lt;?xml version=&quot;1.0&quot; encoding=&quot;utf-8&quot;?&gt;
-        ///&lt;SerializableSortedDictionary&gt;&lt;item key=&quot;NIA&quot;&gt;&lt;value xsi:type=&quot;xsd:string&quot; xmlns:xsd=&quot;http://www.w3.org/2001/XMLSchema&quot; xmlns:xsi=&quot;http://www.w3.org/2001/XMLSchema-instance&quot;&gt;0&lt;/value&gt;&lt;/item&gt;&lt;item key=&quot;SYSTAT&quot;&gt;&lt;value xsi:type=&quot;xsd:Int32&quot;&gt;0&lt;/value&gt;&lt;/item&gt;&lt;item key=&quot;$CONI00&quot;&gt;&lt;value xsi:type=&quot;xsd:Int32&quot;&gt;0&lt;/value&gt;&lt;/item&gt;&lt;item key=&quot;$CONI01&quot;&gt;&lt;value xsi:type=&quot;xsd:Int32&quot;&gt;0&lt;/value&gt;&lt;/item&gt;&lt;item key=&quot;$CONI02&quot;&gt;&lt;value xsi:type=&quot;xsd:Int32&quot;&gt;0&lt;/value&gt;&lt;/item&gt;&lt;item key=&quot;$CONI03&quot;&gt;&lt;value xsi:type=&quot;xsd:Int32&quot;&gt;0&lt;/value&gt;&lt;/item&gt;&lt;item key=&quot;$CONO00&quot;&gt;&lt;value  [rest of string was truncated]&quot;;.
+        ///&lt;dictionary xmlns:xsd=&quot;http://www.w3.org/2001/XMLSchema&quot; xmlns:xsi=&quot;http://www.w3.org/2001/XMLSchema-instance&quot;&gt;&lt;item&gt;&lt;ke [rest of string was truncated]&quot;;.
         /// </summary>
         internal static string VirtualValues {
             get {
