@@ -215,7 +215,7 @@ namespace DorroBex {
                         //This was changed to the whole grid to allow for alarms in Configure tab.
                         defaultLayoutPanel.Controls.Add(paramGrid, 0, 0);
                         paramGrid.Visible = true;
-                        // The grid spans 9 rows and 2 columns, which leaves column 3 free for the
+                        // The grid spans 9 rows and 2 columns, which leaves column 2 free for the
                         // gauges that MoveGauges places there.
                         defaultLayoutPanel.SetRowSpan(paramGrid, 9);
                         defaultLayoutPanel.SetColumnSpan(paramGrid, 2);
@@ -293,7 +293,7 @@ namespace DorroBex {
 
         /// <summary>
         /// The control panel shows the four gauges in one row. Any other panel stacks them in
-        /// column 3, rows 0 to 3. Adding a control to a new panel takes it out of its old one.
+        /// column 2, rows 0 to 3. Adding a control to a new panel takes it out of its old one.
         /// </summary>
         private void MoveGauges(TableLayoutPanel panel) {
             if (panel == controlLayoutPanel) {
@@ -302,10 +302,10 @@ namespace DorroBex {
                 panel.Controls.Add(user3, 2, 0);
                 panel.Controls.Add(user4, 3, 0);
             } else {
-                panel.Controls.Add(user1, 3, 0);
-                panel.Controls.Add(user2, 3, 1);
-                panel.Controls.Add(user3, 3, 2);
-                panel.Controls.Add(user4, 3, 3);
+                panel.Controls.Add(user1, 2, 0);
+                panel.Controls.Add(user2, 2, 1);
+                panel.Controls.Add(user3, 2, 2);
+                panel.Controls.Add(user4, 2, 3);
             }
         }
 
