@@ -536,7 +536,9 @@ namespace Infragistics.Win.UltraWinToolbars
         protected override void OnLayout(LayoutEventArgs levent)
         {
             base.OnLayout(levent);
+            Size old = Size;
             Size = Size;
+            if (Size != old) Parent?.PerformLayout();
         }
     }
 
