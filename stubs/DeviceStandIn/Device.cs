@@ -70,8 +70,8 @@ namespace DeviceStandIn
         DateTime streamStart;
         bool streaming;
 
-        /// <summary>Set when a request changed the global variable table; sent as GIB bit 6 until the next GLOB.</summary>
-        public bool GlobalsChanged { get; private set; }
+        /// <summary>Counts the changes of the global variable table; a connection that has not read the table since gets GIB bit 6.</summary>
+        public int GlobalsVersion { get; private set; }
 
         /// <summary>Name of a firmware image uploaded since the last reboot, or null.</summary>
         public string FirmwareUploaded { get; private set; }
@@ -158,7 +158,6 @@ namespace DeviceStandIn
                 case "GLOB":
                     foreach (string name in globals.Keys)
                         r.AddRange(Encoding.ASCII.GetBytes(name + "\0"));
-                    GlobalsChanged = false;
                     break;
                 case "GGLB":
                     {
@@ -459,7 +458,7 @@ namespace DeviceStandIn
                 default: return false;
             }
             if (!globals.ContainsKey(name))
-                GlobalsChanged = true;
+                GlobalsVersion++;
             globals[name] = v;
             return true;
         }

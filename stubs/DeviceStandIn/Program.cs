@@ -112,6 +112,9 @@ namespace DeviceStandIn
 
         static void Serve(Socket s)
         {
+            int seen;
+            lock (device)
+                seen = device.GlobalsVersion;
             try
             {
                 while (true)
@@ -126,9 +129,12 @@ namespace DeviceStandIn
                     bool reboot;
                     lock (device)
                     {
-                        data = device.Handle(Encoding.ASCII.GetString(head, 0, 4), payload, out err);
+                        string cmd = Encoding.ASCII.GetString(head, 0, 4);
+                        data = device.Handle(cmd, payload, out err);
                         axstat = device.AxisStatus();
-                        gib = device.GlobalsChanged ? (byte)0x40 : (byte)0;
+                        if (cmd == "GLOB")
+                            seen = device.GlobalsVersion;
+                        gib = seen != device.GlobalsVersion ? (byte)0x40 : (byte)0;
                         reboot = device.FirmwareUploaded != null;
                     }
                     var reply = new List<byte> { (byte)(axstat >> 16), (byte)(axstat >> 8), (byte)axstat, gib, 0, err, head[4], head[5] };

@@ -110,6 +110,7 @@ namespace INControl.Tests.DeviceStandIn
             device = ip;
             Assert.That(ip.Open(port), Is.True);
             Assert.That(ip.DriveInfo.Value.Name, Is.EqualTo(Name));
+            Assert.That(ip.GetName(), Is.EqualTo(Name)); // what IP Scan lists
         }
 
         [Test]
