@@ -96,13 +96,14 @@ namespace C1.Win.C1Chart
             Rectangle plot = PlotRectangle(size);
             g.Clear(BackColor);
             Area a = ChartArea;
+            Func<double, float> px = a.AxisX.ToPixel(plot), py1 = a.AxisY.ToPixel(plot), py2 = a.AxisY2.ToPixel(plot);
             using (Pen grid = new Pen(Color.Gainsboro))
             using (Brush text = new SolidBrush(ForeColor))
             {
                 StringFormat center = new StringFormat { Alignment = StringAlignment.Center };
                 foreach (double v in a.AxisX.Ticks())
                 {
-                    float x = a.AxisX.ToPixel(v, plot);
+                    float x = px(v);
                     g.DrawLine(grid, x, plot.Top, x, plot.Bottom);
                     g.DrawString(Format(v), Font, text, x, plot.Bottom + 3, center);
                 }
@@ -110,23 +111,23 @@ namespace C1.Win.C1Chart
                 StringFormat left = new StringFormat { LineAlignment = StringAlignment.Center };
                 foreach (double v in a.AxisY.Ticks())
                 {
-                    float y = a.AxisY.ToPixel(v, plot);
+                    float y = py1(v);
                     g.DrawLine(grid, plot.Left, y, plot.Right, y);
                     g.DrawString(Format(v), Font, text, plot.Left - 3, y, right);
                 }
                 if (ChartGroups.Group1.ChartData.SeriesList.Count > 0)
-                    foreach (double v in a.AxisY2.Ticks()) g.DrawString(Format(v), Font, text, plot.Right + 3, a.AxisY2.ToPixel(v, plot), left);
+                    foreach (double v in a.AxisY2.Ticks()) g.DrawString(Format(v), Font, text, plot.Right + 3, py2(v), left);
                 g.DrawRectangle(Pens.Black, plot);
 
                 Region clip = g.Clip;
                 g.SetClip(plot);
                 for (int i = 0; i < 2; i++)
                 {
-                    Axis y = i == 0 ? a.AxisY : a.AxisY2;
+                    Func<double, float> py = i == 0 ? py1 : py2;
                     foreach (ChartDataSeries s in ChartGroups[i].ChartData.SeriesList)
                     {
                         PointF[] pts = new PointF[s.Length];
-                        for (int k = 0; k < pts.Length; k++) pts[k] = new PointF(a.AxisX.ToPixel(s.X[k], plot), y.ToPixel(s.Y[k], plot));
+                        for (int k = 0; k < pts.Length; k++) pts[k] = new PointF(px(s.X[k]), py(s.Y[k]));
                         using (Pen p = new Pen(s.LineStyle.Color))
                         {
                             if (pts.Length > 1) g.DrawLines(p, pts);
@@ -140,7 +141,7 @@ namespace C1.Win.C1Chart
                     {
                         foreach (KeyValuePair<string, ValueLabel> l in a.AxisX.ValueLabels.Labels)
                         {
-                            float x = a.AxisX.ToPixel(l.Value.Value, plot);
+                            float x = px(l.Value.Value);
                             g.DrawLine(p, x, plot.Top, x, plot.Bottom);
                             g.DrawString(l.Key, Font, text, x + 2, plot.Top + 2);
                         }
@@ -148,8 +149,8 @@ namespace C1.Win.C1Chart
                             if (y.AnnoMethod == AnnotationMethodEnum.Mixed)
                                 foreach (KeyValuePair<string, ValueLabel> l in y.ValueLabels.Labels)
                                 {
-                                    float py = y.ToPixel(l.Value.Value, plot);
-                                    g.DrawLine(p, y == a.AxisY ? plot.Left : plot.Right - 8, py, y == a.AxisY ? plot.Left + 8 : plot.Right, py);
+                                    float yy = (y == a.AxisY ? py1 : py2)(l.Value.Value);
+                                    g.DrawLine(p, y == a.AxisY ? plot.Left : plot.Right - 8, yy, y == a.AxisY ? plot.Left + 8 : plot.Right, yy);
                                 }
                     }
                 }
@@ -179,7 +180,7 @@ namespace C1.Win.C1Chart
             base.OnMouseDown(e);
             Rectangle plot = PlotRectangle(ClientSize);
             if (e.Button != MouseButtons.Left || !plot.Contains(e.Location)) return;
-            dragLabel = ChartArea.AxisX.ValueLabels.Labels.Values.FirstOrDefault(l => l.Moveable && Math.Abs(ChartArea.AxisX.ToPixel(l.Value, plot) - e.X) <= 4);
+            dragLabel = ChartArea.AxisX.ValueLabels.Labels.Values.FirstOrDefault(l => l.Moveable && Math.Abs(ChartArea.AxisX.ToPixel(plot)(l.Value) - e.X) <= 4);
             if (dragLabel == null && Interaction.Enabled) zoomStart = e.Location;
         }
 
@@ -518,12 +519,17 @@ namespace C1.Win.C1Chart
             for (double v = Math.Ceiling(lo / step) * step; v <= hi + step * 1e-9 && n++ < 50; v += step) yield return Math.Abs(v) < step * 1e-9 ? 0 : v;
         }
 
-        internal float ToPixel(double value, Rectangle plot)
+        /// <summary>Maps values to pixels of plot; the range is read once, as it may scan all the data.</summary>
+        internal Func<double, float> ToPixel(Rectangle plot)
         {
-            double lo = Min, hi = Max, f = hi > lo ? (value - lo) / (hi - lo) : 0;
-            if (Reversed) f = 1 - f;
-            double p = Vertical ? plot.Bottom - f * plot.Height : plot.Left + f * plot.Width;
-            return (float)Math.Max(-1e5, Math.Min(1e5, p));
+            double lo = Min, hi = Max;
+            return value =>
+            {
+                double f = hi > lo ? (value - lo) / (hi - lo) : 0;
+                if (Reversed) f = 1 - f;
+                double p = Vertical ? plot.Bottom - f * plot.Height : plot.Left + f * plot.Width;
+                return (float)Math.Max(-1e5, Math.Min(1e5, p));
+            };
         }
 
         internal double FromPixel(int pixel, Rectangle plot)
