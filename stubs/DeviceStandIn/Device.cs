@@ -108,6 +108,13 @@ namespace DeviceStandIn
             }
         }
 
+        /// <summary>A global variable of the device's table: an Int32 when the text is one, else a float.</summary>
+        public void DefineGlobal(string name, string value)
+        {
+            int i;
+            globals[name.ToUpper()] = int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out i) ? (object)i : float.Parse(value, CultureInfo.InvariantCulture);
+        }
+
         /// <summary>AXSTAT: two bits per axis, axis 1 lowest; 0 disabled, 1 enabled, 3 faulted.</summary>
         public uint AxisStatus()
         {

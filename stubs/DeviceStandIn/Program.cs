@@ -26,12 +26,14 @@ namespace DeviceStandIn
 
         /// <summary>
         /// Options: --controller N (a controller with N axes), --name TEXT (the announced id and
-        /// INFO name), --address A (a 127.x.x.x address), --reboot-seconds S (after a firmware upload).
+        /// INFO name), --address A (a 127.x.x.x address), --reboot-seconds S (after a firmware upload),
+        /// --global NAME=NUMBER (a global variable of the device's table; repeatable).
         /// </summary>
         public static int Main(string[] args)
         {
             int axes = 0;
             string name = null;
+            var globals = new List<string>();
             try
             {
                 for (int i = 0; i < args.Length; i++)
@@ -42,6 +44,7 @@ namespace DeviceStandIn
                         case "--name": name = args[++i]; break;
                         case "--address": address = IPAddress.Parse(args[++i]); break;
                         case "--reboot-seconds": rebootSeconds = int.Parse(args[++i]); break;
+                        case "--global": globals.Add(args[++i]); break;
                         default: throw new ArgumentException(args[i]);
                     }
                 }
@@ -51,10 +54,20 @@ namespace DeviceStandIn
             catch (Exception e)
             {
                 Console.Error.WriteLine("DeviceStandIn: " + e.Message);
-                Console.Error.WriteLine("usage: DeviceStandIn.exe [--controller N] [--name TEXT] [--address 127.x.x.x] [--reboot-seconds S]");
+                Console.Error.WriteLine("usage: DeviceStandIn.exe [--controller N] [--name TEXT] [--address 127.x.x.x] [--reboot-seconds S] [--global NAME=NUMBER]...");
                 return 2;
             }
             device = new Device(name ?? (axes > 0 ? "StandIn Controller" : "StandIn Drive"), axes);
+            try
+            {
+                foreach (string g in globals)
+                    device.DefineGlobal(g.Substring(0, g.IndexOf('=')), g.Substring(g.IndexOf('=') + 1));
+            }
+            catch (Exception)
+            {
+                Console.Error.WriteLine("DeviceStandIn: --global takes NAME=NUMBER");
+                return 2;
+            }
             Listen();
             new Thread(Announce) { IsBackground = true }.Start();
             Thread.Sleep(Timeout.Infinite);

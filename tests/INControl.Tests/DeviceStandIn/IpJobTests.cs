@@ -175,7 +175,7 @@ namespace INControl.Tests.DeviceStandIn
         [Test]
         public void PobsRunStopAndStepAndGlobalVariablesAreSetAndRead()
         {
-            Start("--controller 2");
+            Start("--controller 2 --global COUNT=3");
             var ip = new IP { SkipDictionaryRead = true };
             device = ip;
             bool changed = false;
@@ -201,12 +201,15 @@ namespace INControl.Tests.DeviceStandIn
             Assert.That(ip.ExecuteOTFPOB(2, false, pob), Is.False);
             Assert.That(ip.GetPOBStatus(2).Value.POBState.Single().State, Is.EqualTo(PSTATE.ACTIVE_BG));
 
+            Assert.That(ip.GlobalDictionary(), Is.EquivalentTo(new[] { "COUNT" }));
+            Assert.That(ip.GetGlobalVar("count"), Is.EqualTo(3));
+            Assert.That(ip.SetGlobalVar("COUNT", "7"), Is.False); // as the Watch window sets a cell's text
+            Assert.That(ip.GetGlobalVars()["COUNT"], Is.EqualTo(7f));
             changed = false;
             Assert.That(ip.SetGlobalVar("speed", 1.5f), Is.False);
             Assert.That(Wait(() => changed), Is.True);
-            Assert.That(ip.GlobalDictionary(), Is.EquivalentTo(new[] { "SPEED" }));
+            Assert.That(ip.GlobalDictionary(), Is.EquivalentTo(new[] { "COUNT", "SPEED" }));
             Assert.That(ip.GetGlobalVar("SPEED"), Is.EqualTo(1.5f));
-            Assert.That(ip.GetGlobalVars()["SPEED"], Is.EqualTo(1.5f));
         }
     }
 }
