@@ -1351,11 +1351,11 @@ namespace ZALLETO
             {
                 byte[] response = GetResponse();
                 if (response == null)
-                    return null;
+                    return new FSDIR[0];
                 List<FSDIR> result = new List<FSDIR>();
                 string[] Ss = Encoding.ASCII.GetString(response).Split(new char[] { ';' });
                 if (Ss.Length == 0)
-                    return null;
+                    return new FSDIR[0];
 
                 // Count is off by one due to trailing semicolon.
                 for (int i = 0; i < Ss.Length - 1; i++)
@@ -1376,7 +1376,7 @@ namespace ZALLETO
                 }
                 return result.ToArray();
             }
-            else return null;
+            else return new FSDIR[0];
         }
 
         [MethodImpl(MethodImplOptions.Synchronized)]

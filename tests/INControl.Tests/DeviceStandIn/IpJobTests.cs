@@ -20,15 +20,8 @@ namespace INControl.Tests.DeviceStandIn
     {
         private const string Address = "127.0.0.2";
         private const string Name = "TestStandIn";
-        private static readonly string LogDir = Path.Combine(Path.GetTempPath(), "INControl.Tests.IP." + Guid.NewGuid().ToString("N"));
         private Process standIn;
         private IALLNET device;
-
-        [SetUp]
-        public void InitLog()
-        {
-            Logger.Init(newLog: new Logging.DiagnosticLog(new LogFileInfo(level: LogLevel.Info, filePath: LogDir, fileSize: 5, numberOfLogFiles: 5, tags: "")));
-        }
 
         [TearDown]
         public void Stop()

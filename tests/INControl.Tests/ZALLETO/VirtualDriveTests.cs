@@ -10,18 +10,6 @@ using ZALLETO;
 
 namespace INControl.Tests.ZALLETO
 {
-    [SetUpFixture]
-    public class LoggerSetUp
-    {
-        [OneTimeSetUp]
-        public void InitLogger()
-        {
-            // The device classes log through Container.Logger, which is null until Init.
-            if (Logger.Log == null)
-                Logger.Init(new DiagnosticLog(new LogFileInfo(LogLevel.Error, Path.Combine(Path.GetTempPath(), "zalleto-tests.log"), 100000, 1, null)));
-        }
-    }
-
     /// <summary>
     /// The jobs of the library, run through IALLNET against its own Virtual drive.
     /// </summary>
