@@ -397,12 +397,13 @@ namespace DorroBex
 
     private void Main_FormClosing(object sender, FormClosingEventArgs e)
     {
-      // Handlers are removed before communications stop. The form must be hosted in a TabPage
-      // inside a TabControl, whose page is then removed.
+      // Handlers are removed before communications stop. The form is hosted in a TabPage inside
+      // a TabControl, whose page is then removed; closing the application closes it once more,
+      // after its page is gone.
       RemoveHandlers();
 
       DriveOrController.StopCommunications();
-      ((Parent as TabPage).Parent as TabControl).TabPages.Remove(Parent as TabPage);
+      ((Parent as TabPage)?.Parent as TabControl)?.TabPages.Remove(Parent as TabPage);
     }
 
     /// <summary>

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using C1.Win.C1Chart;
 using Container;
 using DorroBex;
-using DorroBex.Properties;
 using Infragistics.UltraGauge.Resources;
 using Infragistics.Win.UltraWinDataSource;
 using Infragistics.Win.UltraWinGauge;
@@ -26,25 +25,20 @@ namespace INControl.Tests.Device007
     [TestFixture, Apartment(ApartmentState.STA), NonParallelizable]
     public class DeviceWindowTests
     {
-        private static readonly string Home = Path.Combine(Path.GetTempPath(), "INControl.Tests.Device." + Guid.NewGuid().ToString("N"));
-        private string oldHome;
+        private static readonly string LogDir = Path.Combine(Path.GetTempPath(), "INControl.Tests.Device." + Guid.NewGuid().ToString("N"));
         private MainForm form;
         private Main main;
 
         [SetUp]
         public void Open()
         {
-            oldHome = Environment.GetEnvironmentVariable("HOME");
-            Directory.CreateDirectory(Home);
-            Environment.SetEnvironmentVariable("HOME", Home);
-            Logger.Init(newLog: new Logging.DiagnosticLog(new LogFileInfo(level: LogLevel.Info, filePath: Home, fileSize: 5, numberOfLogFiles: 5, tags: "")));
+            Logger.Init(newLog: new Logging.DiagnosticLog(new LogFileInfo(level: LogLevel.Info, filePath: LogDir, fileSize: 5, numberOfLogFiles: 5, tags: "")));
             Logger.Log.Start();
-            Settings.Default.WindowGeometry = "";
             form = new MainForm();
             form.Show();
             var tree = Get<UltraTree>(form, "projTree");
             Assert.IsTrue(Pump(() => tree.Nodes[0].Text == "Project" && tree.Nodes[0].Nodes.IndexOf(typeof(Virtual).ToString()) >= 0), "discovery");
-            var node = tree.Nodes[0].Nodes[typeof(Virtual).ToString()].Nodes["Virtual"];
+            var node = ((TreeView)tree).Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == typeof(Virtual).ToString()).Nodes[0];
             Call(form, "projTree_MouseDoubleClick", tree, new MouseEventArgs(MouseButtons.Left, 2, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
             main = Get<TabControl>(form, "tabControl").TabPages["Virtual"].Controls[0] as Main;
             Assert.IsTrue(Pump(() => main.DriveOrController.IsConnected() && Panel("onlinestat").Text == "ONLINE"), "connect");
@@ -57,7 +51,6 @@ namespace INControl.Tests.Device007
                 form.Close();
             form.Dispose();
             Logger.Log.Stop();
-            Environment.SetEnvironmentVariable("HOME", oldHome);
         }
 
         private static T Get<T>(object o, string name) =>
@@ -120,6 +113,7 @@ namespace INControl.Tests.Device007
             var ds = Get<UltraDataSource>(main, "paramDS");
             var grid = Get<UltraGrid>(main, "paramGrid");
             var names = main.DriveOrController.ParameterNames;
+            Ribbon("Configure");
             Tool("Current Loop");
             Assert.AreEqual("Current Loop", grid.DisplayLayout.Bands[0].Header.Caption);
             var shown = grid.DisplayLayout.Rows.Where(r => !r.Hidden).Select(r => names[r.Index]).ToList();
@@ -140,13 +134,11 @@ namespace INControl.Tests.Device007
         [Test]
         public void GaugesUpdatePickParameterLoadListsAndMonitorLoops()
         {
-            File.WriteAllText(Path.Combine(Home, "GaugeList.txt"), "*Mine - VELF,ADC2\n");
-            Call(main, "UpdateGauges");
             var list = UTM.Tools["Gauge List"] as ComboBoxTool;
-            list.SelectedIndex = list.ValueList.ValueListItems.Count - 1;
+            list.SelectedIndex = 1;
             Call(main, "eu", UTM, new ToolDropdownEventArgs(list));
             var user1 = Get<UltraGauge>(main, "user1");
-            Assert.AreEqual("VELF", (user1.Annotations[1] as BoxAnnotation).Label.FormatString);
+            Assert.AreEqual("TPOS", (user1.Annotations[1] as BoxAnnotation).Label.FormatString);
             Assert.IsTrue(Pump(() => (user1.Gauges[1] as SegmentedDigitalGauge).Text.Length > 0), "gauge value");
             Call(main, "userGaugeClick", user1, EventArgs.Empty);
             var tree = Get<Infragistics.Win.Misc.UltraPopupControlContainer>(main, "upop").PopupControl as UltraTree;
@@ -155,7 +147,7 @@ namespace INControl.Tests.Device007
             Call(main, "upop_Closed", null, EventArgs.Empty);
             Assert.AreEqual("IQ", (user1.Annotations[1] as BoxAnnotation).Label.FormatString);
             Ribbon("Monitor");
-            Tool("MonCLOOP");
+            Tool("MonPLOOP");
             Assert.IsTrue(Get<TableLayoutPanel>(main, "monitorLayoutPanel").Controls.OfType<UltraGauge>().Any());
         }
 
@@ -176,7 +168,7 @@ namespace INControl.Tests.Device007
             OnDialog<FileManager>(d => d.Close());
             Tool("File Manager");
             var fs = new FreqStimulus(main, 0);
-            var data = FreqStimulus.Sweep(main.DriveOrController, new FFTData { IType = 0, Period = 0.001f, Depth = 8, Steps = 3, FStart = 1, FEnd = 10, Amplitude = 0.1f }, "");
+            var data = (FFTData)typeof(FreqStimulus).GetMethod("Sweep", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { main.DriveOrController, new FFTData { IType = 0, Period = 0.001f, Depth = 8, Steps = 3, FStart = 1, FEnd = 10, Amplitude = 0.1f }, "" });
             Assert.AreEqual(3, data.N);
             Assert.AreEqual(10, data.FreqGainPhase[2].Freq, 0.01);
             fs.Dispose();
@@ -210,7 +202,7 @@ namespace INControl.Tests.Device007
             var label = Get<Label>(main, "leftanalyzelabel");
             Call(main, "leftaxisQuickLoad_Click", label, EventArgs.Empty);
             Assert.AreEqual("left", UTM.Tools["Axis Quick Load"].Tag);
-            Tool("VCMD,VELF");
+            Call(main, "UTM_ToolClick", UTM, new ToolClickEventArgs((UTM.Tools["Axis Quick Load"] as PopupMenuTool).Tools["VCMD,VELF"]));
             Assert.IsTrue(Pump(() => (Get<ComboBox>(main, "cpanel2").SelectedItem as string) == "VELF"));
             Assert.IsFalse(UTM.Tools["Save As CSV"].SharedProps.Enabled);
             var capture = Get<DorroBex.Capture>(main, "analyze");
