@@ -192,6 +192,7 @@ namespace DorroBex {
                main.FormBorderStyle = FormBorderStyle.None;
                main.Dock = DockStyle.Fill;
                main.Parent = page;
+               main.FormClosed += delegate { page.Dispose(); };
                main.ConnectTo(node.Tag as Type, node.Key);
                main.Show();
             }
@@ -293,6 +294,7 @@ namespace DorroBex {
             }
          }
 
+         tabControl.Focus();
          while(tabControl.TabCount > 0) {
             var form = tabControl.TabPages[0].Controls[0] as Form;
             form.Close();
@@ -853,9 +855,10 @@ namespace DorroBex {
                   var main = connectionMenuPage?.Controls[0] as Main;
                   if (main == null)
                      break;
-                  if (e.Tool.Key == "Close")
+                  if (e.Tool.Key == "Close") {
+                     tabControl.Focus(); // Mono fails to remove a page that holds the focus
                      main.Close();
-                  else
+                  } else
                      main.ConnectTo(main.DriveOrController.GetType(), main.DriveOrController.Port);
                   break;
                }

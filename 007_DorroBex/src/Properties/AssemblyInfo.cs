@@ -5,3 +5,4 @@ using System.Reflection;
 [assembly: AssemblyProduct("IN Control")]
 [assembly: AssemblyVersion("3.1.2.0")]
 [assembly: AssemblyFileVersion("3.1.2.0")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("INControl.Tests")]

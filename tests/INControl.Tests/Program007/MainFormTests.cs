@@ -63,7 +63,7 @@ namespace INControl.Tests.Program007
             }));
 
         private void Tool(string key) =>
-            Call(form, "UTM_ToolClick", form, new ToolClickEventArgs(Get<UltraToolbarsManager>(form, "UTM").Tools[key], null));
+            Call(form, "UTM_ToolClick", form, new ToolClickEventArgs(Get<UltraToolbarsManager>(form, "UTM").Tools[key]));
 
         private UltraTreeNode Discovered()
         {
@@ -97,7 +97,8 @@ namespace INControl.Tests.Program007
             var node = Discovered().Nodes[typeof(Virtual).ToString()].Nodes["Virtual"];
             var tree = Get<UltraTree>(form, "projTree");
             var tabs = Get<TabControl>(form, "tabControl");
-            Call(form, "projTree_MouseDoubleClick", tree, new MouseEventArgs(MouseButtons.Left, 2, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
+            var at = Get<TreeNode>(node, "treeNode").Bounds.Location;
+            Call(form, "projTree_MouseDoubleClick", tree, new MouseEventArgs(MouseButtons.Left, 2, at.X + 2, at.Y + 2, 0));
             var main = tabs.TabPages["Virtual"].Controls[0] as Main;
             Assert.IsTrue(Pump(() => main.DriveOrController.IsConnected()), "connect");
             var first = main.DriveOrController;
