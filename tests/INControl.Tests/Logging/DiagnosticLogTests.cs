@@ -4,7 +4,7 @@ using Logging;
 using Logging.Interface;
 using NUnit.Framework;
 
-namespace INControl.Tests.Logging
+namespace INControl.Tests.LogFiles
 {
     [TestFixture]
     public class DiagnosticLogTests
