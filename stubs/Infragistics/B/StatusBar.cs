@@ -65,6 +65,8 @@ namespace Infragistics.Win.UltraWinStatusBar
         {
             if (item == null) return;
             if (item.Available != visible) item.Available = visible;
+            var host = item as ToolStripControlHost;
+            if (host != null && host.Control.Visible != visible) host.Control.Visible = visible;
             if (width > 0 && item.Width != width) { item.AutoSize = false; item.Width = width; }
             var bar = item as ToolStripProgressBar;
             if (bar != null)
