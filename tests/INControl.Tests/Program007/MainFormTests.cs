@@ -21,10 +21,12 @@ namespace INControl.Tests.Program007
     {
         private static readonly string LogDir = Path.Combine(Path.GetTempPath(), "INControl.Tests.007." + Guid.NewGuid().ToString("N"));
         private MainForm form;
+        private Logging.Interface.ILog previousLog;
 
         [SetUp]
         public void Open()
         {
+            previousLog = Logger.Log;
             Logger.Init(newLog: new Logging.DiagnosticLog(new LogFileInfo(level: LogLevel.Info, filePath: LogDir, fileSize: 5, numberOfLogFiles: 5, tags: "")));
             Logger.Log.Start();
             Settings.Default.WindowGeometry = "";
@@ -39,6 +41,7 @@ namespace INControl.Tests.Program007
                 form.Close();
             form.Dispose();
             Logger.Log.Stop();
+            Logger.Init(previousLog);
         }
 
         private static T Get<T>(object o, string name) =>
@@ -112,16 +115,25 @@ namespace INControl.Tests.Program007
         }
 
         [Test]
-        public void IpScanToolOpensScanWindowOfferingOnlyLoopback()
+        public void IpScanToolFindsTheDeviceStandInOnLoopback()
         {
-            Tool("IPScan");
-            var scan = Get<IpScanForm>(form, "ipScanForm");
-            Assert.IsTrue(scan.Visible);
-            var adapters = scan.Controls.OfType<ComboBox>().Single().Items.Cast<NetworkAdapterInfo>().ToList();
-            Assert.IsTrue(adapters.Count > 0 && adapters.All(a => System.Net.IPAddress.IsLoopback(a.IpAddress)));
-            var task = scan.Scan(adapters[0]);
-            Assert.IsTrue(Pump(() => task.IsCompleted, 30000), "scan");
-            Assert.IsNotNull(IP.ConnectDeviceInfos);
+            var standIn = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono",
+                "\"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "DeviceStandIn.exe") + "\" --address 127.0.0.3 --name ScanStandIn") {
+                UseShellExecute = false, RedirectStandardOutput = true });
+            try {
+                StringAssert.Contains("listening", standIn.StandardOutput.ReadLine());
+                Tool("IPScan");
+                var scan = Get<IpScanForm>(form, "ipScanForm");
+                Assert.IsTrue(scan.Visible);
+                var adapters = scan.Controls.OfType<ComboBox>().Single().Items.Cast<NetworkAdapterInfo>().ToList();
+                Assert.IsTrue(adapters.Count > 0 && adapters.All(a => System.Net.IPAddress.IsLoopback(a.IpAddress)));
+                var task = scan.Scan(adapters[0]);
+                Assert.IsTrue(Pump(() => task.IsCompleted, 60000), "scan");
+                Assert.IsTrue(IP.ConnectDeviceInfos.Any(d => d.Name == "ScanStandIn" && d.IpAddress.ToString() == "127.0.0.3"));
+            } finally {
+                standIn.Kill();
+                standIn.WaitForExit();
+            }
         }
 
         [Test]
