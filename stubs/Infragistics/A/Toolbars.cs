@@ -542,6 +542,15 @@ namespace Infragistics.Win.UltraWinToolbars
         }
     }
 
+    /// <summary>Hosts a control container tool's holder at the holder's own size (Mono's rows ask
+    /// the item for its preferred size, which a panel reports as empty).</summary>
+    internal class ContainerHost : ToolStripControlHost
+    {
+        internal Size Wanted;
+        internal ContainerHost(Control c) : base(c) { Wanted = c.Size; }
+        public override Size GetPreferredSize(Size constrainingSize) { return Wanted; }
+    }
+
     // ------------------------------------------------------------------------------------
     // Manager
 
@@ -744,11 +753,12 @@ namespace Infragistics.Win.UltraWinToolbars
                     cct.holder = new Panel { Size = new Size(280, 84) };
                     if (cct.Control != null) cct.holder.Controls.Add(cct.Control);
                 }
-                item = new ToolStripControlHost(cct.holder) { AutoSize = false, Size = cct.holder.Size };
+                ContainerHost host = new ContainerHost(cct.holder) { AutoSize = false, Size = cct.holder.Size };
+                item = host;
                 sync = delegate
                 {
                     int w = root.SharedProps.MaxWidth > 0 ? root.SharedProps.MaxWidth : root.SharedProps.Width > 0 ? root.SharedProps.Width : 280;
-                    if (item.Width != w) item.Size = new Size(w, cct.holder.Height);
+                    if (host.Wanted.Width != w) { host.Wanted = new Size(w, host.Wanted.Height); host.Size = host.Wanted; host.Owner?.PerformLayout(); }
                 };
             }
             else
@@ -879,9 +889,17 @@ namespace Infragistics.Win.UltraWinToolbars
                 row.Name = tb.Key;
                 AddTools(row.Items, tb.NonInheritedTools);
             }
+            foreach (Action a in syncs) a();
+            // A row that holds a control container tool is as tall as that control.
+            foreach (ToolStrip r in area.Controls)
+                foreach (ToolStripItem it in r.Items)
+                    if (it is ContainerHost && ((ContainerHost)it).Wanted.Height + r.Padding.Vertical + 2 > r.Height)
+                    {
+                        r.AutoSize = false;
+                        r.Height = ((ContainerHost)it).Wanted.Height + r.Padding.Vertical + 2;
+                    }
             area.ResumeLayout(true);
             area.Size = area.Size;
-            foreach (Action a in syncs) a();
         }
     }
 }
