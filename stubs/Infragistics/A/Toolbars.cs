@@ -492,6 +492,7 @@ namespace Infragistics.Win.UltraWinToolbars
     {
         private DockedPosition dockedPosition;
         private UltraToolbarsManager manager;
+        private int laidWidth;
 
         public UltraToolbarsDockArea() { Dock = DockStyle.Top; }
 
@@ -531,6 +532,13 @@ namespace Infragistics.Win.UltraWinToolbars
         {
             if (Dock == DockStyle.Left || Dock == DockStyle.Right) width = Extent; else height = Extent;
             base.SetBoundsCore(x, y, width, height, specified);
+        }
+
+        /// <summary>The ribbon's groups are laid out in rows again when the width changes.</summary>
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            if (Width != laidWidth) { laidWidth = Width; manager?.Changed(this); }
         }
 
         protected override void OnLayout(LayoutEventArgs levent)
@@ -865,7 +873,7 @@ namespace Infragistics.Win.UltraWinToolbars
                     });
                 }
 
-                // Row 2: the groups of the selected tab.
+                // Row 2 on: the groups of the selected tab; a group that does not fit starts a new row.
                 RibbonTab sel = Ribbon.SelectedTab;
                 if (sel != null)
                 {
@@ -873,11 +881,21 @@ namespace Infragistics.Win.UltraWinToolbars
                     foreach (RibbonGroup g in sel.Groups)
                     {
                         RibbonGroup group = g;
-                        if (groups.Items.Count > 0) groups.Items.Add(new ToolStripSeparator());
+                        List<ToolStripItem> items = new List<ToolStripItem>();
                         ToolStripLabel caption = new ToolStripLabel(g.Caption) { ForeColor = SystemColors.GrayText, Name = "RibbonGroup_" + g.Key };
-                        groups.Items.Add(caption);
+                        items.Add(caption);
                         syncs.Add(delegate { if (caption.Text != group.Caption) caption.Text = group.Caption; });
-                        AddTools(groups.Items, g.Tools);
+                        foreach (ToolBase t in g.Tools)
+                        {
+                            if (t.InstanceProps.IsFirstInGroup && items.Count > 1) items.Add(new ToolStripSeparator());
+                            items.Add(MakeItem(t, false, syncs));
+                        }
+                        int width = 0;
+                        foreach (ToolStripItem it in groups.Items) width += it.GetPreferredSize(Size.Empty).Width + it.Margin.Horizontal;
+                        foreach (ToolStripItem it in items) width += it.GetPreferredSize(Size.Empty).Width + it.Margin.Horizontal;
+                        if (groups.Items.Count > 0 && width + 20 > area.Width) groups = NewRow(area, new ToolStrip());
+                        else if (groups.Items.Count > 0) groups.Items.Add(new ToolStripSeparator());
+                        foreach (ToolStripItem it in items) groups.Items.Add(it);
                     }
                 }
             }
