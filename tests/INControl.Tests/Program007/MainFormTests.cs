@@ -10,6 +10,7 @@ using DorroBex.Properties;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTree;
 using Logging.Interface;
+using Utils;
 using NUnit.Framework;
 using ZALLETO;
 
@@ -169,6 +170,32 @@ namespace INControl.Tests.Program007
                 Assert.AreEqual(new System.Drawing.Point(40, 30), next.Location);
                 next.Close();
             }
+        }
+
+        [Test]
+        public void PackagedFirmwareUpgradeShowsProgressAndReportsItsResult()
+        {
+            var zip = new MemoryStream();
+            using (var archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
+                using (var w = new StreamWriter(archive.CreateEntry("README.TXT").Open())) w.Write("no firmware");
+            zip.Position = 0;
+            bool progressShown = false;
+            string message = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true };
+            timer.Tick += (s, e) => {
+                progressShown |= Application.OpenForms.OfType<ProgressForm>().Any(f => f.Visible);
+                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box == null)
+                    return;
+                message = string.Join("|", box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box)));
+                box.Close();
+            };
+            form.UpdatePackagedFirmware(typeof(Virtual), "Virtual", zip);
+            Assert.IsTrue(Pump(() => message != null && Get<AmThread>(form, "upgradePackagedFirmwareThread") == null, 15000), "result");
+            timer.Dispose();
+            Assert.IsTrue(progressShown);
+            StringAssert.Contains("Needed FW file is missing from package", message);
         }
 
         [Test]
