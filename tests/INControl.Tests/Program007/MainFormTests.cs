@@ -199,6 +199,17 @@ namespace INControl.Tests.Program007
         }
 
         [Test]
+        public void DebugWindowShowsTheDiagnosticLogWhileOpen()
+        {
+            MainForm.ShowDebugWindow();
+            var browser = MainForm.debugLogWindow.Controls.OfType<TraceBrowser>().Single();
+            Logger.Log.I("DebugWindowTest", "seen in the window");
+            Assert.IsTrue(Pump(() => browser.Items.Cast<ListViewItem>().Any(i => i.SubItems[4].Text.Contains("seen in the window")), 5000));
+            MainForm.debugLogWindow.Close();
+            Assert.IsFalse(System.Diagnostics.Trace.Listeners.OfType<HtmlTraceListener>().Any());
+        }
+
+        [Test]
         public void UnhandledExceptionShowsErrorDialogAndIsLogged()
         {
             string shown = null;
