@@ -890,12 +890,16 @@ namespace Infragistics.Win.UltraWinToolbars
                             if (t.InstanceProps.IsFirstInGroup && items.Count > 1) items.Add(new ToolStripSeparator());
                             items.Add(MakeItem(t, false, syncs));
                         }
-                        int width = 0;
-                        foreach (ToolStripItem it in groups.Items) width += it.GetPreferredSize(Size.Empty).Width + it.Margin.Horizontal;
-                        foreach (ToolStripItem it in items) width += it.GetPreferredSize(Size.Empty).Width + it.Margin.Horizontal;
-                        if (groups.Items.Count > 0 && width + 20 > area.Width) groups = NewRow(area, new ToolStrip());
-                        else if (groups.Items.Count > 0) groups.Items.Add(new ToolStripSeparator());
+                        int start = groups.Items.Count, width = 0;
+                        if (start > 0) groups.Items.Add(new ToolStripSeparator());
                         foreach (ToolStripItem it in items) groups.Items.Add(it);
+                        foreach (ToolStripItem it in groups.Items) if (it.Available) width += it.GetPreferredSize(Size.Empty).Width + it.Margin.Horizontal;
+                        if (start > 0 && width + 20 > area.Width)
+                        {
+                            while (groups.Items.Count > start) groups.Items.RemoveAt(start);
+                            groups = NewRow(area, new ToolStrip());
+                            foreach (ToolStripItem it in items) groups.Items.Add(it);
+                        }
                     }
                 }
             }
