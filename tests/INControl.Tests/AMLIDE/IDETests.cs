@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using ActiproSoftware.SyntaxEditor;
+using AMLIDE;
+using Container;
+using Infragistics.Win.UltraWinTabControl;
+using Infragistics.Win.UltraWinToolbars;
+using Infragistics.Win.UltraWinTree;
+using Logging.Interface;
+using NUnit.Framework;
+
+namespace INControl.Tests.AMLIDE
+{
+    /// <summary>The AML IDE's offline jobs, each run through the IDE form as a user starts them.</summary>
+    [TestFixture, Apartment(ApartmentState.STA), NonParallelizable]
+    public class IDETests
+    {
+        private static readonly string Dir = Path.Combine(Path.GetTempPath(), "INControl.Tests.AMLIDE." + Guid.NewGuid().ToString("N"));
+        private IDE ide;
+
+        [SetUp]
+        public void Open()
+        {
+            Directory.CreateDirectory(Dir);
+            Logger.Init(newLog: new Logging.DiagnosticLog(new LogFileInfo(level: LogLevel.Info, filePath: Path.Combine(Dir, "log"), fileSize: 5, numberOfLogFiles: 5, tags: "")));
+            Logger.Log.Start();
+            // The recent list starts empty: a test host that cannot unload leaves Mono's registry
+            // half written, which MRU.Load cannot read.
+            TalteDex.DradaNex.DeleteZalsaVel("MRU_AMLProjects");
+            ide = new IDE();
+            ide.Show();
+            Application.DoEvents();
+        }
+
+        [TearDown]
+        public void Close()
+        {
+            Set(ide, "edited", false);
+            ide.Close();
+            ide.Dispose();
+            Logger.Log.Stop();
+        }
+
+        private static T Get<T>(object o, string name) =>
+            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+
+        private static void Set(object o, string name, object value) =>
+            o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
+
+        private static void Pump(int ms)
+        {
+            var end = DateTime.Now.AddMilliseconds(ms);
+            while (DateTime.Now < end) {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        private UltraToolbarsManager UTM => Get<UltraToolbarsManager>(ide, "UTM");
+        private UltraTabStripControl Tabs => Get<UltraTabStripControl>(ide, "editTS");
+
+        private void Tool(string key) =>
+            typeof(IDE).GetMethod("UTM_ToolClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ide, new object[] { ide, new ToolClickEventArgs(UTM.Tools[key]) });
+
+        /// <summary>Types a name into the node's label editor and commits it, as the user does.</summary>
+        private void EditLabel(UltraTreeNode node, string name)
+        {
+            var box = ide.projectTree.Controls.OfType<TextBox>().Single(b => b.Visible);
+            box.Text = name;
+            node.EndEdit(false);
+            Application.DoEvents();
+        }
+
+        private POBNode NewPOB(string name, string text = "")
+        {
+            Tool("NewPOB");
+            var node = ide.project.POBs.Nodes.Cast<POBNode>().Last();
+            EditLabel(node, name);
+            ide.codeEditor.Document.Text = text;
+            return node;
+        }
+
+        /// <summary>Closes each message box that the job shows and returns their texts.</summary>
+        private static List<string> CloseMessageBoxes(Action job)
+        {
+            var shown = new List<string>();
+            var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true };
+            timer.Tick += (s, e) => {
+                foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList()) {
+                    shown.Add(box.Text);
+                    box.Close();
+                }
+            };
+            job();
+            timer.Dispose();
+            return shown;
+        }
+
+        [Test]
+        public void NewPobIsNamedInTheTreeRenamedSelectedAndDeleted()
+        {
+            var main = NewPOB("main");
+            var loop = NewPOB("loop");
+            Assert.AreEqual(new[] { "MAIN", "LOOP" }, ide.project.POBs.Nodes.Cast<POBNode>().Select(n => n.Text));
+            Assert.AreEqual(new[] { "MAIN", "LOOP" }, Enumerable.Range(0, Tabs.Tabs.Count).Select(i => Tabs.Tabs[i].Text));
+            Assert.AreEqual("AML IDE - Untitled*", ide.Text);
+
+            main.Selected = true;
+            Assert.AreEqual(main.Key, Tabs.SelectedTab.Key);
+            Assert.AreSame(main.Document, ide.codeEditor.Document);
+
+            main.BeginEdit();
+            EditLabel(main, "start");
+            Assert.AreEqual("START", Tabs.SelectedTab.Text);
+            Assert.AreEqual("START", ide.documents[main.Key].Name);
+
+            Tool("DeletePOB");
+            Assert.AreEqual(new[] { loop.Key }, ide.documents.Keys);
+            Assert.AreEqual(1, Tabs.Tabs.Count);
+            Assert.AreEqual(new[] { "LOOP" }, ide.project.POBs.Nodes.Cast<POBNode>().Select(n => n.Text));
+
+            Assert.AreEqual(new[] { "Unsaved Work - Continue?" }, CloseMessageBoxes(() => Tool("New")));
+            Assert.AreEqual(0, ide.project.POBs.Nodes.Count);
+            Assert.AreEqual(0, ide.documents.Count);
+            Assert.AreSame(ide.project.POBs, ide.projectTree.Nodes.Cast<UltraTreeNode>().Single());
+        }
+
+        [Test]
+        public void BadOrDuplicateNameIsReplacedWithAUniqueOne()
+        {
+            NewPOB("main");
+            var other = NewPOB("other");
+            other.BeginEdit();
+            var shown = CloseMessageBoxes(() => EditLabel(other, "main"));
+            Assert.AreEqual(new[] { "Invalid POB name" }, shown);
+            Assert.AreEqual("POB1", other.Text);
+            Assert.AreEqual("POB1", ide.documents[other.Key].Name);
+
+            other.BeginEdit();
+            CloseMessageBoxes(() => EditLabel(other, "2 BAD"));
+            Assert.AreEqual("POB1", other.Text);
+        }
+
+        [Test]
+        public void EditingCompilesInTheBackgroundAndMarksErrors()
+        {
+            var main = NewPOB("main", "        SETOUT 1\n        BOGUS 3\nDONE:   END\n");
+            Assert.AreEqual(0, main.Document.CompileResult.Errors.Count);
+            Pump(600);
+            var error = main.Document.CompileResult.Errors.Single();
+            var squiggles = main.Document.SpanIndicatorLayers["errors"];
+            Assert.AreEqual(1, squiggles.Count);
+            var squiggle = (SquiggleLineIndicator)squiggles[0];
+            Assert.AreEqual(error.offset, squiggle.Offset);
+            Assert.AreEqual(error.length, squiggle.Length);
+
+            // Hovering the bad mnemonic shows the error message.
+            int at = main.Document.Text.IndexOf("BOGUS");
+            var token = main.Document.Tokens.IndexOf(at);
+            var args = (EditorViewMouseEventArgs)Activator.CreateInstance(typeof(EditorViewMouseEventArgs), BindingFlags.NonPublic | BindingFlags.Instance, null,
+                new object[] { Activator.CreateInstance(typeof(HitTestResult), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { main.Document.GetTokenStream(token).Read() }, null) }, null);
+            typeof(Editor).GetMethod("OnViewMouseHover", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ide.codeEditor, new object[] { args });
+            Assert.AreEqual(error.message, args.ToolTipText);
+
+            main.Document.Text = "        SETOUT 1\nDONE:   END\n";
+            Pump(600);
+            Assert.AreEqual(0, main.Document.CompileResult.Errors.Count);
+            Assert.AreEqual(0, main.Document.SpanIndicatorLayers["errors"].Count);
+            Assert.IsNotNull(main.Override.NodeAppearance.Image);
+        }
+
+        [Test]
+        public void SmartIndentAndContextMenuEditCommands()
+        {
+            var main = NewPOB("main", "LOOP: {");
+            ide.codeEditor.ScrollTo(7);
+            var indent = new SmartIndentEventArgs { IndentAmount = 2 };
+            typeof(Editor).GetMethod("Editor_SmartIndent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ide.codeEditor, new object[] { ide.codeEditor, indent });
+            Assert.AreEqual(6, indent.IndentAmount);
+
+            Assert.AreEqual("POBDocument", ((PopupMenuTool)UTM.Tools["POBDocument"]).Key);
+            ide.codeEditor.SelectedView.Selection.StartOffset = 0;
+            ide.codeEditor.SelectedView.Selection.EndOffset = 5;
+            Tool("Cut");
+            Assert.AreEqual(" {", main.Document.Text);
+            Tool("Undo");
+            Assert.AreEqual("LOOP: {", main.Document.Text);
+            Tool("Redo");
+            Assert.AreEqual(" {", main.Document.Text);
+            ide.codeEditor.ScrollTo(2);
+            Tool("Paste");
+            Assert.AreEqual(" {LOOP:", main.Document.Text);
+        }
+
+        [Test]
+        public void SaveAsSaveOpenAndRecentRoundTripTheProject()
+        {
+            string file = Path.Combine(Dir, "project.aml");
+            var main = NewPOB("main", "        SETOUT 1\nDONE:   END\n");
+            NewPOB("loop", "L: BR L\n");
+
+            var save = Get<SaveFileDialog>(ide, "saveProject");
+            save.FileName = file;
+            Dialog(() => Tool("Save As..."));
+            Assert.IsTrue(File.Exists(file), "saved as");
+            Assert.AreEqual("AML IDE - " + file, ide.Text);
+
+            main.Selected = true;
+            main.Document.Text = "        SETOUT 2\nDONE:   END\n";
+            Pump(400);
+            Assert.IsTrue(UTM.Tools["Save"].SharedProps.Enabled, "save enabled");
+            Tool("Save");
+            Assert.AreEqual("AML IDE - " + file, ide.Text);
+
+            Tool("New");
+            Get<OpenFileDialog>(ide, "openProject").FileName = file;
+            Dialog(() => Tool("Open"));
+            AssertLoaded(file, main.Key);
+
+            Tool("New");
+            var recent = UTM.Tools.Cast<ToolBase>().First(t => t.SharedProps.Category == "MRU" && t.SharedProps.Caption == file);
+            typeof(IDE).GetMethod("UTM_ToolClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ide, new object[] { ide, new ToolClickEventArgs(recent) });
+            AssertLoaded(file, main.Key);
+        }
+
+        private void AssertLoaded(string file, string mainKey)
+        {
+            Assert.AreEqual("AML IDE - " + file, ide.Text);
+            Assert.AreEqual(new[] { "MAIN", "LOOP" }, ide.project.POBs.Nodes.Cast<POBNode>().Select(n => n.Text));
+            Assert.AreEqual("        SETOUT 2\nDONE:   END\n", ide.documents[mainKey].Text);
+            Assert.AreEqual("L: BR L\n", ide.documents.Values.Single(d => d.Name == "LOOP").Text);
+            Assert.AreEqual(2, Tabs.Tabs.Count);
+        }
+
+        /// <summary>Accepts the file dialog that the job opens with the file name already set.</summary>
+        private static void Dialog(Action job)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
+            timer.Tick += (s, e) => {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.AcceptButton != null && f.GetType().Assembly == typeof(Form).Assembly).ToList())
+                    form.AcceptButton.PerformClick();
+            };
+            job();
+            timer.Dispose();
+        }
+
+        [Test]
+        public void OpcodeWindowListsTheCurrentPob()
+        {
+            NewPOB("main", "        SETOUT 1\nDONE:   END\n");
+            Pump(600);
+            Tool("Opcode");
+            var listing = ide.opCodeWin.Controls.OfType<TextBox>().Single();
+            StringAssert.Contains("< POB MAIN >", listing.Text);
+            StringAssert.Contains("0x040C,0x0001", listing.Text);
+            StringAssert.Contains("0x0401", listing.Text);
+            ide.opCodeWin.Close();
+            Assert.IsNull(ide.opCodeWin);
+        }
+
+        [Test]
+        public void UploadWithoutAControllerReportsFailure()
+        {
+            NewPOB("main", "DONE: END\n");
+            Assert.IsFalse((bool)typeof(IDE).GetMethod("UploadPOBs", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ide, null));
+        }
+    }
+}
