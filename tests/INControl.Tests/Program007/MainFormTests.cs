@@ -76,6 +76,16 @@ namespace INControl.Tests.Program007
             return root;
         }
 
+        private Main OpenVirtualTab()
+        {
+            var node = Discovered().Nodes[typeof(Virtual).ToString()].Nodes["Virtual"];
+            var at = Get<TreeNode>(node, "treeNode").Bounds.Location;
+            Call(form, "projTree_MouseDoubleClick", Get<UltraTree>(form, "projTree"), new MouseEventArgs(MouseButtons.Left, 2, at.X + 2, at.Y + 2, 0));
+            var main = Get<TabControl>(form, "tabControl").TabPages["Virtual"].Controls[0] as Main;
+            Assert.IsTrue(Pump(() => main.DriveOrController.IsConnected()), "connect");
+            return main;
+        }
+
         [Test]
         public void StartShowsRibbonWithVersionTitleAndWritesLog()
         {
@@ -98,13 +108,8 @@ namespace INControl.Tests.Program007
         [Test]
         public void VirtualPortOpensConnectedTabAndConnectionMenuReconnectsAndCloses()
         {
-            var node = Discovered().Nodes[typeof(Virtual).ToString()].Nodes["Virtual"];
-            var tree = Get<UltraTree>(form, "projTree");
+            var main = OpenVirtualTab();
             var tabs = Get<TabControl>(form, "tabControl");
-            var at = Get<TreeNode>(node, "treeNode").Bounds.Location;
-            Call(form, "projTree_MouseDoubleClick", tree, new MouseEventArgs(MouseButtons.Left, 2, at.X + 2, at.Y + 2, 0));
-            var main = tabs.TabPages["Virtual"].Controls[0] as Main;
-            Assert.IsTrue(Pump(() => main.DriveOrController.IsConnected()), "connect");
             var first = main.DriveOrController;
             var tab = tabs.GetTabRect(0);
             Call(form, "tabControl_MouseDown", tabs, new MouseEventArgs(MouseButtons.Right, 1, tab.X + 2, tab.Y + 2, 0));
@@ -155,14 +160,17 @@ namespace INControl.Tests.Program007
         }
 
         [Test]
-        public void ClosingClosesIdesAndSavesGeometryThatTheNextWindowRestores()
+        public void ClosingClosesIdesAndTabsAndSavesGeometryThatTheNextWindowRestores()
         {
+            var main = OpenVirtualTab();
             Tool("AML");
             var ide = Get<System.Collections.Generic.List<AMLIDE.IDE>>(form, "ideList").Single();
             form.Location = new System.Drawing.Point(40, 30);
             form.Size = new System.Drawing.Size(900, 600);
             form.Close();
             Assert.IsFalse(ide.Visible);
+            Assert.IsTrue(main.IsDisposed);
+            Assert.IsFalse(main.DriveOrController.IsConnected());
             StringAssert.StartsWith("40|30|900|600|Normal|", Settings.Default.WindowGeometry);
             using (var next = new MainForm()) {
                 next.Show();
@@ -179,11 +187,9 @@ namespace INControl.Tests.Program007
             using (var archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
                 using (var w = new StreamWriter(archive.CreateEntry("README.TXT").Open())) w.Write("no firmware");
             zip.Position = 0;
-            bool progressShown = false;
             string message = null;
             var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true };
             timer.Tick += (s, e) => {
-                progressShown |= Application.OpenForms.OfType<ProgressForm>().Any(f => f.Visible);
                 var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
                 if (box == null)
                     return;
@@ -194,7 +200,9 @@ namespace INControl.Tests.Program007
             form.UpdatePackagedFirmware(typeof(Virtual), "Virtual", zip);
             Assert.IsTrue(Pump(() => message != null && Get<AmThread>(form, "upgradePackagedFirmwareThread") == null, 15000), "result");
             timer.Dispose();
-            Assert.IsTrue(progressShown);
+            var progress = Get<ProgressForm>(form, "upgradeProgressForm");
+            Assert.AreEqual("Update Progress", progress.Text);
+            Assert.IsFalse(progress.Visible);
             StringAssert.Contains("Needed FW file is missing from package", message);
         }
 
