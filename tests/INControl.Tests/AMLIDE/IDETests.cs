@@ -183,7 +183,7 @@ namespace INControl.Tests.AMLIDE
             typeof(Editor).GetMethod("Editor_SmartIndent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ide.codeEditor, new object[] { ide.codeEditor, indent });
             Assert.AreEqual(6, indent.IndentAmount);
 
-            Assert.AreEqual("POBDocument", ((PopupMenuTool)UTM.Tools["POBDocument"]).Key);
+            Assert.AreEqual(new[] { "Cut", "Copy", "Paste", "Undo", "Redo" }, ((PopupMenuTool)UTM.Tools["POBDocument"]).Tools.Select(t => t.Key));
             ide.codeEditor.SelectedView.Selection.StartOffset = 0;
             ide.codeEditor.SelectedView.Selection.EndOffset = 5;
             Tool("Cut");
