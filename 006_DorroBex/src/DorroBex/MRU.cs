@@ -149,6 +149,7 @@ namespace DorroBex
 
 			RegistryKey subkey = settings.CreateSubKey("Settings");
 			subkey.SetValue("Max", this.MaxItems);
+			subkey.Close();
 
 			int idx = 0;
 			foreach (String item in this.Items)
