@@ -160,6 +160,7 @@ namespace DorroBex {
 
          projTree.MouseDoubleClick += projTree_MouseDoubleClick;
          tabControl.MouseDown += new MouseEventHandler(tabControl_MouseDown);
+         tabControl.ControlRemoved += delegate { projTree.Focus(); }; // Mono fails to remove a page that holds the focus
          
       }
 
@@ -294,7 +295,6 @@ namespace DorroBex {
             }
          }
 
-         tabControl.Focus();
          while(tabControl.TabCount > 0) {
             var form = tabControl.TabPages[0].Controls[0] as Form;
             form.Close();
@@ -855,10 +855,9 @@ namespace DorroBex {
                   var main = connectionMenuPage?.Controls[0] as Main;
                   if (main == null)
                      break;
-                  if (e.Tool.Key == "Close") {
-                     tabControl.Focus(); // Mono fails to remove a page that holds the focus
+                  if (e.Tool.Key == "Close")
                      main.Close();
-                  } else
+                  else
                      main.ConnectTo(main.DriveOrController.GetType(), main.DriveOrController.Port);
                   break;
                }
