@@ -164,7 +164,7 @@ namespace INControl.Tests.Program007
         {
             var main = OpenVirtualTab();
             Tool("AML");
-            var ide = Get<System.Collections.Generic.List<AMLIDE.IDE>>(form, "ideList").Single();
+            var ide = Get<System.Collections.Generic.List<global::AMLIDE.IDE>>(form, "ideList").Single();
             form.Location = new System.Drawing.Point(40, 30);
             form.Size = new System.Drawing.Size(900, 600);
             form.Close();
