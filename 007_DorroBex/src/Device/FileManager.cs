@@ -69,7 +69,7 @@ namespace DorroBex
                     using (OpenFileDialog open = new OpenFileDialog())
                     {
                         if (open.ShowDialog(this) == DialogResult.OK
-                            && !ui.DriveOrController.UploadFile(Path.GetFileName(open.FileName), File.ReadAllBytes(open.FileName)))
+                            && ui.DriveOrController.UploadFile(Path.GetFileName(open.FileName), File.ReadAllBytes(open.FileName)))
                         {
                             DorroBexUtil.Error("Could not upload " + open.FileName);
                         }
