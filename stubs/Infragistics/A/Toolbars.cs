@@ -782,7 +782,12 @@ namespace Infragistics.Win.UltraWinToolbars
                 if (item.Text != text && !(item is ToolStripComboBox) && !(item is ToolStripTextBox) && !(item is ToolStripControlHost)) item.Text = text;
                 if (item.ToolTipText != sp.ToolTipText) item.ToolTipText = sp.ToolTipText;
                 if (item.Enabled != sp.Enabled) item.Enabled = sp.Enabled;
-                if (item.Available != sp.Visible) item.Available = sp.Visible;
+                if (item.Available != sp.Visible)
+                {
+                    item.Available = sp.Visible;
+                    // Mono does not lay out a shown row again for this, so the rows are built anew.
+                    if (item.Owner != null) dirty = true;
+                }
                 Image img = sp.Image;
                 if (item.Image != img && !(item is ToolStripControlHost)) item.Image = img;
                 if (root is StateButtonTool)

@@ -64,7 +64,7 @@ namespace Infragistics.Win.UltraWinStatusBar
         internal void Sync()
         {
             if (item == null) return;
-            if (item.Available != visible) item.Available = visible;
+            if (item.Available != visible) { item.Available = visible; item.Owner?.PerformLayout(); }
             var host = item as ToolStripControlHost;
             if (host != null && host.Control.Visible != visible) host.Control.Visible = visible;
             if (width > 0 && item.Width != width) { item.AutoSize = false; item.Width = width; }
