@@ -216,11 +216,16 @@ namespace Infragistics.Win.UltraWinGrid
         public int Index { get; private set; }
         public CellsCollection Cells { get { return cells; } }
 
-        /// <summary>A hidden row is left out of the view (for filtering).</summary>
+        /// <summary>A hidden row is left out of the view (for filtering). A row shown above the first
+        /// one in view scrolls the view to it (Mono keeps such rows out of reach).</summary>
         public bool Hidden
         {
             get { return !Grid.View.Rows[Index].Visible; }
-            set { Grid.View.Rows[Index].Visible = !value; }
+            set
+            {
+                Grid.View.Rows[Index].Visible = !value;
+                if (!value && Index < Grid.View.FirstDisplayedScrollingRowIndex) Grid.View.FirstDisplayedScrollingRowIndex = Index;
+            }
         }
     }
 
