@@ -79,6 +79,14 @@ namespace ZALLETO
         }
 
         /// <summary>
+        /// stop the discovery; the worker ends within one 200 ms sleep
+        /// </summary>
+        public void Stop()
+        {
+            worker.CancelAsync();
+        }
+
+        /// <summary>
         /// Runs on the worker thread, so Discovered handlers are also called on that thread.
         /// </summary>
         internal void UpdatePorts(Dictionary<string, Type> Ports)

@@ -43,6 +43,7 @@ namespace DorroBex {
       private IpScanForm ipScanForm;
       private TabPage connectionMenuPage;
       private AmThread upgradePackagedFirmwareThread = null;
+      private PortDiscoveryAgent portDiscoAgent;
       private UpgradePacakgedFirmwareData upgradePacakgedFirmwareData = null;
       private ProgressForm upgradeProgressForm = null;
       private FLASHSTATUS upgradeFlashStatus;
@@ -113,7 +114,7 @@ namespace DorroBex {
 
          // Populate the project tree
          var root = projTree.Nodes.Add("Discovering...");
-         var portDiscoAgent = new PortDiscoveryAgent();
+         portDiscoAgent = new PortDiscoveryAgent();
          portDiscoAgent.Discovered += delegate (Dictionary<string, Type> Ports) {
             Context.Post(delegate {
                root.Nodes.Clear();
@@ -306,7 +307,7 @@ namespace DorroBex {
          if (null != upgradePackagedFirmwareThread) {
             upgradePackagedFirmwareThread.Stop();
          }
-
+         portDiscoAgent.Stop();
       }
 
       #region BootUpgrade

@@ -57,6 +57,7 @@ namespace AMLIDE {
         private readonly SynchronizationContext context;
 
         private AmThread commThread;
+        private PortDiscoveryAgent theAgent;
 
         public IDE() {
             InitializeComponent();
@@ -76,7 +77,7 @@ namespace AMLIDE {
             this.controller.GlobalDictionaryChanged += this.driveOrController_GlobalDictionaryChanged;
             this.controller.CommandProcess += this.driveOrController_CommandProcess;
 
-            PortDiscoveryAgent theAgent = new PortDiscoveryAgent();
+            theAgent = new PortDiscoveryAgent();
 
             theAgent.Discovered += delegate (Dictionary<string, Type> ports) {
                 // Discovery results are copied into this.ports on the UI thread, under the same
@@ -954,6 +955,7 @@ namespace AMLIDE {
             this.controller.ConnectionChanged -= this.driveOrController_ConnectionChanged;
             this.controller.GlobalDictionaryChanged -= this.driveOrController_GlobalDictionaryChanged;
             this.controller.StopCommunications();
+            this.theAgent.Stop();
         }
         #endregion EventHandlers
 

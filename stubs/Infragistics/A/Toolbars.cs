@@ -610,12 +610,17 @@ namespace Infragistics.Win.UltraWinToolbars
         public void ShowPopup(string key) { ShowPopup(key, Cursor.Position); }
 
         /// <summary>A right click on the control opens the popup menu tool with this key.</summary>
+        /// <summary>A right click on the control or on any control inside it opens the popup.</summary>
         public void SetContextMenuUltra(Control control, string key)
         {
-            control.MouseUp += delegate (object s, MouseEventArgs e)
+            Action<Control> hook = null;
+            hook = c =>
             {
-                if (e.Button == MouseButtons.Right) ShowPopup(key, control.PointToScreen(e.Location));
+                c.MouseUp += (s, e) => { if (e.Button == MouseButtons.Right) ShowPopup(key, c.PointToScreen(e.Location)); };
+                c.ControlAdded += (s, e) => hook(e.Control);
+                foreach (Control child in c.Controls) hook(child);
             };
+            hook(control);
         }
 
         internal void AddDockArea(UltraToolbarsDockArea area)

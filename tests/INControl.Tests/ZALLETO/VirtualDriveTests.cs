@@ -71,10 +71,7 @@ namespace INControl.Tests.ZALLETO
             agent.Start();
             Assert.That(found.WaitOne(10000));
             Assert.That(ports["Virtual"], Is.EqualTo(typeof(Virtual)));
-            // The agent has no stop of its own; its worker is cancelled so the test domain can unload.
-            var worker = (System.ComponentModel.BackgroundWorker)typeof(PortDiscoveryAgent).GetField("worker", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(agent);
-            worker.CancelAsync();
-            Assert.That(() => worker.IsBusy, Is.False.After(5000, 50));
+            agent.Stop();
         }
 
         [Test]
