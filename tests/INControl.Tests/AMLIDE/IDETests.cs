@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -13,6 +14,7 @@ using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTree;
 using Logging.Interface;
 using NUnit.Framework;
+using ZALLETO;
 
 namespace INControl.Tests.AMLIDE
 {
@@ -268,6 +270,43 @@ namespace INControl.Tests.AMLIDE
         {
             NewPOB("main", "DONE: END\n");
             Assert.IsFalse((bool)typeof(IDE).GetMethod("UploadPOBs", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ide, null));
+        }
+
+        [Test]
+        public void ControllerJobsRunOnTheDeviceStandIn()
+        {
+            var standIn = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "DeviceStandIn.exe") + "\" --address 127.0.0.4 --controller 2 --global COUNT=3") { UseShellExecute = false, RedirectStandardOutput = true });
+            try {
+                StringAssert.Contains("listening", standIn.StandardOutput.ReadLine());
+                NewPOB("MAIN", "SETOUT 1\nWAITRISE 2\nDONE: END\n");
+                Pump(600);
+                Tool("Watch");
+                Tool("Opcode");
+                var connect = new ButtonTool("IDEConnect_0");
+                connect.SharedProps.Category = "IDEConnect";
+                connect.SharedProps.Caption = "127.0.0.4";
+                typeof(IDE).GetMethod("UTM_ToolClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ide, new object[] { ide, new ToolClickEventArgs(connect) });
+                Func<Func<bool>, bool> until = done => { for (var end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; ) Pump(100); return done(); };
+                Assert.IsTrue(until(() => Get<bool>(ide, "connected")), "connected");
+
+                Tool("Upload POBs");
+                Assert.AreEqual("MAIN.POB", Get<ListView>(ide, "POBList").Items.Cast<ListViewItem>().Single().Text);
+                var states = ide.opCodeWin.Controls.OfType<ListView>().Single();
+                Func<string, bool> state = s => states.Items.Cast<ListViewItem>().Any(i => i.Text == "0" && i.SubItems[1].Text == "MAIN" && i.SubItems[2].Text == s);
+                Tool("Run MAIN");
+                Assert.IsTrue(until(() => state("ACTIVE_FG")), "running");
+                Tool("Stop");
+                Assert.IsTrue(until(() => state("STOPPED")), "stopped");
+
+                var grid = ide.watchWin.Controls.OfType<DataGridView>().Single();
+                Assert.IsTrue(until(() => grid.Rows.Count == 1 && (string)grid.Rows[0].Cells[1].Value == "3"), "watch reads COUNT");
+                grid.Rows[0].Cells[1].Value = "7";
+                typeof(Watch).GetMethod("grid_CellEndEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ide.watchWin, new object[] { grid, new DataGridViewCellEventArgs(1, 0) });
+                Assert.AreEqual(7f, Get<IP>(ide, "controller").GetGlobalVars()["COUNT"]);
+            } finally {
+                standIn.Kill();
+                standIn.WaitForExit();
+            }
         }
     }
 }
