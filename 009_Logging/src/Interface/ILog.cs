@@ -22,24 +22,11 @@ namespace Logging.Interface
     {
         void Start();
         void Stop();
-        void AddTagToLog(string tag);
-        void ClearTagsToLog();
-        LogLevel GetLogLevel();
-        void SetLogLevel(LogLevel level);
-        void V(string tag, string msg);
-        void V(string tag, string msg, Exception ex);
         void D(string tag, string msg);
         void D(string tag, string msg, Exception ex);
         void I(string tag, string msg);
-        void I(string tag, string msg, Exception ex);
-        void W(string tag, string msg);
-        void W(string tag, string msg, Exception ex);
-        void W(string tag, Exception ex);
-        void E(string tag, string msg);
         void E(string tag, string msg, Exception ex);
-        void Fatal(string tag, string msg);
         void Fatal(string tag, string msg, Exception ex);
-        void Fatal(string tag, Exception ex);
     }
 
     /// <summary>
