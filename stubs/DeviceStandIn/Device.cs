@@ -361,10 +361,9 @@ namespace DeviceStandIn
             return r.ToArray();
         }
 
+        /// <summary>The value's width by its type; the Virtual drive's table gives no widths or scales.</summary>
         static int Width(PARAM p)
         {
-            if (p.WidthInBytes > 0)
-                return p.WidthInBytes;
             switch (p.PType)
             {
                 case PTYPE.INT16: case PTYPE.UINT16: case PTYPE.INT16E: return 2;
@@ -372,11 +371,6 @@ namespace DeviceStandIn
                 case PTYPE.INT64: case PTYPE.UINT64: case PTYPE.DOUBLE: return 8;
                 default: return 1;
             }
-        }
-
-        static double Scale(PARAM p)
-        {
-            return (p.PFlags & PFLAGS.SCALE) == PFLAGS.SCALE && p.Scale != 0 ? p.Scale : 1.0;
         }
 
         /// <summary>A value in the 8 bytes GETV sends, as the parameter's type lays it out.</summary>
@@ -400,10 +394,8 @@ namespace DeviceStandIn
                     case PTYPE.UINT16: x = BitConverter.GetBytes(Convert.ToUInt16(v, ic)); break;
                     case PTYPE.UINT32: x = BitConverter.GetBytes(Convert.ToUInt32(v, ic)); break;
                     case PTYPE.UINT64: x = BitConverter.GetBytes(Convert.ToUInt64(v, ic)); break;
-                    case PTYPE.FLOAT: case PTYPE.SMALL: case PTYPE.LARGE:
-                        x = BitConverter.GetBytes((float)(Convert.ToDouble(v, ic) / Scale(e.P))); break;
-                    case PTYPE.DOUBLE:
-                        x = Width(e.P) == 4 ? BitConverter.GetBytes((float)(Convert.ToDouble(v, ic) / Scale(e.P))) : BitConverter.GetBytes(Convert.ToDouble(v, ic) / Scale(e.P)); break;
+                    case PTYPE.FLOAT: case PTYPE.SMALL: case PTYPE.LARGE: x = BitConverter.GetBytes((float)Convert.ToDouble(v, ic)); break;
+                    case PTYPE.DOUBLE: x = BitConverter.GetBytes(Convert.ToDouble(v, ic)); break;
                     default: x = new byte[0]; break;
                 }
             }
@@ -440,8 +432,8 @@ namespace DeviceStandIn
                 case PTYPE.UINT16: v = BitConverter.ToUInt16(b, 0); break;
                 case PTYPE.UINT32: v = BitConverter.ToUInt32(b, 0); break;
                 case PTYPE.UINT64: v = BitConverter.ToUInt64(b, 0); break;
-                case PTYPE.FLOAT: case PTYPE.SMALL: case PTYPE.LARGE: v = BitConverter.ToSingle(b, 0) * Scale(e.P); break;
-                case PTYPE.DOUBLE: v = (Width(e.P) == 4 ? BitConverter.ToSingle(b, 0) : BitConverter.ToDouble(b, 0)) * Scale(e.P); break;
+                case PTYPE.FLOAT: case PTYPE.SMALL: case PTYPE.LARGE: v = (double)BitConverter.ToSingle(b, 0); break;
+                case PTYPE.DOUBLE: v = BitConverter.ToDouble(b, 0); break;
                 default: return false;
             }
             values[e.Name] = v;
@@ -511,8 +503,7 @@ namespace DeviceStandIn
                 return true;
             }
             Store(name, data);
-            string image = FirmwareImages.FirstOrDefault(f => string.Equals(f, name, StringComparison.OrdinalIgnoreCase));
-            if (image != null)
+            if (FirmwareImages.Contains(name, StringComparer.OrdinalIgnoreCase))
                 FirmwareUploaded = name;
             return true;
         }
