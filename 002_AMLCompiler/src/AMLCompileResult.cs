@@ -56,9 +56,11 @@ namespace AMLCompiler
 
 		internal AMLCompileResult(System.IO.Stream stream)
 		{
-			// Created first because the parser may report errors before Parse returns.
-			Errors=new List<ParseError>();
 			Parser=new Parser(stream,this);
+            
+
+			// Created here because the parser may report errors before Parse returns.
+			Errors=new List<ParseError>();
 		}
 
 		/// <summary>
