@@ -23,8 +23,8 @@ namespace AMLCompiler
     }
 
     /// <summary>
-    /// The listing comment: the mnemonic with its label name or constant; with words, also
-    /// the operand words in hex.
+    /// The listing comment: the mnemonic with its label name or constant. POBasText asks only
+    /// for this form (words false).
     /// </summary>
     public string ToString(bool words)
     {
@@ -33,8 +33,6 @@ namespace AMLCompiler
         s += " " + Convert.ToString(value, CultureInfo.InvariantCulture);
       else if (name != null)
         s += " " + name;
-      for (int i = 1; words && i < bop.Length; i++)
-        s += " 0x" + bop[i].ToString("X4");
       return s;
     }
 
