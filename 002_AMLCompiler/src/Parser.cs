@@ -116,7 +116,8 @@ namespace AMLCompiler
 						Syntax("Unknown mnemonic '"+t[i].Value+"'",lineStart,t[i]);
 						continue;
 					}
-					if(data && type!=typeof(OP_DATA))
+					bool isData=type==typeof(OP_DATA);
+					if(data && !isData)
 					{
 						Syntax("Only DATA may follow the data region",lineStart,t[i]);
 						continue;
@@ -129,30 +130,27 @@ namespace AMLCompiler
 							ctor=ci;
 					ParameterInfo[] ps=ctor.GetParameters();
 					int n=t.Count-i-1;
-					if(type!=typeof(OP_DATA) && ps.Length!=n)
+					if(!isData && ps.Length!=n)
 					{
 						Syntax(m+" takes "+ps.Length+" operand(s)",lineStart,t[i]);
 						continue;
 					}
 					object[] args=new object[n];
-					ushort[] words=new ushort[n];
 					int bad=-1;
 					for(int j=0;j<n && bad<0;j++)
 					{
-						args[j]=Operand(t[i+1+j].Value,type==typeof(OP_DATA)?typeof(ushort):ps[j].ParameterType);
+						args[j]=Operand(t[i+1+j].Value,isData?typeof(ushort):ps[j].ParameterType);
 						if(args[j]==null)
 							bad=i+1+j;
-						else if(type==typeof(OP_DATA))
-							words[j]=(ushort)args[j];
 					}
 					if(bad>=0)
 					{
 						Syntax("Bad operand '"+t[bad].Value+"' for "+m,lineStart,t[bad]);
 						continue;
 					}
-					OP op=type==typeof(OP_DATA)?new OP_DATA(words):(OP)ctor.Invoke(args);
+					OP op=isData?new OP_DATA(Array.ConvertAll(args,a=>(ushort)a)):(OP)ctor.Invoke(args);
 					s.Add(op);
-					data|=op is OP_DATA;
+					data|=isData;
 					for(int j=0;j<n;j++)
 						if(args[j] is string)
 							refs.Add(new KeyValuePair<OP,ParseError>(op,new ParseError("Undefined label '"+args[j]+"'",lineStart+t[i+1+j].Index,t[i+1+j].Length)));
