@@ -287,11 +287,5 @@ namespace ActiproSoftware.SyntaxEditor
             Layers.Add(layer);
             document.OnIndicatorsChanged();
         }
-
-        public void Clear()
-        {
-            Layers.Clear();
-            document.OnIndicatorsChanged();
-        }
     }
 }
