@@ -12,7 +12,7 @@ using PdfSharp.Pdf;
 
 namespace C1.C1Pdf
 {
-    public enum ImageSizeModeEnum { Stretch, Scale }
+    public enum ImageSizeModeEnum { Scale }
 
     public class PdfDocumentInfo
     {
@@ -72,7 +72,7 @@ namespace C1.C1Pdf
             return gfx;
         }
 
-        /// <summary>Draws the image in rect; Scale keeps its proportions and places it by align.</summary>
+        /// <summary>Draws the image in rect, scaled to keep its proportions and placed by align.</summary>
         public void DrawImage(Image image, RectangleF rect, ContentAlignment align, ImageSizeModeEnum mode)
         {
             using (MemoryStream ms = new MemoryStream())
@@ -81,13 +81,7 @@ namespace C1.C1Pdf
                 ms.Position = 0;
                 using (XImage xi = XImage.FromStream(ms))
                 {
-                    double w = rect.Width, h = rect.Height;
-                    if (mode == ImageSizeModeEnum.Scale)
-                    {
-                        double f = Math.Min(rect.Width / image.Width, rect.Height / image.Height);
-                        w = image.Width * f;
-                        h = image.Height * f;
-                    }
+                    double f = Math.Min(rect.Width / image.Width, rect.Height / image.Height), w = image.Width * f, h = image.Height * f;
                     int a = (int)align;
                     double fx = (a & 0x111) != 0 ? 0 : (a & 0x222) != 0 ? 0.5 : 1, fy = a < 0x10 ? 0 : a < 0x100 ? 0.5 : 1;
                     Page().DrawImage(xi, rect.X + (rect.Width - w) * fx, rect.Y + (rect.Height - h) * fy, w, h);

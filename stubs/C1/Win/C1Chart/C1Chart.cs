@@ -21,7 +21,7 @@ namespace C1.Win.C1Chart
 
     public enum AnnotationMethodEnum { Values, Mixed }
 
-    public enum SymbolShapeEnum { Box, None }
+    public enum SymbolShapeEnum { None }
 
     public class C1Chart : Control, ISupportInitialize
     {
@@ -128,11 +128,7 @@ namespace C1.Win.C1Chart
                     {
                         PointF[] pts = new PointF[s.Length];
                         for (int k = 0; k < pts.Length; k++) pts[k] = new PointF(px(s.X[k]), py(s.Y[k]));
-                        using (Pen p = new Pen(s.LineStyle.Color))
-                        {
-                            if (pts.Length > 1) g.DrawLines(p, pts);
-                            if (s.SymbolStyle.Shape == SymbolShapeEnum.Box) foreach (PointF pt in pts) g.DrawRectangle(p, pt.X - 2, pt.Y - 2, 4, 4);
-                        }
+                        if (pts.Length > 1) using (Pen p = new Pen(s.LineStyle.Color)) g.DrawLines(p, pts);
                     }
                 }
                 if (a.AxisX.AnnoMethod == AnnotationMethodEnum.Mixed)
