@@ -8,28 +8,20 @@ namespace WindowsInstaller
 {
     public class Installer
     {
-        public Indexed<string, IEnumerable<string>> RelatedProducts { get; } = new Indexed<string, IEnumerable<string>>(upgradeCode => new string[0]);
+        public RelatedProductsProperty RelatedProducts { get; } = new RelatedProductsProperty();
 
-        public Indexed2<string, string, string> ProductInfo { get; } = new Indexed2<string, string, string>((productCode, property) => string.Empty);
+        public ProductInfoProperty ProductInfo { get; } = new ProductInfoProperty();
     }
 
-    /// <summary>A COM indexed property with one argument.</summary>
-    public class Indexed<TKey, TValue>
+    /// <summary>The COM indexed property RelatedProducts[upgradeCode].</summary>
+    public class RelatedProductsProperty
     {
-        private readonly System.Func<TKey, TValue> get;
-
-        public Indexed(System.Func<TKey, TValue> get) { this.get = get; }
-
-        public TValue this[TKey key] { get { return get(key); } }
+        public IEnumerable<string> this[string upgradeCode] { get { return new string[0]; } }
     }
 
-    /// <summary>A COM indexed property with two arguments.</summary>
-    public class Indexed2<TKey1, TKey2, TValue>
+    /// <summary>The COM indexed property ProductInfo[productCode, property].</summary>
+    public class ProductInfoProperty
     {
-        private readonly System.Func<TKey1, TKey2, TValue> get;
-
-        public Indexed2(System.Func<TKey1, TKey2, TValue> get) { this.get = get; }
-
-        public TValue this[TKey1 key1, TKey2 key2] { get { return get(key1, key2); } }
+        public string this[string productCode, string property] { get { return string.Empty; } }
     }
 }
