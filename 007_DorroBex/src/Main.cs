@@ -113,12 +113,12 @@ namespace DorroBex
         /// <summary>
         /// The type of device connected currently.
         /// </summary>
-        private Type connectionType;
+        internal Type connectionType;
 
         /// <summary>
         /// The port name of the device connected currently.
         /// </summary>
-        private string connectionPort;
+        internal string connectionPort;
 
         private IContainer components;
         private UltraToolbarsManager UTM;

@@ -859,7 +859,7 @@ namespace DorroBex {
                   if (e.Tool.Key == "Close")
                      main.Close();
                   else
-                     main.ConnectTo(main.DriveOrController.GetType(), main.DriveOrController.Port);
+                     main.ConnectTo(main.connectionType, main.connectionPort);
                   break;
                }
             case "IPScan": {
