@@ -24,7 +24,6 @@ namespace DeviceStandIn
         public readonly int Axes;
         public const string Version = "1.00";
         const int TotalK = 4096;
-        const int PvtCapacity = 256;
         static readonly string[] FirmwareImages = { "MAPP.bin", "MXIL.bit", "SAPP.bin", "SXIL.bit" };
 
         class Entry
@@ -60,15 +59,12 @@ namespace DeviceStandIn
         readonly HashSet<string> loadedPobs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         readonly List<Pob>[] pobs;
         readonly SortedDictionary<string, object> globals = new SortedDictionary<string, object>();
-        readonly int[] pvt;
         TimeSpan clockOffset = TimeSpan.Zero;
         DateTime firmwareStamp;
         byte[] capSetup;
         DateTime capEnd;
         bool capturing;
         byte[] capData;
-        DateTime streamStart;
-        bool streaming;
 
         /// <summary>Counts the changes of the global variable table; a connection that has not read the table since gets GIB bit 6.</summary>
         public int GlobalsVersion { get; private set; }
@@ -84,12 +80,8 @@ namespace DeviceStandIn
             Axes = axes;
             firmwareStamp = File.GetLastWriteTime(typeof(Device).Assembly.Location);
             pobs = new List<Pob>[Math.Max(1, axes) + 1];
-            pvt = new int[pobs.Length];
             for (int a = 0; a < pobs.Length; a++)
-            {
                 pobs[a] = new List<Pob>();
-                pvt[a] = -1;
-            }
 
             // The Virtual drive's data, read as Virtual.cs reads it.
             ResourceManager rs = new ResourceManager("ZALLETO.Properties.Resources", typeof(IALLNET).Assembly);
@@ -270,35 +262,11 @@ namespace DeviceStandIn
                     err = Misc(p) ? (byte)0 : (byte)1;
                     break;
                 case "STRM":
-                    if (p.Length > 0 && p[0] == 2)
-                    {
-                        // One tuple a millisecond while accumulating; the buffer holds 65536.
-                        long n = streaming ? (long)(DateTime.Now - streamStart).TotalMilliseconds : 0;
-                        r.Add((byte)((streaming ? 1 : 0) | (n > 65536 ? 4 : 0)));
-                        r.AddRange(BitConverter.GetBytes((uint)Math.Min(n, 65536)));
-                    }
-                    else if (p.Length > 0)
-                    {
-                        streaming = p[0] == 0 || p[0] == 3;
-                        streamStart = DateTime.Now;
-                    }
-                    else err = 1;
-                    break;
-                case "PVTC":
-                    err = Pvt(p, r) ? (byte)0 : (byte)1;
+                    // Streaming starts and ends without data: no stream is sent.
                     break;
                 case "SLVS":
                     for (int axis = 1; axis <= Axes; axis++)
                         r.AddRange(Encoding.ASCII.GetBytes("SLV" + axis + "," + Version + ";ILP:50u\0"));
-                    break;
-                case "WOUT":
-                    {
-                        Entry outs = p.Length < 9 ? null : table.FirstOrDefault(x => x.BaseName == "OUTS" && x.Axis == (Axes > 0 ? p[0] : 0));
-                        if (outs == null)
-                            err = 1;
-                        else
-                            values[outs.Name] = (Convert.ToUInt32(Value(outs.Name)) | BitConverter.ToUInt32(p, 1)) & ~BitConverter.ToUInt32(p, 5);
-                    }
                     break;
                 default:
                     err = 1;
@@ -309,7 +277,7 @@ namespace DeviceStandIn
 
         /// <summary>
         /// The device restarts: an uploaded firmware image is programmed (its file goes, and the
-        /// firmware date becomes now), programs stop, capture, stream and PVT end.
+        /// firmware date becomes now), programs and capture stop.
         /// </summary>
         public void Reboot()
         {
@@ -320,9 +288,7 @@ namespace DeviceStandIn
                 FirmwareUploaded = null;
             }
             StopAll();
-            capturing = streaming = false;
-            for (int a = 0; a < pvt.Length; a++)
-                pvt[a] = -1;
+            capturing = false;
         }
 
         object Value(string name)
@@ -514,14 +480,6 @@ namespace DeviceStandIn
                 return false;
             switch (p[0])
             {
-                case 0:
-                    StopAll();
-                    foreach (var a in pobs)
-                        a.Clear();
-                    loadedPobs.Clear();
-                    foreach (string f in files.Keys.Where(k => k.EndsWith(".POB", StringComparison.OrdinalIgnoreCase)).ToList())
-                        files.Remove(f);
-                    return true;
                 case 1:
                     loadedPobs.Remove(CString(p, 1));
                     return files.Remove(CString(p, 1));
@@ -568,7 +526,7 @@ namespace DeviceStandIn
             if (axis >= pobs.Length)
                 return false;
             DeviceFile file;
-            bool start = op == POBOPERATION.STARTFG || op == POBOPERATION.STARTBG || op == POBOPERATION.DEBUG;
+            bool start = op == POBOPERATION.STARTFG || op == POBOPERATION.DEBUG;
             if (start && !files.TryGetValue(name + ".POB", out file))
                 return false;
             Pob x = FindPob(axis, name, start);
@@ -577,20 +535,11 @@ namespace DeviceStandIn
             switch (op)
             {
                 case POBOPERATION.STARTFG:
-                case POBOPERATION.STARTBG:
                 case POBOPERATION.DEBUG:
                     x.Code = files[name + ".POB"].Data;
-                    x.State = op == POBOPERATION.STARTBG ? PSTATE.ACTIVE_BG : PSTATE.ACTIVE_FG;
+                    x.State = PSTATE.ACTIVE_FG;
                     x.Offset = 0;
                     x.Debug = op == POBOPERATION.DEBUG;
-                    break;
-                case POBOPERATION.STOP:
-                case POBOPERATION.SUSPEND:
-                    x.State = PSTATE.STOPPED;
-                    x.Debug = false;
-                    break;
-                case POBOPERATION.UNSUSPEND:
-                    x.State = PSTATE.ACTIVE_FG;
                     break;
                 case POBOPERATION.STEP:
                     if (!x.Debug || x.State == PSTATE.STOPPED)
@@ -704,29 +653,6 @@ namespace DeviceStandIn
                     return true;
                 case 'C':
                 case 'L':
-                    return true;
-            }
-            return false;
-        }
-
-        bool Pvt(byte[] p, List<byte> r)
-        {
-            if (p.Length < 2 || p[0] >= pvt.Length)
-                return false;
-            int a = p[0];
-            switch (p[1])
-            {
-                case 0: pvt[a] = 0; return true;
-                case 1: pvt[a] = -1; return true;
-                case 2:
-                    int n = (p.Length - 2) / 12;
-                    if (pvt[a] < 0 || pvt[a] + n > PvtCapacity)
-                        return false;
-                    pvt[a] += n;
-                    return true;
-                case 3:
-                    r.AddRange(BitConverter.GetBytes(pvt[a]));
-                    r.AddRange(BitConverter.GetBytes(PvtCapacity - Math.Max(0, pvt[a])));
                     return true;
             }
             return false;
