@@ -56,11 +56,9 @@ namespace AMLCompiler
 
 		internal AMLCompileResult(System.IO.Stream stream)
 		{
-			Parser=new Parser(stream,this);
-            
-
-			// Created here because the parser may report errors before Parse returns.
+			// Created first because the parser may report errors before Parse returns.
 			Errors=new List<ParseError>();
+			Parser=new Parser(stream,this);
 		}
 
 		/// <summary>
