@@ -597,7 +597,7 @@ namespace AMLIDE {
                 AMLEditorDocument doc = this.documents[docKey];
                 this.controller.ExecuteOTFPOB(Math.Abs(val), val < 0 ? false : true, doc.CompileResult.POBasBytes());
             } else {
-                switch (e.Tool.SharedProps.Key) {
+                switch (e.Tool.Key) {
                     #region New
                     case "New": {
                             if (this.edited) {
