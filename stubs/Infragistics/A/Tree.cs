@@ -56,7 +56,7 @@ namespace Infragistics.Win.UltraWinTree
 
         internal TreeNodesCollection(UltraTreeNode parentNode, UltraTree tree) { this.parentNode = parentNode; this.tree = tree; }
 
-        private TreeNodeCollection View { get { return parentNode != null ? parentNode.treeNode.Nodes : tree.BaseNodes; } }
+        internal TreeNodeCollection View { get { return parentNode != null ? parentNode.treeNode.Nodes : tree.BaseNodes; } }
 
         /// <summary>The owner's settings; Sort orders these nodes.</summary>
         public Override Override { get { return parentNode != null ? parentNode.Override : tree.Override; } }
@@ -200,19 +200,9 @@ namespace Infragistics.Win.UltraWinTree
                 if (visible == value) return;
                 visible = value;
                 if (collection == null) return;
-                if (value)
-                {
-                    InsertIntoView();
-                }
+                if (value) collection.View.Insert(collection.ViewIndex(this), treeNode);
                 else treeNode.Remove();
             }
-        }
-
-        private void InsertIntoView()
-        {
-            UltraTreeNode parent = collection.Owner;
-            TreeNodeCollection view = parent != null ? parent.treeNode.Nodes : collection.Tree?.BaseNodes;
-            view?.Insert(collection.ViewIndex(this), treeNode);
         }
 
         public bool Expanded
@@ -248,12 +238,6 @@ namespace Infragistics.Win.UltraWinTree
         }
     }
 
-    public partial class TreeNodesCollection
-    {
-        internal UltraTreeNode Owner { get { return parentNode; } }
-        internal UltraTree Tree { get { return tree; } }
-    }
-
     /// <summary>A TreeView showing UltraTreeNodes, with selection and label-edit events.</summary>
     public partial class UltraTree : TreeView, ISupportInitialize
     {
@@ -283,7 +267,6 @@ namespace Infragistics.Win.UltraWinTree
         }
 
         public SelectedNodesCollection SelectedNodes { get { return new SelectedNodesCollection(SelectedNode?.Tag as UltraTreeNode); } }
-        public UltraTreeNode ActiveNode { get { return SelectedNode?.Tag as UltraTreeNode; } }
         public new UIElementBorderStyle BorderStyle { get; set; }
         public Color ImageTransparentColor { get; set; }
         public Color NodeConnectorColor { get; set; }
@@ -299,8 +282,6 @@ namespace Infragistics.Win.UltraWinTree
 
         public UltraTreeNode GetNodeFromPoint(Point point) { return GetNodeAt(point)?.Tag as UltraTreeNode; }
         public UltraTreeNode GetNodeFromPoint(int x, int y) { return GetNodeFromPoint(new Point(x, y)); }
-
-        public void ExpandAll() { foreach (UltraTreeNode n in Nodes) n.ExpandAll(); }
 
         protected override void OnAfterSelect(TreeViewEventArgs e)
         {
