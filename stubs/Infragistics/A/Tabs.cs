@@ -35,8 +35,7 @@ namespace Infragistics.Win.UltraWinTabControl
 
     public partial class SelectedTabChangedEventArgs : EventArgs
     {
-        public SelectedTabChangedEventArgs(UltraTab previousSelectedTab, UltraTab tab) { PreviousSelectedTab = previousSelectedTab; Tab = tab; }
-        public UltraTab PreviousSelectedTab { get; private set; }
+        public SelectedTabChangedEventArgs(UltraTab tab) { Tab = tab; }
         public UltraTab Tab { get; private set; }
     }
 
@@ -172,10 +171,9 @@ namespace Infragistics.Win.UltraWinTabControl
             set
             {
                 if (selected == value) return;
-                UltraTab previous = selected;
                 selected = value;
                 Arrange();
-                SelectedTabChanged?.Invoke(this, new SelectedTabChangedEventArgs(previous, value));
+                SelectedTabChanged?.Invoke(this, new SelectedTabChangedEventArgs(value));
             }
         }
 
@@ -204,7 +202,7 @@ namespace Infragistics.Win.UltraWinTabControl
             {
                 selected = null;
                 SelectedTab = Tabs.Count == 0 ? null : Tabs[Math.Min(index, Tabs.Count - 1)];
-                if (Tabs.Count == 0) SelectedTabChanged?.Invoke(this, new SelectedTabChangedEventArgs(tab, null));
+                if (Tabs.Count == 0) SelectedTabChanged?.Invoke(this, new SelectedTabChangedEventArgs(null));
             }
             Arrange();
         }

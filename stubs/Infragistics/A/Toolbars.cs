@@ -147,8 +147,7 @@ namespace Infragistics.Win.UltraWinToolbars
     public partial class StateButtonTool : ToolBase
     {
         private bool isChecked;
-        public StateButtonTool(string key, string optionSetKey) : base(key) { OptionSetKey = optionSetKey; }
-        public string OptionSetKey { get; private set; }
+        public StateButtonTool(string key, string optionSetKey) : base(key) { }
         public bool Checked { get { return ((StateButtonTool)Root).isChecked; } set { ((StateButtonTool)Root).isChecked = value; } }
         public StateButtonToolbarDisplayStyle ToolbarDisplayStyle { get; set; }
     }
@@ -609,7 +608,6 @@ namespace Infragistics.Win.UltraWinToolbars
 
         public void ShowPopup(string key) { ShowPopup(key, Cursor.Position); }
 
-        /// <summary>A right click on the control opens the popup menu tool with this key.</summary>
         /// <summary>A right click on the control or on any control inside it opens the popup.</summary>
         public void SetContextMenuUltra(Control control, string key)
         {

@@ -1,6 +1,6 @@
 // Stand-in for Infragistics.Win.UltraWinDataSource, written for this project from its callers; it is
 // not the vendor's library. The data source holds no data of its own: it asks its owner for each cell
-// through CellDataRequested (keeping the answer when CacheData is left true) and hands edits on
+// through CellDataRequested (keeping the answer) and hands edits on
 // through CellDataUpdating.
 using System;
 using System.Collections;
@@ -21,7 +21,6 @@ namespace Infragistics.Win.UltraWinDataSource
         public UltraDataRow Row { get; private set; }
         public UltraDataColumn Column { get; private set; }
         public object Data { get; set; }
-        public bool CacheData { get; set; } = true;
     }
 
     public class CellDataUpdatingEventArgs : CancelEventArgs
@@ -81,7 +80,7 @@ namespace Infragistics.Win.UltraWinDataSource
                 if (cache.TryGetValue(columnKey, out value)) return value;
                 var e = new CellDataRequestedEventArgs(this, owner.Band.Columns[columnKey]);
                 owner.OnCellDataRequested(e);
-                if (e.CacheData) cache[columnKey] = e.Data;
+                cache[columnKey] = e.Data;
                 return e.Data;
             }
             set

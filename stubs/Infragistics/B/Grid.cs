@@ -28,17 +28,9 @@ namespace Infragistics.Win.UltraWinGrid
     public delegate void InitializeLayoutEventHandler(object sender, InitializeLayoutEventArgs e);
     public delegate void CellEventHandler(object sender, CellEventArgs e);
 
-    public class InitializeLayoutEventArgs : EventArgs
-    {
-        public InitializeLayoutEventArgs(UltraGridLayout layout) { Layout = layout; }
-        public UltraGridLayout Layout { get; private set; }
-    }
+    public class InitializeLayoutEventArgs : EventArgs { }
 
-    public class CellEventArgs : EventArgs
-    {
-        public CellEventArgs(UltraGridCell cell) { Cell = cell; }
-        public UltraGridCell Cell { get; private set; }
-    }
+    public class CellEventArgs : EventArgs { }
 
     /// <summary>The caption part of a band or a column.</summary>
     public class HeaderBase
@@ -387,7 +379,7 @@ namespace Infragistics.Win.UltraWinGrid
                 if (View.Columns.Count > 0) View.RowCount = dataSource.Rows.Count;
             }
             ApplyLayout();
-            InitializeLayout?.Invoke(this, new InitializeLayoutEventArgs(layout));
+            InitializeLayout?.Invoke(this, new InitializeLayoutEventArgs());
         }
 
         /// <summary>Shows band 0's caption, header visibility and its columns' order, width, visibility
@@ -455,10 +447,9 @@ namespace Infragistics.Win.UltraWinGrid
         private void View_CurrentCellDirtyStateChanged(object sender, EventArgs e)
         {
             if (!View.IsCurrentCellDirty) return;
-            DataGridViewCell current = View.CurrentCell;
-            CellChange?.Invoke(this, new CellEventArgs(layout.Rows[current.RowIndex].Cells[View.Columns[current.ColumnIndex].Name]));
+            CellChange?.Invoke(this, new CellEventArgs());
             // A choice from a drop-down is written at once.
-            if (current is DataGridViewComboBoxCell) View.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            if (View.CurrentCell is DataGridViewComboBoxCell) View.CommitEdit(DataGridViewDataErrorContexts.Commit);
         }
 
         private void DataSource_Changed(int row, string columnKey)

@@ -12,11 +12,9 @@ namespace Infragistics.Win.UltraWinToolTip
     {
         public UltraToolTipInfo(string toolTipText, ToolTipImage toolTipImage, string toolTipTitle, DefaultableBoolean enabled)
         {
-            ToolTipText = toolTipText; ToolTipImage = toolTipImage; ToolTipTitle = toolTipTitle; Enabled = enabled;
+            ToolTipText = toolTipText; Enabled = enabled;
         }
         public string ToolTipText { get; set; }
-        public ToolTipImage ToolTipImage { get; set; }
-        public string ToolTipTitle { get; set; }
         public DefaultableBoolean Enabled { get; set; }
     }
 
