@@ -13,7 +13,7 @@ namespace Infragistics.Win.UltraWinDock
     public enum DockedLocation { Floating, DockedLeft, DockedRight, DockedTop, DockedBottom }
     public enum WindowStyle { Standard, VisualStudio2005, VisualStudio2008, Office2007, WindowsVista }
 
-    public partial class DockablePaneSettings
+    public class DockablePaneSettings
     {
         public DefaultableBoolean AllowClose { get; set; }
         public DefaultableBoolean AllowDragging { get; set; }
@@ -21,7 +21,7 @@ namespace Infragistics.Win.UltraWinDock
         public DefaultableBoolean AllowPin { get; set; }
     }
 
-    public abstract partial class DockablePaneBase
+    public abstract class DockablePaneBase
     {
         private string text = string.Empty;
         public Size Size { get; set; }
@@ -29,7 +29,7 @@ namespace Infragistics.Win.UltraWinDock
         public virtual string Text { get { return text; } set { text = value ?? string.Empty; } }
     }
 
-    public partial class DockableControlPane : DockablePaneBase
+    public class DockableControlPane : DockablePaneBase
     {
         public DockableControlPane() { }
         public DockableControlPane(Guid id, Guid floatingParentId, int floatingIndex, Guid dockedParentId, int dockedIndex) { }
@@ -42,7 +42,7 @@ namespace Infragistics.Win.UltraWinDock
         }
     }
 
-    public partial class DockAreaPane : DockablePaneBase
+    public class DockAreaPane : DockablePaneBase
     {
         public DockAreaPane(DockedLocation location, Guid id) { DockedLocation = location; }
         public DockedLocation DockedLocation { get; private set; }
@@ -51,7 +51,7 @@ namespace Infragistics.Win.UltraWinDock
         public List<DockablePaneBase> Panes { get; } = new List<DockablePaneBase>();
     }
 
-    public partial class ControlPanesCollection
+    public class ControlPanesCollection
     {
         private readonly UltraDockManager manager;
         internal ControlPanesCollection(UltraDockManager manager) { this.manager = manager; }
@@ -67,7 +67,7 @@ namespace Infragistics.Win.UltraWinDock
         }
     }
 
-    public partial class UltraDockManager : Component, ISupportInitialize
+    public class UltraDockManager : Component, ISupportInitialize
     {
         public UltraDockManager() { ControlPanes = new ControlPanesCollection(this); }
         public UltraDockManager(IContainer container) : this() { container?.Add(this); }
@@ -82,17 +82,17 @@ namespace Infragistics.Win.UltraWinDock
     }
 
     /// <summary>A panel that belongs to the dock manager.</summary>
-    public partial class DockPanelBase : Panel
+    public class DockPanelBase : Panel
     {
         public UltraDockManager Owner { get; set; }
     }
 
-    public partial class AutoHideControl : DockPanelBase { }
-    public partial class UnpinnedTabArea : DockPanelBase { }
-    public partial class WindowDockingArea : DockPanelBase { }
+    public class AutoHideControl : DockPanelBase { }
+    public class UnpinnedTabArea : DockPanelBase { }
+    public class WindowDockingArea : DockPanelBase { }
 
     /// <summary>Holds a pane's control and draws the pane's text above it.</summary>
-    public partial class DockableWindow : DockPanelBase
+    public class DockableWindow : DockPanelBase
     {
         protected override void OnPaint(PaintEventArgs e)
         {

@@ -11,13 +11,13 @@ using System.Windows.Forms;
 namespace Infragistics.Win.UltraWinTabs
 {
     /// <summary>Lays out the tabs of a tab control (a handle for creation filters).</summary>
-    public partial class TabManager
+    public class TabManager
     {
         internal TabManager(Control control) { Control = control; }
         public Control Control { get; private set; }
     }
 
-    public partial class TabLineUIElement : UIElement
+    public class TabLineUIElement : UIElement
     {
         public TabLineUIElement(UIElement parent, TabManager tabManager) : base(parent) { TabManager = tabManager; }
         public TabManager TabManager { get; private set; }
@@ -33,26 +33,26 @@ namespace Infragistics.Win.UltraWinTabControl
 
     public delegate void SelectedTabChangedEventHandler(object sender, SelectedTabChangedEventArgs e);
 
-    public partial class SelectedTabChangedEventArgs : EventArgs
+    public class SelectedTabChangedEventArgs : EventArgs
     {
         public SelectedTabChangedEventArgs(UltraTab tab) { Tab = tab; }
         public UltraTab Tab { get; private set; }
     }
 
-    public partial class TabHeaderAreaUIElement : UIElement
+    public class TabHeaderAreaUIElement : UIElement
     {
         public TabHeaderAreaUIElement(TabManager tabManager) { TabManager = tabManager; }
         public TabManager TabManager { get; private set; }
     }
 
-    public partial class UltraTabPageControl : Panel
+    public class UltraTabPageControl : Panel
     {
         public UltraTab Tab { get; internal set; }
     }
 
-    public partial class UltraTabSharedControlsPage : Panel { }
+    public class UltraTabSharedControlsPage : Panel { }
 
-    public partial class UltraTab
+    public class UltraTab
     {
         private string text = string.Empty;
         internal UltraTabStripControlBase owner;
@@ -70,7 +70,7 @@ namespace Infragistics.Win.UltraWinTabControl
         public int Index { get { return owner == null ? -1 : owner.Tabs.IndexOf(this); } }
     }
 
-    public partial class UltraTabsCollection : IEnumerable<UltraTab>
+    public class UltraTabsCollection : IEnumerable<UltraTab>
     {
         private readonly List<UltraTab> list = new List<UltraTab>();
         private readonly UltraTabStripControlBase owner;
@@ -120,7 +120,7 @@ namespace Infragistics.Win.UltraWinTabControl
     }
 
     /// <summary>Shared work of the tab control and the tab strip.</summary>
-    public abstract partial class UltraTabStripControlBase : Panel, ISupportInitialize
+    public abstract class UltraTabStripControlBase : Panel, ISupportInitialize
     {
         private readonly ToolStrip headers = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
         private UltraTab selected;
@@ -239,12 +239,12 @@ namespace Infragistics.Win.UltraWinTabControl
     }
 
     /// <summary>Tabs with pages.</summary>
-    public partial class UltraTabControl : UltraTabStripControlBase
+    public class UltraTabControl : UltraTabStripControlBase
     {
         public UltraTabControlStyle Style { get; set; }
         internal override bool HeadersHidden { get { return Style == UltraTabControlStyle.Wizard || base.HeadersHidden; } }
     }
 
     /// <summary>Tabs over one shared set of controls.</summary>
-    public partial class UltraTabStripControl : UltraTabStripControlBase { }
+    public class UltraTabStripControl : UltraTabStripControlBase { }
 }

@@ -18,13 +18,13 @@ namespace Infragistics.Win.UltraWinToolbars
     public enum FileMenuStyle { Default, ApplicationMenu, ApplicationMenu2010, None }
     public enum FormDisplayStyle { Default, Standard, RoundedFixed, RoundedSizable }
 
-    public partial class ToolAppearances
+    public class ToolAppearances
     {
         public Appearance Appearance { get; set; } = new Appearance();
     }
 
     /// <summary>Properties that every instance of a tool key shares.</summary>
-    public partial class SharedProps
+    public class SharedProps
     {
         internal SharedProps(string key) { Key = key; }
         public string Key { get; private set; }
@@ -44,7 +44,7 @@ namespace Infragistics.Win.UltraWinToolbars
         internal Image Image { get { return (AppearancesSmall.Appearance?.Image ?? AppearancesLarge.Appearance?.Image) as Image; } }
     }
 
-    public partial class InstanceProps
+    public class InstanceProps
     {
         public bool IsFirstInGroup { get; set; }
     }
@@ -56,30 +56,30 @@ namespace Infragistics.Win.UltraWinToolbars
     public delegate void RibbonTabEventHandler(object sender, RibbonTabEventArgs e);
     public delegate void BeforeToolbarListDropdownEventHandler(object sender, BeforeToolbarListDropdownEventArgs e);
 
-    public partial class ToolEventArgs : EventArgs
+    public class ToolEventArgs : EventArgs
     {
         public ToolEventArgs(ToolBase tool) { Tool = tool; }
         public ToolBase Tool { get; private set; }
     }
-    public partial class ToolClickEventArgs : ToolEventArgs { public ToolClickEventArgs(ToolBase tool) : base(tool) { } }
-    public partial class ToolDropdownEventArgs : ToolEventArgs { public ToolDropdownEventArgs(ToolBase tool) : base(tool) { } }
-    public partial class BeforeToolDropdownEventArgs : ToolEventArgs
+    public class ToolClickEventArgs : ToolEventArgs { public ToolClickEventArgs(ToolBase tool) : base(tool) { } }
+    public class ToolDropdownEventArgs : ToolEventArgs { public ToolDropdownEventArgs(ToolBase tool) : base(tool) { } }
+    public class BeforeToolDropdownEventArgs : ToolEventArgs
     {
         public BeforeToolDropdownEventArgs(ToolBase tool) : base(tool) { }
         public bool Cancel { get; set; }
     }
-    public partial class RibbonTabEventArgs : EventArgs
+    public class RibbonTabEventArgs : EventArgs
     {
         public RibbonTabEventArgs(RibbonTab tab) { Tab = tab; }
         public RibbonTab Tab { get; private set; }
     }
-    public partial class BeforeToolbarListDropdownEventArgs : CancelEventArgs { }
+    public class BeforeToolbarListDropdownEventArgs : CancelEventArgs { }
 
     /// <summary>
     /// A tool. The manager's Tools hold the root tools; tools in groups, toolbars and menus are
     /// instances that resolve their shared state through the root tool of the same key.
     /// </summary>
-    public abstract partial class ToolBase
+    public abstract class ToolBase
     {
         private readonly SharedProps sharedProps;
         internal ToolsCollectionBase owner;
@@ -133,18 +133,18 @@ namespace Infragistics.Win.UltraWinToolbars
         internal void RaiseBeforeToolDropdown(BeforeToolDropdownEventArgs e) { BeforeToolDropdown?.Invoke(this, e); }
     }
 
-    public partial class ButtonTool : ToolBase { public ButtonTool(string key) : base(key) { } }
+    public class ButtonTool : ToolBase { public ButtonTool(string key) : base(key) { } }
 
-    public partial class LabelTool : ToolBase { public LabelTool(string key) : base(key) { } }
+    public class LabelTool : ToolBase { public LabelTool(string key) : base(key) { } }
 
-    public partial class TextBoxTool : ToolBase
+    public class TextBoxTool : ToolBase
     {
         public TextBoxTool(string key) : base(key) { }
         private string text = string.Empty;
         public string Text { get { return ((TextBoxTool)Root).text; } set { ((TextBoxTool)Root).text = value ?? string.Empty; } }
     }
 
-    public partial class StateButtonTool : ToolBase
+    public class StateButtonTool : ToolBase
     {
         private bool isChecked;
         public StateButtonTool(string key, string optionSetKey) : base(key) { }
@@ -152,7 +152,7 @@ namespace Infragistics.Win.UltraWinToolbars
         public StateButtonToolbarDisplayStyle ToolbarDisplayStyle { get; set; }
     }
 
-    public partial class ComboBoxTool : ToolBase
+    public class ComboBoxTool : ToolBase
     {
         private ValueList valueList = new ValueList();
         private int selectedIndex = -1;
@@ -167,7 +167,7 @@ namespace Infragistics.Win.UltraWinToolbars
         public object Value { get { return (SelectedItem as ValueListItem)?.DataValue; } }
     }
 
-    public partial class ControlContainerTool : ToolBase
+    public class ControlContainerTool : ToolBase
     {
         private Control control;
         /// <summary>Holds the contained control wherever the tool is shown.</summary>
@@ -189,9 +189,9 @@ namespace Infragistics.Win.UltraWinToolbars
         }
     }
 
-    public abstract partial class MenuTool : ToolBase { protected MenuTool(string key) : base(key) { } }
+    public abstract class MenuTool : ToolBase { protected MenuTool(string key) : base(key) { } }
 
-    public partial class PopupMenuTool : MenuTool
+    public class PopupMenuTool : MenuTool
     {
         public PopupMenuTool(string key) : base(key) { Tools = new ToolsCollection(this); }
         public ToolsCollection Tools { get; private set; }
@@ -203,7 +203,7 @@ namespace Infragistics.Win.UltraWinToolbars
     // ------------------------------------------------------------------------------------
     // Collections
 
-    public abstract partial class ToolsCollectionBase : IEnumerable<ToolBase>
+    public abstract class ToolsCollectionBase : IEnumerable<ToolBase>
     {
         protected readonly List<ToolBase> list = new List<ToolBase>();
         internal abstract UltraToolbarsManager Manager { get; }
@@ -247,7 +247,7 @@ namespace Infragistics.Win.UltraWinToolbars
     }
 
     /// <summary>The manager's own tools, one per key.</summary>
-    public partial class RootToolsCollection : ToolsCollectionBase
+    public class RootToolsCollection : ToolsCollectionBase
     {
         private readonly UltraToolbarsManager manager;
         internal RootToolsCollection(UltraToolbarsManager manager) { this.manager = manager; }
@@ -263,7 +263,7 @@ namespace Infragistics.Win.UltraWinToolbars
     }
 
     /// <summary>Tool instances in a menu, ribbon group or toolbar.</summary>
-    public partial class ToolsCollection : ToolsCollectionBase
+    public class ToolsCollection : ToolsCollectionBase
     {
         private readonly object owner;
         internal ToolsCollection(object owner) { this.owner = owner; }
@@ -300,7 +300,7 @@ namespace Infragistics.Win.UltraWinToolbars
     // ------------------------------------------------------------------------------------
     // Ribbon, toolbars
 
-    public partial class RibbonGroup
+    public class RibbonGroup
     {
         public RibbonGroup(string key) { Key = key; Caption = key; Tools = new ToolsCollection(this); }
         public string Key { get; private set; }
@@ -309,7 +309,7 @@ namespace Infragistics.Win.UltraWinToolbars
         internal RibbonTab Tab { get; set; }
     }
 
-    public partial class RibbonGroupCollection : IEnumerable<RibbonGroup>
+    public class RibbonGroupCollection : IEnumerable<RibbonGroup>
     {
         private readonly List<RibbonGroup> list = new List<RibbonGroup>();
         private readonly RibbonTab tab;
@@ -328,12 +328,12 @@ namespace Infragistics.Win.UltraWinToolbars
         IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
     }
 
-    public partial class RibbonTabSettings
+    public class RibbonTabSettings
     {
         public Appearance Appearance { get; set; }
     }
 
-    public partial class RibbonTab
+    public class RibbonTab
     {
         public RibbonTab(string key) { Key = key; Caption = key; Groups = new RibbonGroupCollection(this); }
         public string Key { get; private set; }
@@ -344,7 +344,7 @@ namespace Infragistics.Win.UltraWinToolbars
         internal Ribbon Ribbon { get; set; }
     }
 
-    public partial class RibbonTabCollection : IEnumerable<RibbonTab>
+    public class RibbonTabCollection : IEnumerable<RibbonTab>
     {
         private readonly List<RibbonTab> list = new List<RibbonTab>();
         private readonly Ribbon ribbon;
@@ -361,21 +361,21 @@ namespace Infragistics.Win.UltraWinToolbars
         IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
     }
 
-    public partial class ToolAreaSettings
+    public class ToolAreaSettings
     {
         public DefaultableBoolean UseLargeImages { get; set; }
         public ToolDisplayStyle ToolDisplayStyle { get; set; }
     }
 
     /// <summary>An area of the application menu or the quick-access toolbar.</summary>
-    public partial class ToolArea
+    public class ToolArea
     {
         internal ToolArea(Ribbon ribbon) { NonInheritedTools = new ToolsCollection(ribbon); }
         public ToolsCollection NonInheritedTools { get; private set; }
         public ToolAreaSettings Settings { get; } = new ToolAreaSettings();
     }
 
-    public partial class ApplicationMenu
+    public class ApplicationMenu
     {
         internal ApplicationMenu(Ribbon ribbon)
         {
@@ -388,7 +388,7 @@ namespace Infragistics.Win.UltraWinToolbars
         public ToolArea FooterToolbar { get; private set; }
     }
 
-    public partial class Ribbon
+    public class Ribbon
     {
         private RibbonTab selectedTab;
         private string caption;
@@ -433,7 +433,7 @@ namespace Infragistics.Win.UltraWinToolbars
         }
     }
 
-    public partial class UltraToolbarSettings
+    public class UltraToolbarSettings
     {
         public DefaultableBoolean AllowCustomize { get; set; }
         public DefaultableBoolean AllowFloating { get; set; }
@@ -441,7 +441,7 @@ namespace Infragistics.Win.UltraWinToolbars
         public GrabHandleStyle GrabHandleStyle { get; set; }
     }
 
-    public partial class UltraToolbar
+    public class UltraToolbar
     {
         public UltraToolbar(string key) { Key = key; Text = key; NonInheritedTools = new ToolsCollection(this); }
         public string Key { get; private set; }
@@ -458,7 +458,7 @@ namespace Infragistics.Win.UltraWinToolbars
         internal UltraToolbarsManager Manager { get; set; }
     }
 
-    public partial class UltraToolbarsCollection : IEnumerable<UltraToolbar>
+    public class UltraToolbarsCollection : IEnumerable<UltraToolbar>
     {
         private readonly List<UltraToolbar> list = new List<UltraToolbar>();
         private readonly UltraToolbarsManager manager;
@@ -475,19 +475,19 @@ namespace Infragistics.Win.UltraWinToolbars
         IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
     }
 
-    public partial class MiniToolbar
+    public class MiniToolbar
     {
         public int ToolRowCount { get; set; }
     }
 
-    public partial class RibbonCaptionAreaUIElement : UIElement { public RibbonCaptionAreaUIElement(UIElement parent) : base(parent) { } }
-    public partial class QatQuickCustomizeToolUIElement : UIElement { public QatQuickCustomizeToolUIElement(UIElement parent) : base(parent) { } }
+    public class RibbonCaptionAreaUIElement : UIElement { public RibbonCaptionAreaUIElement(UIElement parent) : base(parent) { } }
+    public class QatQuickCustomizeToolUIElement : UIElement { public QatQuickCustomizeToolUIElement(UIElement parent) : base(parent) { } }
 
     // ------------------------------------------------------------------------------------
     // Dock area
 
     /// <summary>Docks itself by DockedPosition and holds the manager's rows (top area only).</summary>
-    public partial class UltraToolbarsDockArea : Control
+    public class UltraToolbarsDockArea : Control
     {
         private DockedPosition dockedPosition;
         private UltraToolbarsManager manager;
@@ -561,7 +561,7 @@ namespace Infragistics.Win.UltraWinToolbars
     // ------------------------------------------------------------------------------------
     // Manager
 
-    public partial class UltraToolbarsManager : Component, ISupportInitialize
+    public class UltraToolbarsManager : Component, ISupportInitialize
     {
         private readonly List<UltraToolbarsDockArea> dockAreas = new List<UltraToolbarsDockArea>();
         private readonly List<Action> syncs = new List<Action>();

@@ -15,19 +15,19 @@ namespace Infragistics.Win.UltraWinTree
     public delegate void AfterNodeSelectEventHandler(object sender, SelectEventArgs e);
     public delegate void AfterNodeChangedEventHandler(object sender, NodeEventArgs e);
 
-    public partial class SelectEventArgs : EventArgs
+    public class SelectEventArgs : EventArgs
     {
         public SelectEventArgs(SelectedNodesCollection newSelections) { NewSelections = newSelections; }
         public SelectedNodesCollection NewSelections { get; private set; }
     }
 
-    public partial class NodeEventArgs : EventArgs
+    public class NodeEventArgs : EventArgs
     {
         public NodeEventArgs(UltraTreeNode node) { TreeNode = node; }
         public UltraTreeNode TreeNode { get; private set; }
     }
 
-    public partial class SelectedNodesCollection : IEnumerable<UltraTreeNode>
+    public class SelectedNodesCollection : IEnumerable<UltraTreeNode>
     {
         private readonly List<UltraTreeNode> list = new List<UltraTreeNode>();
         internal SelectedNodesCollection(UltraTreeNode node) { if (node != null) list.Add(node); }
@@ -38,7 +38,7 @@ namespace Infragistics.Win.UltraWinTree
     }
 
     /// <summary>Display settings of a tree or of a node's children.</summary>
-    public partial class Override
+    public class Override
     {
         private SortType sort;
         internal Action SortChanged;
@@ -48,7 +48,7 @@ namespace Infragistics.Win.UltraWinTree
         public Appearance NodeAppearance { get; set; } = new Appearance();
     }
 
-    public partial class TreeNodesCollection : IEnumerable<UltraTreeNode>
+    public class TreeNodesCollection : IEnumerable<UltraTreeNode>
     {
         private readonly List<UltraTreeNode> list = new List<UltraTreeNode>();
         private readonly UltraTreeNode parentNode;
@@ -146,7 +146,7 @@ namespace Infragistics.Win.UltraWinTree
         IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
     }
 
-    public partial class UltraTreeNode
+    public class UltraTreeNode
     {
         internal readonly TreeNode treeNode = new TreeNode();
         internal TreeNodesCollection collection;
@@ -239,7 +239,7 @@ namespace Infragistics.Win.UltraWinTree
     }
 
     /// <summary>A TreeView showing UltraTreeNodes, with selection and label-edit events.</summary>
-    public partial class UltraTree : TreeView, ISupportInitialize
+    public class UltraTree : TreeView, ISupportInitialize
     {
         private Override treeOverride = new Override();
         private TreeNode lastEntered;
