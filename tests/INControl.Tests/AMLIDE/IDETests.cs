@@ -14,6 +14,7 @@ using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTree;
 using Logging.Interface;
 using NUnit.Framework;
+using static INControl.Tests.Ui;
 using ZALLETO;
 
 namespace INControl.Tests.AMLIDE
@@ -47,9 +48,6 @@ namespace INControl.Tests.AMLIDE
             ide.Dispose();
             Logger.Log.Stop();
         }
-
-        private static T Get<T>(object o, string name) =>
-            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
 
         private static void Set(object o, string name, object value) =>
             o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);

@@ -17,6 +17,7 @@ using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTree;
 using Logging.Interface;
 using NUnit.Framework;
+using static INControl.Tests.Ui;
 using ZALLETO;
 
 namespace INControl.Tests.Device007
@@ -51,22 +52,6 @@ namespace INControl.Tests.Device007
                 form.Close();
             form.Dispose();
             Logger.Log.Stop();
-        }
-
-        private static T Get<T>(object o, string name) =>
-            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-
-        private static object Call(object o, string name, params object[] args) =>
-            o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
-
-        private static bool Pump(Func<bool> done, int ms = 10000)
-        {
-            var end = DateTime.Now.AddMilliseconds(ms);
-            while (!done() && DateTime.Now < end) {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return done();
         }
 
         /// <summary>Runs act on the first shown form of type T once a modal loop is running.</summary>

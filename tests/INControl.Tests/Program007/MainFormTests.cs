@@ -12,6 +12,7 @@ using Infragistics.Win.UltraWinTree;
 using Logging.Interface;
 using Utils;
 using NUnit.Framework;
+using static INControl.Tests.Ui;
 using ZALLETO;
 
 namespace INControl.Tests.Program007
@@ -43,22 +44,6 @@ namespace INControl.Tests.Program007
             form.Dispose();
             Logger.Log.Stop();
             Logger.Init(previousLog);
-        }
-
-        private static T Get<T>(object o, string name) =>
-            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(o);
-
-        private static void Call(object o, string name, params object[] args) =>
-            (o as Type ?? o.GetType()).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).Invoke(o is Type ? null : o, args);
-
-        private static bool Pump(Func<bool> done, int ms = 10000)
-        {
-            var end = DateTime.Now.AddMilliseconds(ms);
-            while (!done() && DateTime.Now < end) {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return done();
         }
 
         private static string LogText() =>
