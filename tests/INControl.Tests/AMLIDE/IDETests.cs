@@ -32,8 +32,8 @@ namespace INControl.Tests.AMLIDE
             Directory.CreateDirectory(Dir);
             Logger.Init(newLog: new Logging.DiagnosticLog(new LogFileInfo(level: LogLevel.Info, filePath: Path.Combine(Dir, "log"), fileSize: 5, numberOfLogFiles: 5, tags: "")));
             Logger.Log.Start();
-            // The recent list starts empty: a test host that cannot unload leaves Mono's registry
-            // half written, which MRU.Load cannot read.
+            // The recent list starts empty, whether or not an earlier run made its key.
+            TalteDex.DradaNex.GetZalsaVel("MRU_AMLProjects").Close();
             TalteDex.DradaNex.DeleteZalsaVel("MRU_AMLProjects");
             ide = new IDE();
             ide.Show();
@@ -280,11 +280,12 @@ namespace INControl.Tests.AMLIDE
                 Pump(600);
                 Tool("Watch");
                 Tool("Opcode");
-                var connect = new ButtonTool("IDEConnect_0");
-                connect.SharedProps.Category = "IDEConnect";
-                connect.SharedProps.Caption = "127.0.0.4";
-                typeof(IDE).GetMethod("UTM_ToolClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ide, new object[] { ide, new ToolClickEventArgs(connect) });
                 Func<Func<bool>, bool> until = done => { for (var end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; ) Pump(100); return done(); };
+                // Edit > Connect To lists what discovery found; the user clicks the stand-in's entry.
+                var menu = new ContextMenuStrip();
+                ToolStripItem entry = null;
+                Assert.IsTrue(until(() => { Call(UTM, "FillMenu", UTM.Tools["Connect To"], menu.Items); return (entry = menu.Items.Cast<ToolStripItem>().FirstOrDefault(i => i.Text.Contains(" 127.0.0.4 "))) != null; }), "discovered");
+                entry.PerformClick();
                 Assert.IsTrue(until(() => Get<bool>(ide, "connected")), "connected");
 
                 Tool("Upload POBs");
