@@ -208,12 +208,11 @@ namespace ActiproSoftware.SyntaxEditor
         public TextRange(int startOffset, int endOffset)
         {
             StartOffset = startOffset;
-            EndOffset = endOffset;
+            Length = endOffset - startOffset;
         }
 
         public int StartOffset { get; private set; }
-        public int EndOffset { get; private set; }
-        public int Length { get { return EndOffset - StartOffset; } }
+        public int Length { get; private set; }
     }
 
     /// <summary>A mark over a range of text, drawn by the editor through DrawMarks on each line it covers.</summary>
@@ -246,7 +245,7 @@ namespace ActiproSoftware.SyntaxEditor
             Key = key;
         }
 
-        public string Key { get; private set; }
+        internal readonly string Key;
         public int Count { get { return Indicators.Count; } }
         public SpanIndicator this[int index] { get { return Indicators[index]; } }
 

@@ -213,7 +213,7 @@ namespace ActiproSoftware.SyntaxEditor
                 foreach (var layer in document.SpanIndicatorLayers.Layers)
                     foreach (var indicator in layer.Indicators)
                     {
-                        int start = Math.Max(0, indicator.TextRange.StartOffset), end = Math.Min(indicator.TextRange.EndOffset, length);
+                        int start = Math.Max(0, indicator.TextRange.StartOffset), end = Math.Min(indicator.TextRange.StartOffset + indicator.TextRange.Length, length);
                         while (start < end)
                         {
                             int line = box.GetLineFromCharIndex(start), next = box.GetFirstCharIndexFromLine(line + 1);

@@ -59,7 +59,6 @@ namespace Infragistics.Win.UltraWinTabControl
         public UltraTab() { }
         public UltraTab(string key, string text) { Key = key; this.text = text ?? string.Empty; }
         public string Key { get; set; }
-        public object Tag { get; set; }
         public string Text { get { return text; } set { text = value ?? string.Empty; owner?.RefreshHeaders(); } }
         public UltraTabPageControl TabPage { get; set; }
         public bool Selected
@@ -67,7 +66,6 @@ namespace Infragistics.Win.UltraWinTabControl
             get { return owner != null && owner.SelectedTab == this; }
             set { if (value && owner != null) owner.SelectedTab = this; }
         }
-        public int Index { get { return owner == null ? -1 : owner.Tabs.IndexOf(this); } }
     }
 
     public class UltraTabsCollection : IEnumerable<UltraTab>
@@ -80,8 +78,6 @@ namespace Infragistics.Win.UltraWinTabControl
         public UltraTab this[int index] { get { return list[index]; } }
         public UltraTab this[string key] { get { return list.Find(t => t.Key == key); } }
         public int IndexOf(string key) { return list.FindIndex(t => t.Key == key); }
-        public int IndexOf(UltraTab tab) { return list.IndexOf(tab); }
-        public bool Exists(string key) { return IndexOf(key) >= 0; }
 
         public UltraTab Add(string key, string text)
         {

@@ -26,8 +26,6 @@ namespace Infragistics.Win.UltraWinToolbars
     /// <summary>Properties that every instance of a tool key shares.</summary>
     public class SharedProps
     {
-        internal SharedProps(string key) { Key = key; }
-        public string Key { get; private set; }
         public string Caption { get; set; } = string.Empty;
         public string Category { get; set; } = string.Empty;
         public bool Enabled { get; set; } = true;
@@ -87,7 +85,7 @@ namespace Infragistics.Win.UltraWinToolbars
         protected ToolBase(string key)
         {
             Key = key;
-            sharedProps = new SharedProps(key);
+            sharedProps = new SharedProps();
         }
 
         public string Key { get; private set; }
@@ -140,8 +138,6 @@ namespace Infragistics.Win.UltraWinToolbars
     public class TextBoxTool : ToolBase
     {
         public TextBoxTool(string key) : base(key) { }
-        private string text = string.Empty;
-        public string Text { get { return ((TextBoxTool)Root).text; } set { ((TextBoxTool)Root).text = value ?? string.Empty; } }
     }
 
     public class StateButtonTool : ToolBase
@@ -189,9 +185,7 @@ namespace Infragistics.Win.UltraWinToolbars
         }
     }
 
-    public abstract class MenuTool : ToolBase { protected MenuTool(string key) : base(key) { } }
-
-    public class PopupMenuTool : MenuTool
+    public class PopupMenuTool : ToolBase
     {
         public PopupMenuTool(string key) : base(key) { Tools = new ToolsCollection(this); }
         public ToolsCollection Tools { get; private set; }
@@ -401,7 +395,6 @@ namespace Infragistics.Win.UltraWinToolbars
         }
         internal UltraToolbarsManager Manager { get; private set; }
         public RibbonTabCollection NonInheritedRibbonTabs { get; private set; }
-        public RibbonTabCollection Tabs { get { return NonInheritedRibbonTabs; } }
         public ApplicationMenu ApplicationMenu { get; private set; }
         public ToolArea QuickAccessToolbar { get; private set; }
         public Image ApplicationMenuButtonImage { get; set; }
@@ -443,13 +436,10 @@ namespace Infragistics.Win.UltraWinToolbars
 
     public class UltraToolbar
     {
-        public UltraToolbar(string key) { Key = key; Text = key; NonInheritedTools = new ToolsCollection(this); }
-        public string Key { get; private set; }
+        public UltraToolbar(string key) { Text = key; NonInheritedTools = new ToolsCollection(this); }
         public string Text { get; set; }
-        public bool Visible { get; set; } = true;
         public int DockedColumn { get; set; }
         public int DockedRow { get; set; }
-        public DockedPosition DockedPosition { get; set; }
         public Point FloatingLocation { get; set; }
         public Size FloatingSize { get; set; }
         public bool ShowInToolbarList { get; set; } = true;
@@ -465,7 +455,6 @@ namespace Infragistics.Win.UltraWinToolbars
         internal UltraToolbarsCollection(UltraToolbarsManager manager) { this.manager = manager; }
         public int Count { get { return list.Count; } }
         public UltraToolbar this[int index] { get { return list[index]; } }
-        public UltraToolbar this[string key] { get { return list.Find(t => t.Key == key); } }
         public void AddRange(UltraToolbar[] toolbars)
         {
             foreach (UltraToolbar t in toolbars) { t.Manager = manager; list.Add(t); }
@@ -587,9 +576,6 @@ namespace Infragistics.Win.UltraWinToolbars
         public IUIElementCreationFilter CreationFilter { get; set; }
 
         public event ToolClickEventHandler ToolClick;
-        public event ToolEventHandler ToolValueChanged;
-        public event ToolDropdownEventHandler AfterToolCloseup;
-        public event BeforeToolDropdownEventHandler BeforeToolDropdown;
         public event RibbonTabEventHandler AfterRibbonTabSelected;
         public event BeforeToolbarListDropdownEventHandler BeforeToolbarListDropdown;
 
@@ -646,7 +632,7 @@ namespace Infragistics.Win.UltraWinToolbars
             if (!tabEventRaised && dockWithin != null && dockWithin.IsHandleCreated && Ribbon.Visible)
             {
                 tabEventRaised = true;
-                foreach (RibbonTab t in Ribbon.Tabs)
+                foreach (RibbonTab t in Ribbon.NonInheritedRibbonTabs)
                     if (t.Visible) { SelectTab(Ribbon.SelectedTab ?? t); break; }
             }
             if (dirty) Build();
@@ -674,14 +660,12 @@ namespace Infragistics.Win.UltraWinToolbars
         {
             ToolEventArgs e = new ToolEventArgs(inst);
             inst.Root.RaiseToolValueChanged(e);
-            ToolValueChanged?.Invoke(this, e);
         }
 
         internal void OnCloseup(ToolBase inst)
         {
             ToolDropdownEventArgs e = new ToolDropdownEventArgs(inst);
             inst.Root.RaiseAfterToolCloseup(e);
-            AfterToolCloseup?.Invoke(this, e);
         }
 
         /// <summary>Raises BeforeToolDropdown, then lists the popup's tools as they are now.</summary>
@@ -692,7 +676,6 @@ namespace Infragistics.Win.UltraWinToolbars
             if (popup == null) return;
             BeforeToolDropdownEventArgs e = new BeforeToolDropdownEventArgs(popupInst);
             popup.RaiseBeforeToolDropdown(e);
-            BeforeToolDropdown?.Invoke(this, e);
             if (e.Cancel) return;
             foreach (ToolBase t in popup.Tools)
             {
@@ -751,10 +734,7 @@ namespace Infragistics.Win.UltraWinToolbars
             }
             else if (root is TextBoxTool)
             {
-                ToolStripTextBox tb = new ToolStripTextBox();
-                tb.TextChanged += delegate { if (!syncing) ((TextBoxTool)inst).Text = tb.Text; };
-                item = tb;
-                sync = delegate { syncing = true; if (tb.Text != ((TextBoxTool)inst).Text) tb.Text = ((TextBoxTool)inst).Text; syncing = false; };
+                item = new ToolStripTextBox();
             }
             else if (root is ControlContainerTool)
             {
@@ -865,8 +845,8 @@ namespace Infragistics.Win.UltraWinToolbars
                 };
                 top.Items.Add(app);
                 AddTools(top.Items, Ribbon.QuickAccessToolbar.NonInheritedTools);
-                if (Ribbon.Tabs.Count > 0) top.Items.Add(new ToolStripSeparator());
-                foreach (RibbonTab tab in Ribbon.Tabs)
+                if (Ribbon.NonInheritedRibbonTabs.Count > 0) top.Items.Add(new ToolStripSeparator());
+                foreach (RibbonTab tab in Ribbon.NonInheritedRibbonTabs)
                 {
                     RibbonTab t = tab;
                     ToolStripButton b = new ToolStripButton(t.Caption) { Name = "RibbonTab_" + t.Key, Tag = t };
@@ -914,9 +894,7 @@ namespace Infragistics.Win.UltraWinToolbars
 
             foreach (UltraToolbar tb in Toolbars)
             {
-                if (!tb.Visible) continue;
                 ToolStrip row = NewRow(area, new ToolStrip());
-                row.Name = tb.Key;
                 AddTools(row.Items, tb.NonInheritedTools);
             }
             foreach (Action a in syncs) a();

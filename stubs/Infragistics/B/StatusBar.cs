@@ -19,8 +19,7 @@ namespace Infragistics.Win.UltraWinStatusBar
     public class ProgressBarInfo
     {
         internal UltraStatusPanel Panel;
-        private int minimum, maximum = 100, value;
-        public int Minimum { get { return minimum; } set { minimum = value; Panel?.Sync(); } }
+        private int maximum = 100, value;
         public int Maximum { get { return maximum; } set { maximum = value; Panel?.Sync(); } }
         public int Value { get { return value; } set { this.value = value; Panel?.Sync(); } }
     }
@@ -71,7 +70,6 @@ namespace Infragistics.Win.UltraWinStatusBar
             var bar = item as ToolStripProgressBar;
             if (bar != null)
             {
-                bar.Minimum = Math.Min(progressBarInfo.Minimum, progressBarInfo.Maximum);
                 bar.Maximum = progressBarInfo.Maximum;
                 bar.Value = Math.Max(bar.Minimum, Math.Min(progressBarInfo.Value, bar.Maximum));
                 return;
