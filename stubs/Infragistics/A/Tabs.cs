@@ -106,9 +106,12 @@ namespace Infragistics.Win.UltraWinTabControl
             owner.TabRemoved(tab, i);
         }
 
+        /// <summary>Selects no tab on the way: one SelectedTabChanged with no tab once the strip is empty.</summary>
         public void Clear()
         {
-            while (list.Count > 0) Remove(list[list.Count - 1]);
+            foreach (UltraTab t in list) t.owner = null;
+            list.Clear();
+            owner.TabRemoved(owner.SelectedTab, 0);
         }
 
         public IEnumerator<UltraTab> GetEnumerator() { return list.GetEnumerator(); }

@@ -250,6 +250,26 @@ namespace INControl.Tests.AMLIDE
         }
 
         [Test]
+        public void OpenAndNewWithTwoPobTabsOpenLeaveTheOpenedOrNewProject()
+        {
+            string file = Path.Combine(Dir, "two.aml");
+            NewPOB("main");
+            NewPOB("loop");
+            Get<SaveFileDialog>(ide, "saveProject").FileName = file;
+            Dialog(() => Tool("Save As..."));
+            Get<OpenFileDialog>(ide, "openProject").FileName = file;
+            Dialog(() => Tool("Open"));
+            Assert.AreEqual("AML IDE - " + file, ide.Text);
+            Assert.AreEqual(new[] { "MAIN", "LOOP" }, Tabs.Tabs.Select(t => t.Text));
+
+            ide.project.POBs.Nodes.Cast<POBNode>().Last().Selected = true;
+            Tool("New");
+            Assert.AreEqual("AML IDE - Untitled", ide.Text);
+            Assert.AreEqual(0, Tabs.Tabs.Count);
+            Assert.AreEqual(0, ide.documents.Count);
+        }
+
+        [Test]
         public void OpcodeWindowListsTheCurrentPob()
         {
             NewPOB("main", "        SETOUT 1\nDONE:   END\n");
