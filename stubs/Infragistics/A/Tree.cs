@@ -311,6 +311,28 @@ namespace Infragistics.Win.UltraWinTree
             if (tn != null) MouseEnterElement?.Invoke(this, new UIElementEventArgs(new UIElement { Rect = tn.Bounds }));
         }
 
+        /// <summary>
+        /// Mono selects a node on a press within its TreeNode bounds, but the node's image shifts the
+        /// drawn text right past them; a press anywhere on the drawn image or text is passed on at the
+        /// bounds' left.
+        /// </summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            TreeNode tn = GetNodeAt(e.Location);
+            UltraTreeNode node = tn?.Tag as UltraTreeNode;
+            if (node != null && e.X >= tn.Bounds.X && e.X < TextBounds(node, tn.Bounds).Right)
+                e = new MouseEventArgs(e.Button, e.Clicks, tn.Bounds.X, e.Y, e.Delta);
+            base.OnMouseDown(e);
+        }
+
+        /// <summary>Where the node's text is drawn: after its image, as wide as its widest line.</summary>
+        private Rectangle TextBounds(UltraTreeNode node, Rectangle bounds)
+        {
+            int w = 0;
+            foreach (string l in node.Text.Replace("\r", string.Empty).Split('\n')) w = Math.Max(w, TextRenderer.MeasureText(l, Font).Width);
+            return new Rectangle(bounds.X + (node.Override.NodeAppearance?.Image is Image ? 18 : 0), bounds.Y, w + 2, bounds.Height);
+        }
+
         /// <summary>Draws the node's image and its text, line by line.</summary>
         protected override void OnDrawNode(DrawTreeNodeEventArgs e)
         {
@@ -320,17 +342,14 @@ namespace Infragistics.Win.UltraWinTree
             bool selected = (e.State & TreeNodeStates.Selected) != 0 && (Focused || !HideSelection);
             Image img = node.Override.NodeAppearance?.Image as Image;
             string[] lines = node.Text.Replace("\r", string.Empty).Split('\n');
-            int x = e.Bounds.X;
-            int w = 0;
-            foreach (string l in lines) w = Math.Max(w, TextRenderer.MeasureText(l, Font).Width);
-            if (img != null) { e.Graphics.DrawImage(img, x, e.Bounds.Y + (e.Bounds.Height - 16) / 2, 16, 16); x += 18; }
-            Rectangle r = new Rectangle(x, e.Bounds.Y, w + 2, e.Bounds.Height);
+            if (img != null) e.Graphics.DrawImage(img, e.Bounds.X, e.Bounds.Y + (e.Bounds.Height - 16) / 2, 16, 16);
+            Rectangle r = TextBounds(node, e.Bounds);
             using (Brush back = new SolidBrush(selected ? SystemColors.Highlight : BackColor)) e.Graphics.FillRectangle(back, r);
             Color fore = selected ? SystemColors.HighlightText : ForeColor;
             int y = e.Bounds.Y + (e.Bounds.Height - lines.Length * Font.Height) / 2;
             foreach (string l in lines)
             {
-                TextRenderer.DrawText(e.Graphics, l, Font, new Point(x, y), fore);
+                TextRenderer.DrawText(e.Graphics, l, Font, new Point(r.X, y), fore);
                 y += Font.Height;
             }
         }
