@@ -556,6 +556,7 @@ namespace Infragistics.Win.UltraWinToolbars
         private readonly List<Action> syncs = new List<Action>();
         private bool dirty = true, initializing, tabEventRaised;
         private Control dockWithin;
+        private ToolStripMenuItem shortcuts;
 
         public UltraToolbarsManager() { Tools = new RootToolsCollection(this); Ribbon = new Ribbon(this); Toolbars = new UltraToolbarsCollection(this); Application.Idle += OnIdle; }
         public UltraToolbarsManager(IContainer container) : this() { container?.Add(this); }
@@ -623,6 +624,7 @@ namespace Infragistics.Win.UltraWinToolbars
         protected override void Dispose(bool disposing)
         {
             Application.Idle -= OnIdle;
+            shortcuts?.Dispose();
             base.Dispose(disposing);
         }
 
@@ -897,6 +899,17 @@ namespace Infragistics.Win.UltraWinToolbars
                 ToolStrip row = NewRow(area, new ToolStrip());
                 AddTools(row.Items, tb.NonInheritedTools);
             }
+            // Tools with a Shortcut are hidden menu items in the first row, which the form's
+            // ProcessCmdKey clicks; the items built before are disposed, which unlists their keys.
+            shortcuts?.Dispose();
+            shortcuts = new ToolStripMenuItem { Available = false };
+            foreach (ToolBase t in Tools)
+            {
+                ToolBase tool = t;
+                if (t.SharedProps.Shortcut != Shortcut.None)
+                    shortcuts.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { OnToolClick(tool); }) { ShortcutKeys = (Keys)t.SharedProps.Shortcut });
+            }
+            if (area.Controls.Count > 0) ((ToolStrip)area.Controls[0]).Items.Add(shortcuts);
             foreach (Action a in syncs) a();
             // A row that holds a control container tool is as tall as that control.
             foreach (ToolStrip r in area.Controls)

@@ -270,6 +270,31 @@ namespace INControl.Tests.AMLIDE
         }
 
         [Test]
+        public void ClickOnAPobNameSelectsItAndCtrlSSaves()
+        {
+            string file = Path.Combine(Dir, "keys.aml");
+            var main = NewPOB("main", "DONE: END\n");
+            NewPOB("loop", "L: BR L\n");
+            Get<SaveFileDialog>(ide, "saveProject").FileName = file;
+            Dialog(() => Tool("Save As..."));
+            Pump(600);
+
+            // A press and release on the middle of the name, which is drawn after the compiled POB's image.
+            var bounds = ((TreeView)ide.projectTree).Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Tag == main).Bounds;
+            int x = bounds.X + 18 + TextRenderer.MeasureText(main.Text, ide.projectTree.Font).Width / 2, y = bounds.Y + bounds.Height / 2;
+            foreach (int msg in new[] { 0x201, 0x202 })
+                Call(ide.projectTree, "WndProc", Message.Create(ide.projectTree.Handle, msg, (IntPtr)1, (IntPtr)(y << 16 | x)));
+            Assert.IsTrue(main.Selected);
+            Assert.AreEqual(main.Key, Tabs.SelectedTab.Key);
+
+            main.Document.Text = "        SETOUT 2\nDONE:   END\n";
+            Pump(400);
+            Assert.AreEqual("AML IDE - " + file + "*", ide.Text);
+            Assert.IsTrue((bool)Call(ide, "ProcessCmdKey", Message.Create(ide.codeEditor.Handle, 0x100, (IntPtr)Keys.S, IntPtr.Zero), Keys.Control | Keys.S));
+            Assert.AreEqual("AML IDE - " + file, ide.Text);
+        }
+
+        [Test]
         public void OpcodeWindowListsTheCurrentPob()
         {
             NewPOB("main", "        SETOUT 1\nDONE:   END\n");
