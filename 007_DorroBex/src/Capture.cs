@@ -1096,16 +1096,12 @@ namespace DorroBex
                             // progress + 1 over max + 1 avoids division by zero when max is 0. For
                             // example, progress 49 of max 99 gives 50%.
                             CAPSTAT.Text = "Capturing... " + (100 * (progress + 1) / (1 + max)).ToString() + "%";
-                            // DoEvents lets the status text repaint while the caller is busy.
-                            Application.DoEvents();
                             break;
                          case ZALLETO.CAPTURESTATUS.DOWNLOADING:
                             CAPSTAT.Text = "Loading... " + (100 * (progress + 1) / (1 + max)).ToString() + "%";
-                            Application.DoEvents();
                             break;
                         case ZALLETO.CAPTURESTATUS.WAITING:
                             CAPSTAT.Text = "Waiting...";
-                            Application.DoEvents();
                             break;
                         case ZALLETO.CAPTURESTATUS.FAILED:
                             CAPSTAT.Text = "Capture Failed";
