@@ -124,23 +124,6 @@ namespace DorroBex
             timer.Enabled = false;
             timer.Tick += new System.EventHandler(timer_Tick);
 
-            /* Set up list of variables for fixed capture */
-            String[] fixedCapList = IALLNET.FixedCaptureVariableNames;
-            // Sorting gives a stable, alphabetical list. Each name is then expanded to one "@n"
-            // entry per axis.
-            Array.Sort(fixedCapList);
-            List<string> fcl = new List<string>();
-            for (int i = 0; i < fixedCapList.Length; i++)
-            {
-                // axes is still at its initial value of 1 when this runs. As a result, every entry
-                // gets only the "@1" suffix, and initRT does not rebuild this list.
-                for (int j = 1; j <= axes; j++)
-                {
-                    fcl.Add(fixedCapList[i] + "@" + j.ToString());
-                }
-            }
-            FixedCapList = fcl.ToArray();
-
             // These handlers use the control fields found by the loop above. If a tagged control
             // is missing from the panel, this is where it fails.
             CAPINT.DropDownItemClicked += CAPINT_DropDownItemClicked;
@@ -187,8 +170,9 @@ namespace DorroBex
                 ComboBox ax = panel.Controls["ax" + (i + 1).ToString()] as ComboBox;
                 for (int j = 1; j <= axes; j++)
                 {
-                    // Axis choices are listed as "@1"..."@axes". Util.GetAxis turns the selected
-                    // index plus one into an axis number, because the Axis Selector's index 0 is Master.
+                    // Axis choices are listed as "@1"..."@axes" (initRT adds the rest once the
+                    // device's axis count is known). Util.GetAxis turns the selected index plus one
+                    // into an axis number, because the Axis Selector's index 0 is Master.
                     ax.Items.Add("@" + j.ToString());
                 }
                 ax.SelectedIndex = 0;
@@ -679,6 +663,30 @@ namespace DorroBex
         {
             // With no device, the capture setup uses one axis and the standard capture type.
             axes = dc != null ? dc.Axes : 1;
+
+            /* Set up list of variables for fixed capture */
+            String[] fixedCapList = IALLNET.FixedCaptureVariableNames;
+            // Sorting gives a stable, alphabetical list. Each name is then expanded to one "@n"
+            // entry per axis.
+            Array.Sort(fixedCapList);
+            List<string> fcl = new List<string>();
+            for (int i = 0; i < fixedCapList.Length; i++)
+            {
+                for (int j = 1; j <= axes; j++)
+                {
+                    fcl.Add(fixedCapList[i] + "@" + j.ToString());
+                }
+            }
+            FixedCapList = fcl.ToArray();
+            // The axis choices follow the axis count too. The selection is moved into range
+            // first, so the selected item is never the one removed.
+            for (int i = 0; i < 5; i++)
+            {
+                ComboBox ax = i < 4 ? panel.Controls["ax" + (i + 1).ToString()] as ComboBox : TRIGAX;
+                ax.SelectedIndex = Math.Min(ax.SelectedIndex, axes - 1);
+                while (ax.Items.Count > axes) ax.Items.RemoveAt(axes);
+                while (ax.Items.Count < axes) ax.Items.Add("@" + (ax.Items.Count + 1).ToString());
+            }
 
             CapType = GetCaptureType(dc);
             // onlyRealtime is only ever set, never cleared, so connecting a device without capture

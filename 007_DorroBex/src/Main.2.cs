@@ -164,8 +164,9 @@ namespace DorroBex {
         private void DriveOrController_ParameterChanged(IALLNET driveOrController, string parameter, object newvalue) {
             int i = driveOrController.ParameterNames.FindIndex(s => s == parameter);
             if (i >= 0 && i < paramDS.Rows.Count) {
-                // Read-only parameters show the dictionary entry itself. Other parameters show the
-                // stored value and reset the grid's cached value so the new one is shown.
+                // Parameters without an alternate type (AltType _NONE) show the dictionary entry
+                // itself, which formats the stored value. Parameters with one show the stored value
+                // and reset the grid's cached value so the new one is shown.
                 if (driveOrController.Dictionary[parameter].AltType == ALTTYPE._NONE) {
                     paramDS.Rows[i]["Value"] = driveOrController.Dictionary[parameter];
                 } else {

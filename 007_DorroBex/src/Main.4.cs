@@ -542,7 +542,8 @@ namespace DorroBex
     private void leftaxisQuickLoad_Click(object sender, System.EventArgs e)
     {
       Infragistics.Win.UltraWinToolbars.PopupMenuTool tool = UTM.Tools["Axis Quick Load"] as Infragistics.Win.UltraWinToolbars.PopupMenuTool;
-      // Both buttons open the same popup, tagged with the side that opened it.
+      // Clicking either axis label ("Left Axis", "Right Axis") opens the same popup, tagged with
+      // the side that opened it.
       tool.Tag = "left";
       tool.ShowPopup();
     }

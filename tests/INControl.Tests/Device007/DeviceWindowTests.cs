@@ -208,5 +208,39 @@ namespace INControl.Tests.Device007
             Call(main, "MainForm_EngineeringModeChanged", false);
             Assert.IsFalse(UTM.Tools["Update Firmware"].SharedProps.Visible);
         }
+
+        // Issues 15 and 20.
+
+        [Test]
+        public void AnalyzeOnATwoAxisControllerOffersAxis2AndCapturesIt()
+        {
+            var standIn = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "DeviceStandIn.exe") + "\" --address 127.0.0.6 --name AxesStandIn --controller 2") { UseShellExecute = false, RedirectStandardOutput = true });
+            try {
+                StringAssert.Contains("listening", standIn.StandardOutput.ReadLine());
+                var tree = Get<UltraTree>(form, "projTree");
+                TreeNode node = null;
+                Assert.IsTrue(Pump(() => (node = ((TreeView)tree).Nodes[0].Nodes.Cast<TreeNode>().SelectMany(t => t.Nodes.Cast<TreeNode>()).FirstOrDefault(n => n.Text.Contains("'AxesStandIn'"))) != null, 20000), "discovery");
+                Call(form, "projTree_MouseDoubleClick", tree, new MouseEventArgs(MouseButtons.Left, 2, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
+                main = Get<TabControl>(form, "tabControl").SelectedTab.Controls[0] as Main;
+                Assert.IsTrue(Pump(() => main.DriveOrController.IsConnected() && main.DriveOrController.Axes == 2), "connect");
+                Ribbon("Analyze");
+                var ax1 = Get<ComboBox>(main, "ax1");
+                foreach (var ax in new[] { ax1, Get<ComboBox>(main, "trigax") })
+                    CollectionAssert.AreEqual(new[] { "@1", "@2" }, ax.Items.Cast<string>());
+                Assert.IsTrue(Pump(() => ax1.Visible && Get<ComboBox>(main, "cpanel1").Items.Contains("TPOS")), "fixed list");
+                Get<ComboBox>(main, "cpanel1").SelectedItem = "TPOS";
+                ax1.SelectedIndex = 1;
+                var button = Get<Button>(main, "capButton");
+                Assert.IsTrue(Pump(() => button.Enabled), "capture allowed");
+                button.PerformClick();
+                var result = Get<DorroBex.Capture>(main, "analyze").CaptureResult;
+                Assert.IsTrue(Pump(() => result.datalength > 0, 30000), "capture");
+                StringAssert.StartsWith("TPOS@2", result.legendNames[0]);
+                Assert.AreEqual(Convert.ToDouble(main.DriveOrController.ValueFor("TPOS@2")), result.data[0][0], 1e-3);
+            } finally {
+                standIn.Kill();
+                standIn.WaitForExit();
+            }
+        }
     }
 }
