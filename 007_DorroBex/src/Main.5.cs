@@ -44,12 +44,12 @@ namespace DorroBex
         {
             /*   handle appropriate UI enable/disable before anything else   */
             var cbt = (ComboBoxTool)UTM.Tools["Axis Selector"];
-            // The gain, enable and disable tools need a picked axis. SinCos and Brushless ask the
-            // device instead, with -1 as the axis when it is not a controller.
-            UTM.Tools["Calculate Current Loop Gains"].SharedProps.Enabled = cbt.SelectedIndex >= 0;
+            // The gain, enable and disable tools need a picked axis on a controller. SinCos and
+            // Brushless ask the device instead, with -1 as the axis when it is not a controller.
+            UTM.Tools["Calculate Current Loop Gains"].SharedProps.Enabled = cbt.SelectedIndex >= 0 || !DriveOrController.IsController;
 
-            ((ButtonTool)UTM.Tools["EN=ON"]).SharedProps.Enabled = cbt.SelectedIndex >= 0;
-            ((ButtonTool)UTM.Tools["EN=OFF"]).SharedProps.Enabled = cbt.SelectedIndex >= 0;
+            ((ButtonTool)UTM.Tools["EN=ON"]).SharedProps.Enabled = cbt.SelectedIndex >= 0 || !DriveOrController.IsController;
+            ((ButtonTool)UTM.Tools["EN=OFF"]).SharedProps.Enabled = cbt.SelectedIndex >= 0 || !DriveOrController.IsController;
             ((ButtonTool)UTM.Tools["SinCos"]).SharedProps.Enabled = DriveOrController.CalConfigCapable(CALCONFIG.SINCOSCAL, DriveOrController.IsController ? Util.GetAxis(((ComboBoxTool)UTM.Tools["Axis Selector"]).SelectedIndex) : -1);
             UTM.Tools["Brushless"].SharedProps.Enabled = DriveOrController.CalConfigCapable(CALCONFIG.BRUSHLESS, DriveOrController.IsController ? Util.GetAxis(((ComboBoxTool)UTM.Tools["Axis Selector"]).SelectedIndex) : -1);
             // The parameter filter is refreshed after the tool states are set.

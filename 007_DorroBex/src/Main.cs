@@ -787,14 +787,15 @@ namespace DorroBex
 
         /// <summary>
         /// Writes the configuration file (*.dcf): one "NAME=VALUE" line for each writable,
-        /// non-secure parameter that belongs in a DCF.
+        /// non-secure parameter (ParameterNames holds no others) that belongs in a DCF, which
+        /// leaves out NOSAVEDCF and the CMD command triggers.
         /// </summary>
         private void SaveConfiguration(Stream fs)
         {
             var writer = new StreamWriter(fs);
             foreach (var name in this.DriveOrController.ParameterNames)
             {
-                if (this.DriveOrController.Dictionary[name].Category != CATEGORY.NOSAVEDCF)
+                if (this.DriveOrController.Dictionary[name].Category != CATEGORY.NOSAVEDCF && this.DriveOrController.Dictionary[name].Category != CATEGORY.CMD)
                 {
                     writer.WriteLine(name + "=" + Convert.ToString(this.DriveOrController.ParameterValues[name], CultureInfo.InvariantCulture));
                 }
@@ -859,7 +860,7 @@ namespace DorroBex
             this.connectionStatus.Appearance.Image = this.mainIL.Images["COM_CONNECTION"];
             var gauges = this.preloadGauges.Length > 0 ? this.preloadGauges : this.defaultGauges[0];
             this.SetGauges(gauges.Substring(gauges.IndexOf("-") + 2).Split(','));
-            this.ParamFilterBy(null);
+            this.ev(axisSelector, null);
             this.SelectTSTab();
         }
 

@@ -212,6 +212,17 @@ namespace INControl.Tests.Device007
         // Issues 15 and 20.
 
         [Test]
+        public void SavedConfigurationHoldsNoReadOnlyOrCommandAndSinCosFollowsTheDrive()
+        {
+            var file = new MemoryStream();
+            Call(main, "SaveConfiguration", file);
+            var saved = System.Text.Encoding.UTF8.GetString(file.ToArray()).Split('\n').Where(l => l.Contains("=")).Select(l => main.Dictionary[l.Substring(0, l.IndexOf('='))]).ToList();
+            Assert.IsTrue(saved.Count > 0 && saved.All(p => (p.PFlags & PFLAGS.WRITEABLE) != 0 && p.Category != CATEGORY.CMD));
+            Assert.AreEqual(main.DriveOrController.CalConfigCapable(CALCONFIG.SINCOSCAL, -1), UTM.Tools["SinCos"].SharedProps.Enabled);
+            Assert.IsTrue(UTM.Tools["EN=ON"].SharedProps.Enabled && UTM.Tools["Calculate Current Loop Gains"].SharedProps.Enabled);
+        }
+
+        [Test]
         public void AnalyzeOnATwoAxisControllerOffersAxis2AndCapturesIt()
         {
             var standIn = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "DeviceStandIn.exe") + "\" --address 127.0.0.6 --name AxesStandIn --controller 2") { UseShellExecute = false, RedirectStandardOutput = true });
