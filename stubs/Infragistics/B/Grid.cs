@@ -196,6 +196,7 @@ namespace Infragistics.Win.UltraWinGrid
     public class UltraGridRow
     {
         private readonly CellsCollection cells;
+        private bool hidden;
         internal readonly UltraGrid Grid;
 
         internal UltraGridRow(UltraGrid grid, int index)
@@ -208,15 +209,15 @@ namespace Infragistics.Win.UltraWinGrid
         public int Index { get; private set; }
         public CellsCollection Cells { get { return cells; } }
 
-        /// <summary>A hidden row is left out of the view (for filtering). A row shown above the first
-        /// one in view scrolls the view to it (Mono keeps such rows out of reach).</summary>
+        /// <summary>A hidden row is left out of the view (for filtering).</summary>
         public bool Hidden
         {
-            get { return !Grid.View.Rows[Index].Visible; }
+            get { return hidden; }
             set
             {
-                Grid.View.Rows[Index].Visible = !value;
-                if (!value && Index < Grid.View.FirstDisplayedScrollingRowIndex) Grid.View.FirstDisplayedScrollingRowIndex = Index;
+                if (hidden == value) return;
+                hidden = value;
+                Grid.ShowRows();
             }
         }
     }
@@ -227,7 +228,7 @@ namespace Infragistics.Win.UltraWinGrid
         private readonly List<UltraGridRow> list = new List<UltraGridRow>();
         internal RowsCollection(UltraGrid grid) { this.grid = grid; }
 
-        public int Count { get { return grid.View.RowCount; } }
+        public int Count { get { return grid.View.Columns.Count == 0 || grid.DataSource == null ? 0 : ((UltraDataSource)grid.DataSource).Rows.Count; } }
         public UltraGridRow this[int index] { get { Sync(); return list[index]; } }
 
         internal void Reset() { list.Clear(); }
@@ -319,6 +320,8 @@ namespace Infragistics.Win.UltraWinGrid
         private readonly UltraGridLayout layout;
         private UltraDataSource dataSource;
         private bool initializing;
+        /// <summary>The data row of each view row: the rows not hidden.</summary>
+        private List<int> shown = new List<int>();
 
         public UltraGrid()
         {
@@ -350,6 +353,13 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
+        /// <summary>A grid put in another place shows its rows from the first again.</summary>
+        protected override void OnParentChanged(EventArgs e)
+        {
+            base.OnParentChanged(e);
+            ShowRows();
+        }
+
         public void BeginInit() { initializing = true; }
         public void EndInit() { initializing = false; Bind(); }
 
@@ -376,8 +386,8 @@ namespace Infragistics.Win.UltraWinGrid
                     column.ViewColumn = new DataGridViewTextBoxColumn { Name = dc.Key, SortMode = DataGridViewColumnSortMode.NotSortable };
                     View.Columns.Add(column.ViewColumn);
                 }
-                if (View.Columns.Count > 0) View.RowCount = dataSource.Rows.Count;
             }
+            ShowRows();
             ApplyLayout();
             InitializeLayout?.Invoke(this, new InitializeLayoutEventArgs());
         }
@@ -408,23 +418,35 @@ namespace Infragistics.Win.UltraWinGrid
             if (last != null && layout.AutoFitStyle == AutoFitStyle.ExtendLastColumn) last.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
         }
 
+        /// <summary>Fills the view with the rows not hidden, the first one at the top, and gives their
+        /// cells their editors. The view holds no hidden rows: Mono's DataGridView counts them when it
+        /// scrolls, which puts shown rows out of reach.</summary>
+        internal void ShowRows()
+        {
+            View.Rows.Clear();
+            shown = layout.Rows.Where(r => !r.Hidden).Select(r => r.Index).ToList();
+            View.RowCount = shown.Count;
+            foreach (int row in shown) foreach (UltraGridCell cell in layout.Rows[row].Cells) ApplyEditor(cell);
+            View.Controls.OfType<VScrollBar>().First().Value = 0;
+        }
+
         /// <summary>Gives the view cell a drop-down when its EditorComponent is a combo box, else a text box.</summary>
         internal void ApplyEditor(UltraGridCell cell)
         {
-            int column = cell.Column.ViewColumn.Index, row = cell.Row.Index;
+            int column = cell.Column.ViewColumn.Index, row = shown.IndexOf(cell.Row.Index);
             bool combo = cell.EditorComponent is ComboBox;
-            if ((View.Rows.SharedRow(row).Cells[column] is DataGridViewComboBoxCell) == combo) return;
+            if (row < 0 || (View.Rows.SharedRow(row).Cells[column] is DataGridViewComboBoxCell) == combo) return;
             View.Rows[row].Cells[column] = combo ? (DataGridViewCell)new DataGridViewComboBoxCell { FlatStyle = FlatStyle.Flat } : new DataGridViewTextBoxCell();
         }
 
         private void View_CellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
         {
-            if (dataSource == null || e.RowIndex >= dataSource.Rows.Count) return;
+            if (dataSource == null || e.RowIndex >= shown.Count || shown[e.RowIndex] >= dataSource.Rows.Count) return;
             string key = View.Columns[e.ColumnIndex].Name;
-            string text = Convert.ToString(dataSource.Rows[e.RowIndex][key], CultureInfo.InvariantCulture);
+            string text = Convert.ToString(dataSource.Rows[shown[e.RowIndex]][key], CultureInfo.InvariantCulture);
             e.Value = text;
             var cell = View.Rows.SharedRow(e.RowIndex).Cells[e.ColumnIndex] as DataGridViewComboBoxCell;
-            var editor = cell == null ? null : layout.Rows[e.RowIndex].Cells[key].EditorComponent as ComboBox;
+            var editor = cell == null ? null : layout.Rows[shown[e.RowIndex]].Cells[key].EditorComponent as ComboBox;
             if (editor == null) return;
             // The cell offers the editor's items, and its own value if that is not one of them.
             var items = editor.Items.Cast<object>().Select(o => Convert.ToString(o, CultureInfo.InvariantCulture)).ToList();
@@ -439,7 +461,7 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>Hands an edit on to the data source, unless the text is the one shown already.</summary>
         private void View_CellValuePushed(object sender, DataGridViewCellValueEventArgs e)
         {
-            UltraDataRow row = dataSource.Rows[e.RowIndex];
+            UltraDataRow row = dataSource.Rows[shown[e.RowIndex]];
             string key = View.Columns[e.ColumnIndex].Name;
             if (Convert.ToString(e.Value, CultureInfo.InvariantCulture) != Convert.ToString(row[key], CultureInfo.InvariantCulture)) row.Update(key, e.Value);
         }
@@ -461,13 +483,12 @@ namespace Infragistics.Win.UltraWinGrid
             }
             if (row < 0)
             {
-                View.Rows.Clear();
                 layout.Rows.Reset();
-                if (View.Columns.Count > 0) View.RowCount = dataSource.Rows.Count;
+                ShowRows();
             }
-            else if (row < View.RowCount && View.Columns.Contains(columnKey))
+            else if (shown.Contains(row) && View.Columns.Contains(columnKey))
             {
-                View.InvalidateCell(View.Columns[columnKey].Index, row);
+                View.InvalidateCell(View.Columns[columnKey].Index, shown.IndexOf(row));
             }
         }
     }

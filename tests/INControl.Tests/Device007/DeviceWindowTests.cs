@@ -117,6 +117,20 @@ namespace INControl.Tests.Device007
         }
 
         [Test]
+        public void ParameterRowsAreInReachAfterAnalyze()
+        {
+            var grid = Get<UltraGrid>(main, "paramGrid");
+            var view = Get<DataGridView>(grid, "View");
+            Ribbon("Analyze");
+            Assert.IsTrue(Pump(() => { Application.RaiseIdle(EventArgs.Empty); return !(grid.Parent is TableLayoutPanel); }), "grid on the ribbon");
+            Ribbon("Configure");
+            Tool("IO");
+            var io = main.DriveOrController.ParameterNames.Where(n => main.Dictionary[n].Category == CATEGORY.IO).ToList();
+            var rows = io.Select((n, i) => view.HitTest(5, view.ColumnHeadersHeight + i * view.RowTemplate.Height + 5).RowIndex);
+            CollectionAssert.AreEqual(io, rows.Select(r => r < 0 ? null : view.Rows[r].Cells["Parameter"].Value));
+        }
+
+        [Test]
         public void GaugesUpdatePickParameterLoadListsAndMonitorLoops()
         {
             var list = UTM.Tools["Gauge List"] as ComboBoxTool;
