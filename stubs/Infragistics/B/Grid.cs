@@ -331,6 +331,7 @@ namespace Infragistics.Win.UltraWinGrid
             View.CellValueNeeded += View_CellValueNeeded;
             View.CellValuePushed += View_CellValuePushed;
             View.CurrentCellDirtyStateChanged += View_CurrentCellDirtyStateChanged;
+            View.EditingControlShowing += View_EditingControlShowing;
             View.DataError += (s, e) => e.ThrowException = false;
             View.KeyDown += (s, e) => OnKeyDown(e);
             View.KeyPress += (s, e) => OnKeyPress(e);
@@ -470,9 +471,19 @@ namespace Infragistics.Win.UltraWinGrid
         {
             if (!View.IsCurrentCellDirty) return;
             CellChange?.Invoke(this, new CellEventArgs());
-            // A choice from a drop-down is written at once.
-            if (View.CurrentCell is DataGridViewComboBoxCell) View.CommitEdit(DataGridViewDataErrorContexts.Commit);
         }
+
+        /// <summary>A choice from a cell's drop-down is written at once (Mono's DataGridView never
+        /// marks the cell dirty, so it would be written only when the cell is left).</summary>
+        private void View_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            var combo = e.Control as ComboBox;
+            if (combo == null) return;
+            combo.SelectionChangeCommitted -= Combo_SelectionChangeCommitted;
+            combo.SelectionChangeCommitted += Combo_SelectionChangeCommitted;
+        }
+
+        private void Combo_SelectionChangeCommitted(object sender, EventArgs e) { View.CommitEdit(DataGridViewDataErrorContexts.Commit); }
 
         private void DataSource_Changed(int row, string columnKey)
         {

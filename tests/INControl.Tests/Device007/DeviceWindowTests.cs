@@ -131,6 +131,20 @@ namespace INControl.Tests.Device007
         }
 
         [Test]
+        public void DropDownChoiceReachesTheDriveBeforeTheCellIsLeft()
+        {
+            var view = Get<DataGridView>(Get<UltraGrid>(main, "paramGrid"), "View");
+            Ribbon("Configure");
+            Tool("Current Loop");
+            view.CurrentCell = view.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Parameter"].Value == "CVCS").Cells["Value"];
+            var combo = (ComboBox)view.EditingControl;
+            combo.SelectedItem = "VOLTAGE";
+            Call(combo, "OnSelectionChangeCommitted", EventArgs.Empty);
+            Assert.IsTrue(view.IsCurrentCellInEditMode);
+            Assert.AreEqual("VOLTAGE", main.DriveOrController.ValueFor("CVCS"));
+        }
+
+        [Test]
         public void GaugesUpdatePickParameterLoadListsAndMonitorLoops()
         {
             var list = UTM.Tools["Gauge List"] as ComboBoxTool;
