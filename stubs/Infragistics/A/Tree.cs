@@ -200,8 +200,20 @@ namespace Infragistics.Win.UltraWinTree
                 if (visible == value) return;
                 visible = value;
                 if (collection == null) return;
-                if (value) collection.View.Insert(collection.ViewIndex(this), treeNode);
-                else treeNode.Remove();
+                if (value)
+                {
+                    collection.View.Insert(collection.ViewIndex(this), treeNode);
+                    return;
+                }
+                // Mono's TreeView selects a neighbour of a removed selected node, and numbers the rows
+                // below a removed node anew only if that node was in view. A node changed (here to its
+                // own BackColor) within BeginUpdate makes EndUpdate number all rows anew.
+                UltraTree tree = Control;
+                if (tree?.SelectedNode == treeNode) tree.SelectedNode = null;
+                tree?.BeginUpdate();
+                treeNode.BackColor = treeNode.BackColor;
+                treeNode.Remove();
+                tree?.EndUpdate();
             }
         }
 

@@ -145,6 +145,23 @@ namespace INControl.Tests.Device007
         }
 
         [Test]
+        public void GaugePickerTypedSearchThenClickPicksTheRowUnderTheMouse()
+        {
+            var user1 = Get<UltraGauge>(main, "user1");
+            Call(main, "userGaugeClick", user1, EventArgs.Empty);
+            var tree = Get<Infragistics.Win.Misc.UltraPopupControlContainer>(main, "upop").PopupControl as UltraTree;
+            foreach (var c in "ve")
+                Call(main, "tree_KeyPress", tree, new KeyPressEventArgs(c));
+            var match = tree.Nodes[0].Nodes[1].Nodes.Cast<UltraTreeNode>().SelectMany(c => c.Nodes.Cast<UltraTreeNode>()).First(n => n.Visible);
+            var bounds = Get<TreeNode>(match, "treeNode").Bounds;
+            Assert.IsTrue(tree.ClientRectangle.Contains(bounds.X + 2, bounds.Bottom - 2), "match shown");
+            foreach (var press in new[] { "OnMouseDown", "OnMouseUp" })
+                Call(tree, press, new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 2, bounds.Y + bounds.Height / 2, 0));
+            Assert.AreEqual(match.Key, (user1.Annotations[1] as BoxAnnotation).Label.FormatString);
+            StringAssert.StartsWith("VE", match.Key);
+        }
+
+        [Test]
         public void GaugesUpdatePickParameterLoadListsAndMonitorLoops()
         {
             var list = UTM.Tools["Gauge List"] as ComboBoxTool;
