@@ -254,8 +254,6 @@ namespace INControl.Tests.Device007
             Assert.IsFalse(UTM.Tools["Update Firmware"].SharedProps.Visible);
         }
 
-        // Issues 15 and 20.
-
         [Test]
         public void SavedConfigurationHoldsNoReadOnlyOrCommandAndSinCosFollowsTheDrive()
         {
