@@ -309,8 +309,9 @@ namespace Infragistics.Win.UltraWinTree
             // The edit is applied here, so the handler sees the new text and may change it.
             e.CancelEdit = true;
             LabelEdit = false;
-            if (node == null || e.Label == null) return;
-            node.Text = e.Label;
+            if (node == null) return;
+            // Mono gives no label when the text was left as it was; the edit still ends with that text.
+            node.Text = e.Label ?? node.Text;
             AfterLabelEdit?.Invoke(this, new NodeEventArgs(node));
         }
 

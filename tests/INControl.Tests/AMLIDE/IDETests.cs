@@ -128,6 +128,11 @@ namespace INControl.Tests.AMLIDE
             Assert.AreEqual(0, ide.project.POBs.Nodes.Count);
             Assert.AreEqual(0, ide.documents.Count);
             Assert.AreSame(ide.project.POBs, ide.projectTree.Nodes.Cast<UltraTreeNode>().Single());
+
+            // Accepting the offered name opens the POB's tab too.
+            Tool("NewPOB");
+            ide.project.POBs.Nodes.Cast<POBNode>().Single().EndEdit(false);
+            Assert.AreEqual(new[] { "POB1" }, Tabs.Tabs.Select(t => t.Text));
         }
 
         [Test]
