@@ -217,7 +217,7 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 if (hidden == value) return;
                 hidden = value;
-                Grid.ShowRows();
+                Grid.RowsChanged();
             }
         }
     }
@@ -322,6 +322,7 @@ namespace Infragistics.Win.UltraWinGrid
         private bool initializing;
         /// <summary>The data row of each view row: the rows not hidden.</summary>
         private List<int> shown = new List<int>();
+        private bool showPending;
 
         public UltraGrid()
         {
@@ -424,11 +425,19 @@ namespace Infragistics.Win.UltraWinGrid
         /// scrolls, which puts shown rows out of reach.</summary>
         internal void ShowRows()
         {
+            showPending = false;
             View.Rows.Clear();
             shown = layout.Rows.Where(r => !r.Hidden).Select(r => r.Index).ToList();
             View.RowCount = shown.Count;
             foreach (int row in shown) foreach (UltraGridCell cell in layout.Rows[row].Cells) ApplyEditor(cell);
             View.Controls.OfType<VScrollBar>().First().Value = 0;
+        }
+
+        /// <summary>Shows the rows once a refilter's changes are all made, not once for each row.</summary>
+        internal void RowsChanged()
+        {
+            if (!IsHandleCreated) ShowRows();
+            else if (!showPending) { showPending = true; BeginInvoke((Action)ShowRows); }
         }
 
         /// <summary>Gives the view cell a drop-down when its EditorComponent is a combo box, else a text box.</summary>

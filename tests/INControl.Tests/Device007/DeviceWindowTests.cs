@@ -125,6 +125,7 @@ namespace INControl.Tests.Device007
             Assert.IsTrue(Pump(() => { Application.RaiseIdle(EventArgs.Empty); return !(grid.Parent is TableLayoutPanel); }), "grid on the ribbon");
             Ribbon("Configure");
             Tool("IO");
+            Application.DoEvents();
             var io = main.DriveOrController.ParameterNames.Where(n => main.Dictionary[n].Category == CATEGORY.IO).ToList();
             var rows = io.Select((n, i) => view.HitTest(5, view.ColumnHeadersHeight + i * view.RowTemplate.Height + 5).RowIndex);
             CollectionAssert.AreEqual(io, rows.Select(r => r < 0 ? null : view.Rows[r].Cells["Parameter"].Value));
@@ -136,6 +137,7 @@ namespace INControl.Tests.Device007
             var view = Get<DataGridView>(Get<UltraGrid>(main, "paramGrid"), "View");
             Ribbon("Configure");
             Tool("Current Loop");
+            Application.DoEvents();
             view.CurrentCell = view.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Parameter"].Value == "CVCS").Cells["Value"];
             var combo = (ComboBox)view.EditingControl;
             combo.SelectedItem = "VOLTAGE";
