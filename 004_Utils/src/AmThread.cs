@@ -31,6 +31,8 @@ namespace Utils
         public void Start()
         {
             this.exiting = false;
+            // A Stop that no wait consumed, e.g. after the last worker had returned, must not end the new one.
+            this.exitEvent.Reset();
             // A new Thread is made on each Start because a finished Thread cannot be restarted.
             this.thread = new Thread(this.threadStart);
             this.thread.Start();
@@ -104,7 +106,7 @@ namespace Utils
             // The auto-reset event stays signalled until one wait consumes it, so a Stop issued
             // before the worker reaches its wait is not lost.
             this.exitEvent.Set();
-            if (this.thread.IsAlive)
+            if (this.thread != null && this.thread.IsAlive)
             {
                 /// Give a small amount of time for the thread to exit
                 Thread.Sleep(10);

@@ -40,5 +40,28 @@ namespace INControl.Tests.Utils
             CollectionAssert.AreEqual(new[] { AmThread.WAIT_TIMEOUT, AmThread.EVENT_WAIT + 1, AmThread.EVENT_WAIT }, results.GetRange(0, 3));
             Assert.AreEqual(0, results[results.Count - 1]);
         }
+
+        [Test]
+        public void StartAfterTheWorkerReturnedAndWasStoppedWaitsAgain()
+        {
+            var results = new List<int>();
+            var wake = new AutoResetEvent(false);
+            var done = new AutoResetEvent(false);
+            AmThread thread = null;
+            thread = new AmThread(() =>
+            {
+                lock (results) results.Add(thread.WaitForExitOrEventWaits(2000));
+                done.Set();
+            });
+            thread.AddEventWait(wake);
+            foreach (int run in new[] { 1, 2 })
+            {
+                thread.Start();
+                wake.Set();
+                Assert.IsTrue(done.WaitOne(3000));
+                thread.Stop();
+            }
+            CollectionAssert.AreEqual(new[] { AmThread.EVENT_WAIT, AmThread.EVENT_WAIT }, results);
+        }
     }
 }
