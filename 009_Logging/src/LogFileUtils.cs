@@ -50,6 +50,7 @@ namespace Logging
             // overflow int.
             this.logFileSize = logFileInfo.LogFileSize * ONE_MB;
             numberOfLogFiles = logFileInfo.NumberOfLogFiles;
+            this.TagsToLog = this.setOfTagsToLog;
             if (!string.IsNullOrEmpty(logFileInfo.TagsToLog))
             {
                 string[] tagsToLog = logFileInfo.TagsToLog.Split(';');
