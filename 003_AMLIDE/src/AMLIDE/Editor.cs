@@ -140,8 +140,8 @@ namespace AMLIDE
             // The token before the caret decides the indent: "{" adds 4 spaces and "}" removes 4
             // without going below 0.
             var ts = this.Document.GetTokenStream(this.Document.Tokens.IndexOf(this.SelectedView.Selection.EndOffset - 1));
-            // A stream at position 0 has no preceding token, so the default indent is kept.
-            if (ts.Position > 0)
+            // A stream at position -1 has no token before the caret, so the default indent is kept.
+            if (ts.Position >= 0)
             {
                 var tok = ts.Read();
                 var text = this.Document.GetTokenText(tok);
