@@ -52,12 +52,15 @@ namespace DorroBex
 			Image image = new Bitmap(16, 16, PixelFormat.Format32bppArgb);
 			Graphics g = Graphics.FromImage(image);
 			g.TextRenderingHint = TextRenderingHint.AntiAlias;
-			System.Drawing.Font font = new System.Drawing.Font(new FontFamily("Arial"), 12.8F, FontStyle.Bold, GraphicsUnit.Pixel);
+			FontFamily family = new FontFamily("Arial");
+			System.Drawing.Font font = new System.Drawing.Font(family, 12.8F, FontStyle.Bold, GraphicsUnit.Pixel);
 			SizeF szf = g.MeasureString(text, font);
 			Brush brush = new SolidBrush(Color.FromArgb(255, 0, 0, 0));
 			g.DrawString(text, font, brush, (image.Width - szf.Width) / 2, (image.Height - szf.Height) / 2);
 			g.Save();
 			brush.Dispose();
+			font.Dispose();
+			family.Dispose();
 			g.Dispose();
 			return image;
 		}
@@ -115,6 +118,7 @@ namespace DorroBex
 				if (subkey != null)
 				{
 					this.MaxItems = (int)subkey.GetValue("Max");
+					subkey.Close();
 				}
 
 				String[] valueNames = settings.GetValueNames();
@@ -127,9 +131,8 @@ namespace DorroBex
 				settings.Close();
 			}
 
-			// Keeps at most MaxItems - 1 entries, e.g. 4 when Max is 5, leaving room for one
-			// Insert.
-			while (this.Items.Count > this.MaxItems - 1)
+			// Keeps at most MaxItems entries; Insert trims to MaxItems - 1 before it adds one.
+			while (this.Items.Count > this.MaxItems)
 			{
 				this.Items.RemoveAt(this.Items.Count - 1);
 			}

@@ -11,12 +11,16 @@ namespace TalteDex
 		/// </summary>
 		public static RegistryKey GetZalsaVel(String key)
 		{
-			return Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, Microsoft.Win32.RegistryView.Default).CreateSubKey("Software\\DormeFen\\IN Control\\Data\\" + key, RegistryKeyPermissionCheck.ReadWriteSubTree);
+			using (RegistryKey baseKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, Microsoft.Win32.RegistryView.Default))
+			{
+				return baseKey.CreateSubKey("Software\\DormeFen\\IN Control\\Data\\" + key, RegistryKeyPermissionCheck.ReadWriteSubTree);
+			}
 		}
 
 		public static void DeleteZalsaVel(String key)
 		{
-			Microsoft.Win32.RegistryKey softwareKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, Microsoft.Win32.RegistryView.Default).CreateSubKey("Software\\DormeFen\\IN Control\\Data", RegistryKeyPermissionCheck.ReadWriteSubTree);
+			using (RegistryKey baseKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, Microsoft.Win32.RegistryView.Default))
+			using (Microsoft.Win32.RegistryKey softwareKey = baseKey.CreateSubKey("Software\\DormeFen\\IN Control\\Data", RegistryKeyPermissionCheck.ReadWriteSubTree))
             if (softwareKey != null)
             {
 			    // Removes the named key with all its children, including the Settings subkey that

@@ -46,15 +46,14 @@ namespace INControl.Tests.DorroBex006
                 mru.Insert(file);
             }
 
-            // Loading keeps MaxItems - 1 entries, leaving room for the next insert.
-            Assert.That(Captions(recent), Is.EqualTo(new[] { "/p/d.aml", "/p/b.aml" }));
+            Assert.That(Captions(recent), Is.EqualTo(new[] { "/p/d.aml", "/p/b.aml", "/p/c.aml" }));
             Assert.That(recent.SharedProps.Enabled, Is.True);
             Assert.That(recent.Tools.All(t => t.SharedProps.Category == "MRU"));
-            Assert.That(manager.Tools.Count(t => t.SharedProps.Category == "MRU"), Is.EqualTo(2), "tools of the old list are removed");
+            Assert.That(manager.Tools.Count(t => t.SharedProps.Category == "MRU"), Is.EqualTo(3), "tools of the old list are removed");
 
             var again = new MRU(this.suffix);
             again.Load();
-            Assert.That(again.Items, Is.EqualTo(new[] { "/p/d.aml", "/p/b.aml" }));
+            Assert.That(again.Items, Is.EqualTo(new[] { "/p/d.aml", "/p/b.aml", "/p/c.aml" }));
             Assert.That(again.MaxItems, Is.EqualTo(3));
         }
     }
