@@ -68,13 +68,14 @@ namespace DorroBex
             worker.WorkerReportsProgress = false;
             worker.WorkerSupportsCancellation = true;
             // Runs one state machine step about every 200 ms until CancelAsync is called from the
-            // closing handler.
-            worker.DoWork += async (sender, args) =>
+            // closing handler. Each step is waited for on the worker thread, so the worker stays
+            // busy until the loop ends and the closing handler's wait covers the last step.
+            worker.DoWork += (sender, args) =>
             {
                 while (!worker.CancellationPending)
                 {
                     Thread.Sleep(200);
-                    await StateMachineAsync();
+                    StateMachineAsync().GetAwaiter().GetResult();
                 }
             };
             worker.RunWorkerAsync();

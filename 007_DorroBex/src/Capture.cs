@@ -265,6 +265,9 @@ namespace DorroBex
             // While this await is pending the stopwatch is stopped, so the read latency is not
             // counted in ms_accum.
             object[] res = await ui.ValuesForAsync(rtvars);
+            // A cancel while the read was pending has stopped the run: nothing is plotted and the
+            // timer stays off.
+            if (CAPTURE.Text != "Cancel") return;
             float maxx = 0;
             // Converts stopwatch ticks to milliseconds using the reciprocal of Stopwatch.Frequency
             // computed in the constructor. For example, 1,000,000 ticks at 10 MHz gives 100 ms.

@@ -62,7 +62,8 @@ namespace DorroBex {
                 }
                 // The status text is chosen by priority: overtravel, then quick stop, then current
                 // limit, then torque limit, then moving. Only the highest flag that is set is
-                // shown, and with no flag set the status text is cleared.
+                // shown, and with no flag set the status text is cleared, unless it shows an ACC
+                // failure from this ping.
                 if ((flags & EXTPFLAGS.OTACTIVE) == EXTPFLAGS.OTACTIVE) {
                     SetExtendedStatus(Color.White, Color.Red, "OVTRAV");
                 } else if ((flags & EXTPFLAGS.QSTOP) == EXTPFLAGS.QSTOP) {
@@ -73,7 +74,7 @@ namespace DorroBex {
                     SetExtendedStatus(Color.Black, Color.Yellow, "TRQLIM");
                 } else if ((flags & EXTPFLAGS.MOVING) == EXTPFLAGS.MOVING) {
                     SetExtendedStatus(defaultForeColor, defaultBackingColor, "MOVING");
-                } else {
+                } else if ((flags & EXTPFLAGS.INACC_FAIL) != EXTPFLAGS.INACC_FAIL) {
                     SetExtendedStatus(defaultForeColor, defaultBackingColor, string.Empty);
                 }
             }
@@ -362,7 +363,9 @@ namespace DorroBex {
                     case WatcherChangeTypes.Deleted:
                     case WatcherChangeTypes.Created:
                     case System.IO.WatcherChangeTypes.Changed:
-                        this.UpdateGauges();
+                        // Watcher events arrive on a pool thread, so the toolbar list is rebuilt on
+                        // the UI thread.
+                        this.Context.Post((state) => { this.UpdateGauges(); }, null);
                         Log.D(LOG_TAG, "Update Gauges");
                         break;
                 }
@@ -374,7 +377,7 @@ namespace DorroBex {
             // Renaming to or from GaugeList.txt both count, since either one adds or removes the
             // list.
             if (e.OldName.Equals("GaugeList.txt") || e.Name.Equals("GaugeList.txt")) { //only update the gauge list when the GaugeList file changes
-                this.UpdateGauges();
+                this.Context.Post((state) => { this.UpdateGauges(); }, null);
                 Log.D(LOG_TAG, "Update Gauges");
             }
             Log.D(LOG_TAG, $"FileRename - Old:{e.OldName} New:{e.Name}"); // Specify what is done when a file is renamed

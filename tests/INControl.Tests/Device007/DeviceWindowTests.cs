@@ -93,6 +93,14 @@ namespace INControl.Tests.Device007
         }
 
         [Test]
+        public void AccFailureStaysOnTheExtendedStatus()
+        {
+            Call(main, "DriveOrController_ExtendedPingStatusUpdate", main.DriveOrController, EXTPFLAGS.INACC_FAIL);
+            Application.DoEvents();
+            Assert.AreEqual("ACC Fail", Panel("exstat").Text);
+        }
+
+        [Test]
         public void ParameterGridFiltersShowsEditsAndKeepsValueOnInvalidEntry()
         {
             var ds = Get<UltraDataSource>(main, "paramDS");
@@ -184,6 +192,45 @@ namespace INControl.Tests.Device007
         }
 
         [Test]
+        public void GaugeListFileEditReachesTheListOnTheUiThread()
+        {
+            var items = (UTM.Tools["Gauge List"] as ComboBoxTool).ValueList.ValueListItems;
+            var watcher = Get<FileSystemWatcher>(main, "gaugeFileWatcher");
+            var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "GaugeList.txt");
+            bool? listedOnWatcherThread = null;
+            FileSystemEventHandler seen = (s, e) => listedOnWatcherThread = listedOnWatcherThread ?? items.Any(i => (string)i.DataValue == "Mine - RM,LM");
+            watcher.Changed += seen;
+            try {
+                File.WriteAllText(file, "Mine - RM,LM\n");
+                var end = DateTime.Now.AddSeconds(10);
+                while (listedOnWatcherThread == null && DateTime.Now < end)
+                    Thread.Sleep(20);
+                Assert.AreEqual(false, listedOnWatcherThread);
+                Assert.IsTrue(Pump(() => items.Count(i => (string)i.DataValue == "Mine - RM,LM") == 1), "listed");
+            } finally {
+                watcher.Changed -= seen;
+                File.Delete(file);
+            }
+        }
+
+        [Test]
+        public void AutoConfigGaugesStopOnceItIsClosed()
+        {
+            var ac = new AutoConfig(main, 0);
+            ac.Show();
+            // user2 is the last gauge a step updates, so a change to it marks the end of a step.
+            var gauge = Get<UltraGauge>(ac, "user2").Gauges[1] as SegmentedDigitalGauge;
+            Assert.IsTrue(Pump(() => gauge.Text.Length > 0), "gauge value");
+            var shown = gauge.Text;
+            Assert.IsTrue(Pump(() => gauge.Text != shown), "gauge update");
+            ac.Close();
+            shown = gauge.Text;
+            Pump(() => false, 600);
+            Assert.AreEqual(shown, gauge.Text);
+            ac.Dispose();
+        }
+
+        [Test]
         public void ToolMenusWriteTheDeviceAndOpenTheirDialogs()
         {
             Tool("SLCalibration");
@@ -243,6 +290,23 @@ namespace INControl.Tests.Device007
             var csv = new MemoryStream();
             capture.saveCSV(csv);
             StringAssert.StartsWith("TIME,VCMD", System.Text.Encoding.UTF8.GetString(csv.ToArray()));
+        }
+
+        [Test]
+        public void RealTimeCaptureCancelledDuringAReadStaysStopped()
+        {
+            Ribbon("Analyze");
+            var capture = Get<DorroBex.Capture>(main, "analyze");
+            var depth = Get<ToolStripDropDownButton>(main, "CaptureDepth");
+            Call(capture, "CAPDEPTH_DropDownItemClicked", depth, new ToolStripItemClickedEventArgs(depth.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Real-time")));
+            Get<ComboBox>(main, "cpanel1").SelectedItem = "ADC1";
+            var button = Get<Button>(main, "capButton");
+            Assert.IsTrue(Pump(() => button.Enabled), "capture allowed");
+            button.PerformClick();
+            Call(capture, "timer_Tick", null, EventArgs.Empty);
+            button.PerformClick();
+            Pump(() => false, 500);
+            Assert.IsFalse(Get<System.Windows.Forms.Timer>(capture, "timer").Enabled);
         }
 
         [Test]
