@@ -24,6 +24,7 @@ namespace DorroBex
             form.PreShow();
             // The dialog is modal, so the test waits until it is closed by hand.
             form.ShowDialog();
+            form.Dispose();
         }
     }
 }

@@ -321,9 +321,10 @@ namespace DorroBex
                                 PDF.DrawString(DriveOrController.Port + "     " + now.ToLongDateString() + " " + now.ToLongTimeString(), Control.DefaultFont, Brushes.Black, new PointF(PDF.PageRectangle.Width * .05f, PDF.PageRectangle.Bottom * .95f));
                                 try
                                 {
-                                    Stream fs = savePDF.OpenFile();
-                                    PDF.Save(fs);
-                                    fs.Close();
+                                    using (Stream fs = savePDF.OpenFile())
+                                    {
+                                        PDF.Save(fs);
+                                    }
                                 }
                                 catch (Exception)
                                 {
@@ -442,6 +443,7 @@ namespace DorroBex
                                 // configuration is written back only if OK was pressed.
                                 if (ioe.OK_Pressed)
                                     DriveOrController.PutDriveConfiguration(config.Value);
+                                ioe.Dispose();
                             }
                         }
                         break;
@@ -463,6 +465,7 @@ namespace DorroBex
                                 ioe.ShowDialog();
                                 if (ioe.OK_Pressed)
                                     DriveOrController.PutDriveConfiguration(config.Value);
+                                ioe.Dispose();
                             }
                         }
                         break;
@@ -517,13 +520,12 @@ namespace DorroBex
                             if (DriveOrController.IsController)
                             {
                                 string prop = DriveOrController.DriveProperties();
-                                // The unit properties and the axis section are separated by a
-                                // blank line. The "No Properties" check below runs after this
-                                // append, so it does not replace empty unit properties.
+                                // Empty unit properties read "No Properties". The unit properties
+                                // and the axis section are separated by a blank line.
+                                if (prop.Length == 0) prop = "No Properties";
                                 prop = prop + "\r\n" + "\r\n";
                                 int axis = ZALLETO.Util.GetAxis((UTM.Tools["Axis Selector"] as Infragistics.Win.UltraWinToolbars.ComboBoxTool).SelectedIndex);
                                 string extended = DriveOrController.DriveExtendedProperties(axis);
-                                if (prop.Length == 0) prop = "No Properties";
                                 // An empty extended-properties string is reported as no axis
                                 // properties or an offline axis.
                                 if (extended.Length == 0) prop += "No Extended (Axis) Properties or axis is OFFLINE";

@@ -157,9 +157,13 @@ namespace DorroBex
         }
       };
 
+      // The tree of the previous click is done with, and each opening's handler removes itself.
+      upop.PopupControl?.Dispose();
       upop.PopupControl = tree;
-      upop.Opened += delegate(object usender, EventArgs uevent)
+      EventHandler opened = null;
+      upop.Opened += opened = delegate(object usender, EventArgs uevent)
       {
+        upop.Opened -= opened;
         // Focus goes to the tree so typed characters reach tree_KeyPress.
         upop.PopupControl.Focus();
       };
