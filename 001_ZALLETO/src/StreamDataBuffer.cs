@@ -59,7 +59,8 @@ namespace ZALLETO
             var retVal = new List<STREAMDATA>();
             lock (buffer)
             {
-                if (nextSequenceToPush != lowestSequence)
+                // An empty buffer holds no next sequence, whatever the bounds say.
+                if (nextSequenceToPush != lowestSequence || buffer.Count == 0)
                 {
                     // Gap too old: emit a placeholder reporting one dropped sequence and move past
                     // it.
@@ -96,8 +97,9 @@ namespace ZALLETO
                     filledSequenceCount++;
                 }
 
-                // Sequences are ushort, so the arithmetic wraps past 65535.
-                for (ushort s = nextSequenceToPush; s < ((ushort)(nextSequenceToPush + filledSequenceCount)); s++)
+                // Sequences are ushort, so the arithmetic wraps past 65535; the end is compared with
+                // != so that a run crossing from 65535 to 0 is emitted too.
+                for (ushort s = nextSequenceToPush; s != ((ushort)(nextSequenceToPush + filledSequenceCount)); s++)
                 {
                     retVal.Add(buffer[s]);
                     buffer.Remove(s);

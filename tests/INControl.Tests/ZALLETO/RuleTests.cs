@@ -101,6 +101,20 @@ namespace INControl.Tests.ZALLETO
             Assert.That(buffer.Pull().Select(p => p.SequenceNumber), Is.EqualTo(new[] { 3, 4 }));
         }
 
+        [Test]
+        public void StreamBufferStartsEmptyAndCarriesOnPastSequence65535()
+        {
+            var buffer = new StreamDataBuffer();
+            Assert.That(buffer.Pull(), Is.Empty);
+            var pulled = new List<int>();
+            for (int s = 0; s < 65536 + 2; s++)
+            {
+                buffer.Add((ushort)s, new STREAMDATA { SequenceNumber = (ushort)s, ContainsData = true });
+                pulled.AddRange(buffer.Pull().Select(p => (int)p.SequenceNumber));
+            }
+            Assert.That(pulled.Skip(65534), Is.EqualTo(new[] { 65534, 65535, 0, 1 }));
+        }
+
         private class DriveWithHistory : Virtual
         {
             public FAULTHISTORY History;
