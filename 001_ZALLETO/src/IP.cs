@@ -54,10 +54,20 @@ namespace ZALLETO
                 StreamSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, (int) 2);
             StreamSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveBuffer, ZALLETO_Stream_Size * 4096);
             IPEndPoint localEndPoint = new IPEndPoint(IPAddress.Any, ZALLETO_Stream_Port);
-            StreamSocket.Bind(localEndPoint);
-            if (UseMulticastForStreaming)
-                StreamSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(multicastAddress));
-            var ar = StreamSocket.BeginReceiveMessageFrom(StreamBuffer, 0, ZALLETO_Stream_Size, SocketFlags.None, ref StreamEndPoint, new AsyncCallback(StreamingDataCallback), null);
+            try
+            {
+                StreamSocket.Bind(localEndPoint);
+                if (UseMulticastForStreaming)
+                    StreamSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(multicastAddress));
+            }
+            catch (SocketException e)
+            {
+                // Without the stream port the connection still works, only without streaming.
+                Log.E(LOG_TAG, "Stream listener not started.", e);
+                StreamSocket.Close();
+                return;
+            }
+            var ar = StreamSocket.BeginReceiveMessageFrom(StreamBuffer, 0, ZALLETO_Stream_Size, SocketFlags.None, ref StreamEndPoint, new AsyncCallback(StreamingDataCallback), StreamSocket);
             allowStream = true;
         }
 
@@ -73,20 +83,34 @@ namespace ZALLETO
                     IPAddress multicastAddress = IPAddress.Parse(ZALLETO_Multicast_Address);
                     StreamSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.DropMembership, new MulticastOption(multicastAddress));
                 }
-                StreamSocket.Shutdown(SocketShutdown.Both);
+                // The datagram socket is only bound, and Shutdown throws on a socket never connected.
+                if (StreamSocket.Connected)
+                    StreamSocket.Shutdown(SocketShutdown.Both);
                 StreamSocket.Close();
                 StreamBuffer = null;
             }
         }
 
+        // Synchronized like Close, so the listener cannot be stopped halfway through a packet; a
+        // receive left pending on a socket that was stopped since is not ended.
+        [MethodImpl(MethodImplOptions.Synchronized)]
         void StreamingDataCallback(IAsyncResult ar)
         {
-            if (!allowStream)
+            if (!allowStream || ar.AsyncState != StreamSocket)
                 return;
 
             SocketFlags socketFlags = SocketFlags.None;
             IPPacketInformation ipPacketInfo = new IPPacketInformation();
-            int received = StreamSocket.EndReceiveMessageFrom(ar, ref socketFlags, ref StreamEndPoint, out ipPacketInfo);
+            int received;
+            try
+            {
+                received = StreamSocket.EndReceiveMessageFrom(ar, ref socketFlags, ref StreamEndPoint, out ipPacketInfo);
+            }
+            catch (SocketException)
+            {
+                // A failed receive loses that datagram only; listening goes on below.
+                received = 0;
+            }
             if (received > 0 && received >= ZALLETO_StreamHeader_Size)
             {
                 GCHandle pinnedPacket = GCHandle.Alloc(StreamBuffer, GCHandleType.Pinned);
@@ -117,7 +141,7 @@ namespace ZALLETO
             }
 
             if(allowStream)
-                StreamSocket.BeginReceiveMessageFrom(StreamBuffer, 0, ZALLETO_Stream_Size, SocketFlags.None, ref StreamEndPoint, new AsyncCallback(StreamingDataCallback), null);
+                StreamSocket.BeginReceiveMessageFrom(StreamBuffer, 0, ZALLETO_Stream_Size, SocketFlags.None, ref StreamEndPoint, new AsyncCallback(StreamingDataCallback), StreamSocket);
         }
 
         private bool StreamPacketFits(STREAMDATA_HEADER header, int received)
@@ -727,10 +751,11 @@ namespace ZALLETO
         {
             lock (lockObject)
             {
+                UdpClient client = null;
                 try
                 {
                     List<string> list = new List<string>();
-                    UdpClient client = new UdpClient();
+                    client = new UdpClient();
                     client.ExclusiveAddressUse = false;
                     client.EnableBroadcast = true;
                     client.Ttl = 4;
@@ -813,6 +838,7 @@ namespace ZALLETO
                 catch (Exception e)
                 {
                     Log.E(LOG_TAG, "GetPortNames exception.", e);
+                    client?.Close();
                     return new string[0];
                 }
             }
@@ -846,6 +872,7 @@ namespace ZALLETO
             return !isController ? STATUS.UNKNOWN : STATUS.MULTIAXIS;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public string GetName()
         {
             if (SendCommand("GETN", null))
