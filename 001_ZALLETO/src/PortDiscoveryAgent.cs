@@ -47,11 +47,20 @@ namespace ZALLETO
                     if (count > 10)
                     {
                         count = 0;
-                        // look for all ports
-                        var Ports = IALLNET.Ports;
+                        try
+                        {
+                            // look for all ports
+                            var Ports = IALLNET.Ports;
 
-                        // process the port discoveries
-                        UpdatePorts(Ports);
+                            // process the port discoveries
+                            UpdatePorts(Ports);
+                        }
+                        catch (Exception e)
+                        {
+                            // A failed poll or handler must not end the worker; the next poll runs as
+                            // usual.
+                            Logger.Log.E(typeof(PortDiscoveryAgent).Name, "Port discovery failed.", e);
+                        }
                     }
 
                     // sleep a while
@@ -128,17 +137,18 @@ namespace ZALLETO
 
             // generate change events if any were removed
             if ((RemovePort.Count > 0) | Changed)
-                OnDiscovered(LastPorts);
+                OnDiscovered(new Dictionary<string, Type>(LastPorts));
         }
 
         internal void OnDiscovered(Dictionary<string, Type> Ports)
         {
-            if (Discovered == null)
+            // Read once, so a handler removed on another thread meanwhile cannot leave it null.
+            var discovered = Discovered;
+            if (discovered == null)
                 return;
 
-            // Handlers receive the live LastPorts dictionary, which the next poll changes in
-            // place.
-            Discovered(Ports);
+            // Handlers receive a copy of LastPorts, which the next poll changes in place.
+            discovered(Ports);
         }
         #endregion
     }
