@@ -60,8 +60,8 @@ namespace ZALLETO
         /// <returns></returns>
         public T Dequeue(TimeSpan timeout)
         {
-            // Fractional milliseconds are truncated; spans beyond int range overflow the cast.
-            return Dequeue((int)timeout.TotalMilliseconds);
+            // Fractional milliseconds are truncated; spans beyond int range wait int.MaxValue ms.
+            return Dequeue((int)Math.Min(timeout.TotalMilliseconds, int.MaxValue));
         }
 
         /// <summary>
@@ -74,12 +74,14 @@ namespace ZALLETO
             lock (SyncRoot)
             {
                 // Rechecked after each wake, since another consumer may take the item first. Each
-                // wake waits the full timeout again.
+                // wake waits only what is left of the timeout.
+                var waited = System.Diagnostics.Stopwatch.StartNew();
                 while (Count == 0)
                 {
+                    int left = timeout < 0 ? timeout : (int)Math.Max(0, timeout - waited.ElapsedMilliseconds);
                     // On timeout default(T) is returned, which for value types or null items
                     // cannot be told from a real item.
-                    if (!Monitor.Wait(SyncRoot, timeout))
+                    if (!Monitor.Wait(SyncRoot, left))
                         return default(T);
                 }
 
