@@ -690,7 +690,8 @@ namespace ZALLETO {
 
         public virtual object HashedValueForParameter(string name) {
             if (Dictionary[name].AltType == ALTTYPE._NONE) {
-                // For non-enumerated parameters this returns the PARAM descriptor, not the value.
+                // For non-enumerated parameters this returns the PARAM descriptor, which converts
+                // and formats (with the parameter's Format) the live value, as the grid shows it.
                 return Dictionary[name];
             }
             if (Dictionary[name].AltType == ALTTYPE._HASH && Dictionary[name].PType == PTYPE.UINT32) {
