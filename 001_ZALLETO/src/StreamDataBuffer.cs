@@ -59,8 +59,9 @@ namespace ZALLETO
             var retVal = new List<STREAMDATA>();
             lock (buffer)
             {
-                // An empty buffer holds no next sequence, whatever the bounds say.
-                if (nextSequenceToPush != lowestSequence || buffer.Count == 0)
+                // Asked of the buffer itself: the lowest key is not the next one once the run wraps
+                // past 65535, nor when the buffer is empty.
+                if (!buffer.ContainsKey(nextSequenceToPush))
                 {
                     // Gap too old: emit a placeholder reporting one dropped sequence and move past
                     // it.
@@ -70,7 +71,7 @@ namespace ZALLETO
                         nextSequenceToPush++;
                         // Only one missing sequence is skipped per call, so a wide gap drains over
                         // several Pulls.
-                        if (nextSequenceToPush != lowestSequence)
+                        if (!buffer.ContainsKey(nextSequenceToPush))
                         {
                             return retVal;
                         }

@@ -102,17 +102,18 @@ namespace INControl.Tests.ZALLETO
         }
 
         [Test]
-        public void StreamBufferStartsEmptyAndCarriesOnPastSequence65535()
+        public void StreamBufferStartsEmptyAndReleasesARunAcrossSequence65535()
         {
             var buffer = new StreamDataBuffer();
             Assert.That(buffer.Pull(), Is.Empty);
             var pulled = new List<int>();
-            for (int s = 0; s < 65536 + 2; s++)
+            foreach (int s in Enumerable.Range(0, 65534).Concat(new[] { 65535, 0, 1, 65534 }))
             {
                 buffer.Add((ushort)s, new STREAMDATA { SequenceNumber = (ushort)s, ContainsData = true });
                 pulled.AddRange(buffer.Pull().Select(p => (int)p.SequenceNumber));
             }
-            Assert.That(pulled.Skip(65534), Is.EqualTo(new[] { 65534, 65535, 0, 1 }));
+            // 65534 comes late, so 65535, 0 and 1 wait for it and then follow it in order.
+            Assert.That(pulled.Skip(65533), Is.EqualTo(new[] { 65533, 65534, 65535, 0, 1 }));
         }
 
         private class DriveWithHistory : Virtual
