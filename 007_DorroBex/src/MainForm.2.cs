@@ -430,13 +430,13 @@ namespace DorroBex {
                            }
 
                            string temp = Encoding.ASCII.GetString(data);
-                           string filenameProperties = string.Empty;
+                           string filenameProperties = temp;
                            int index = filenameProperties.IndexOf("FWCI::");
                            if (index < 0) {
                               index = filenameProperties.IndexOf("PID::");
                               if (index >= 0) {
                                  filenameProperties = temp.Substring(index + 5);
-                                 filenameProperties = temp.Substring(0, properties.IndexOf("]")+1);
+                                 filenameProperties = filenameProperties.Substring(0, filenameProperties.IndexOf("]")+1);
                               } else {
                                  filenameProperties = string.Empty;
                               }
@@ -444,6 +444,8 @@ namespace DorroBex {
                               filenameProperties = filenameProperties.Substring(index + 6);
                               filenameProperties = filenameProperties.Substring(0, filenameProperties.IndexOf("]")+1);
                            }
+                           // the slave firmware image is known by its own identifier; any other must match the device's
+                           comparesTo = filenameProperties.Equals("[SLV400.A00 F4]") ? filenameProperties : properties;
 
                            if (temp.Length == 0) {
                               Context.Post(delegate {
@@ -688,6 +690,8 @@ namespace DorroBex {
                      if (firstProgram) {
                         secondsLeft--;
                         ProgressText = string.Format("Waiting {0}s for {1} to Disconnect due to first Reboot", secondsLeft, upgradeTypeText);
+                     } else if (upgradeFlashStatus == FLASHSTATUS.ERASING) {
+                        secondsLeft--; // no flash status has come since the upload was submitted
                      }
                      break;
                   }

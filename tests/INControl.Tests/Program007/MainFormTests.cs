@@ -165,30 +165,83 @@ namespace INControl.Tests.Program007
             }
         }
 
-        [Test]
-        public void PackagedFirmwareUpgradeShowsProgressAndReportsItsResult()
+        /// <summary>A firmware package: entry names, each followed by its content (Latin-1, so "\xf0" is the byte 0xf0).</summary>
+        private static MemoryStream Package(params string[] entries)
         {
             var zip = new MemoryStream();
             using (var archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
-                using (var w = new StreamWriter(archive.CreateEntry("README.TXT").Open())) w.Write("no firmware");
+                for (int i = 0; i < entries.Length; i += 2)
+                    using (var w = new StreamWriter(archive.CreateEntry(entries[i]).Open(), System.Text.Encoding.GetEncoding(28591))) w.Write(entries[i + 1]);
             zip.Position = 0;
+            return zip;
+        }
+
+        /// <summary>
+        /// Runs the packaged upgrade of a device until it ends (or, with stopAt, until the progress text
+        /// satisfies it) and returns the message it shows; an upgrade still running after ms is stopped
+        /// as closing the window does, and fails the test.
+        /// </summary>
+        private string Upgrade(Type device, Stream zip, Func<string, bool> stopAt = null, int ms = 15000)
+        {
             string message = null;
-            var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true };
-            timer.Tick += (s, e) => {
-                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-                if (box == null)
-                    return;
-                message = string.Join("|", box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box)));
-                box.Close();
-            };
-            form.UpdatePackagedFirmware(typeof(Virtual), "Virtual", zip);
-            Assert.IsTrue(Pump(() => message != null && Get<AmThread>(form, "upgradePackagedFirmwareThread") == null, 15000), "result");
-            timer.Dispose();
+            var end = DateTime.Now.AddMilliseconds(ms);
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true }) {
+                timer.Tick += (s, e) => {
+                    var progress = Get<ProgressForm>(form, "upgradeProgressForm");
+                    if ((stopAt != null && progress != null && stopAt(progress.ProgressText)) || DateTime.Now > end)
+                        Get<AmThread>(form, "upgradePackagedFirmwareThread")?.Stop();
+                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                    if (box == null)
+                        return;
+                    message = string.Join("|", box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box)));
+                    box.Close();
+                };
+                form.UpdatePackagedFirmware(device, "Virtual", zip);
+                Assert.IsTrue(Pump(() => (message != null || stopAt != null) && Get<AmThread>(form, "upgradePackagedFirmwareThread") == null, ms), "result");
+            }
+            return message;
+        }
+
+        [Test]
+        public void PackagedFirmwareUpgradeShowsProgressAndReportsItsResult()
+        {
+            string message = Upgrade(typeof(Virtual), Package("README.TXT", "no firmware"));
             var progress = Get<ProgressForm>(form, "upgradeProgressForm");
             Assert.AreEqual("Update Progress", progress.Text);
             Assert.IsFalse(progress.Visible);
             StringAssert.Contains("Needed FW file is missing from package", message);
+        }
+
+        [Test]
+        public void PackagedFirmwareIsCheckedByTheProductIdentifierInItsImages()
+        {
+            // firmware for hardware with a second FPGA needs the FPGA image in the package
+            StringAssert.Contains("Needed FPGA file is missing from package", Upgrade(typeof(Virtual), Package("MAIN.BIN", "\0\x01PID::[SXC7.A00 0001] 1.20\0")));
+
+            // high-memory hardware needs the slave firmware too; with it and the FPGA image the upload starts
+            string seen = null;
+            string message = Upgrade(typeof(Virtual), Package("MAIN.BIN", "\0\x01PID::[MXM.A00 0001] 1.20\0", "SLAVE.BIN", "\0FWCI::[SLV400.A00 F4] 2.0\0",
+                                                             "FPGA.BIT", "\0\x09\x0f\xf0\x0f\xf0" + new string('\x55', 2000)),
+                                     text => (seen = text).Contains("to Disconnect"));
+            Assert.IsNull(message);
+            StringAssert.Contains("for FW to Disconnect", seen);
+        }
+
+        /// <summary>A drive that takes a firmware upload and never tells how flashing went.</summary>
+        private class SilentFlashDrive : Virtual
+        {
+            protected override void ProcessWorkItem(QWI item)
+            {
+                if (!(item is QWI_LOADFW))
+                    base.ProcessWorkItem(item);
+            }
+        }
+
+        [Test]
+        public void PackagedUpgradeGivesUpWhenTheDeviceNeverReportsAFlashStatus()
+        {
+            StringAssert.Contains("Update of FW failed", Upgrade(typeof(SilentFlashDrive), Package("MAIN.BIN", "\0firmware\0"), ms: 30000));
         }
 
         [Test]
