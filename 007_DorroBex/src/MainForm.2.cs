@@ -259,7 +259,7 @@ namespace DorroBex {
                      string sExplorerPath = key.GetValue(null, null).ToString().Split('"')[1];
                      var install = new Process();
                      install.StartInfo.FileName = sExplorerPath;
-                     install.StartInfo.Arguments = UPDATE_URI + "IN Control Install.exe";
+                     install.StartInfo.Arguments = "\"" + UPDATE_URI + "IN Control Install.exe\"";
                      var res = DorroBexUtil.getYesNo("An update to IN Control is available.  Do you want to download it?");
                      if (res == DialogResult.No)
                         return;

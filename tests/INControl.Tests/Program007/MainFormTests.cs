@@ -245,6 +245,38 @@ namespace INControl.Tests.Program007
         }
 
         [Test]
+        public void AcceptedUpdateOpensTheBrowserWithTheInstallerAddressAsOneArgument()
+        {
+            // the "browser" is a script that writes each argument it gets on a line of its own
+            Assume.That(Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("htmlfile"), Is.Null);
+            string browser = Path.Combine(LogDir, "browser.sh"), got = Path.Combine(LogDir, "arguments.txt");
+            Directory.CreateDirectory(LogDir);
+            File.WriteAllText(browser, "#!/bin/sh\nfor a in \"$@\"; do echo \"$a\"; done > '" + got + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + browser + "\"").WaitForExit();
+            var server = new System.Net.HttpListener();
+            server.Prefixes.Add(new Uri(Settings.Default.UpdateUri).GetLeftPart(UriPartial.Authority) + "/");
+            server.Start();
+            var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true };
+            timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm")?
+                .Controls.OfType<Button>().FirstOrDefault(b => b.Text == "Yes" || b.Text == "OK")?.PerformClick();
+            try {
+                Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(@"htmlfile\shell\open\command").SetValue(null, "\"" + browser + "\" %1");
+                server.GetContextAsync().ContinueWith(t => {
+                    var reply = System.Text.Encoding.ASCII.GetBytes("<version>9.999.99999</version>");
+                    t.Result.Response.OutputStream.Write(reply, 0, reply.Length);
+                    t.Result.Response.Close();
+                });
+                Call(form, "StartUpdateChecker");
+                Assert.IsTrue(Pump(() => form.IsDisposed && File.Exists(got) && File.ReadAllText(got).EndsWith("\n"), 15000), "browser");
+                Assert.AreEqual(new[] { Settings.Default.UpdateUri + "IN Control Install.exe" }, File.ReadAllLines(got));
+            } finally {
+                timer.Dispose();
+                server.Close();
+                Microsoft.Win32.Registry.ClassesRoot.DeleteSubKeyTree("htmlfile", false);
+            }
+        }
+
+        [Test]
         public void DebugWindowShowsTheDiagnosticLogWhileOpen()
         {
             MainForm.ShowDebugWindow();
