@@ -304,9 +304,7 @@ namespace DorroBex {
          Settings.Default.WindowGeometry = DorroBexUtil.GeometryToString(this);
          Settings.Default.Save();
 
-         if (null != upgradePackagedFirmwareThread) {
-            upgradePackagedFirmwareThread.Stop();
-         }
+         upgradePackagedFirmwareThread?.Stop();
          portDiscoAgent.Stop();
       }
 
