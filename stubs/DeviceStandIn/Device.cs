@@ -1,5 +1,5 @@
 // Stand-in for an IP drive or controller, written for this project from the IP client's code
-// (001_ZALLETO/src/IP.cs); it is not the device's firmware. It keeps the device's state (the
+// (ZALLETO/IP.cs); it is not the device's firmware. It keeps the device's state (the
 // Virtual drive's parameter table, files, POBs, global variables, capture) and answers the
 // commands of the IP link from that state.
 using System;

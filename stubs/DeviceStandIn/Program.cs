@@ -1,5 +1,5 @@
 // Stand-in for an IP drive or controller, written for this project from the IP client's code
-// (001_ZALLETO/src/IP.cs); it is not the device's firmware. It listens on TCP port 1001 of a
+// (ZALLETO/IP.cs); it is not the device's firmware. It listens on TCP port 1001 of a
 // loopback address, announces itself to 127.0.0.1:1003 and talks to nothing outside this machine.
 using System;
 using System.Collections.Generic;

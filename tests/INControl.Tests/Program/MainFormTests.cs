@@ -15,7 +15,7 @@ using NUnit.Framework;
 using static INControl.Tests.Ui;
 using ZALLETO;
 
-namespace INControl.Tests.Program007
+namespace INControl.Tests.Program
 {
     /// <summary>The main window's jobs, each run through MainForm as the program joins it.</summary>
     [TestFixture, Apartment(ApartmentState.STA), NonParallelizable]

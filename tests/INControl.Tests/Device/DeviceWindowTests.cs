@@ -20,7 +20,7 @@ using NUnit.Framework;
 using static INControl.Tests.Ui;
 using ZALLETO;
 
-namespace INControl.Tests.Device007
+namespace INControl.Tests.Device
 {
     /// <summary>The device window's jobs on the Virtual drive, each through Main as MainForm opens it.</summary>
     [TestFixture, Apartment(ApartmentState.STA), NonParallelizable]
@@ -284,7 +284,7 @@ namespace INControl.Tests.Device007
             Call(main, "UTM_ToolClick", UTM, new ToolClickEventArgs((UTM.Tools["Axis Quick Load"] as PopupMenuTool).Tools["VCMD,VELF"]));
             Assert.IsTrue(Pump(() => (Get<ComboBox>(main, "cpanel2").SelectedItem as string) == "VELF"));
             Assert.IsFalse(UTM.Tools["Save As CSV"].SharedProps.Enabled);
-            var capture = Get<DorroBex.Capture>(main, "analyze");
+            var capture = Get<global::DorroBex.Capture>(main, "analyze");
             capture._CaptureComplete(main.DriveOrController, new CAPDATA { Info = new CAPINFO { Rows = 2, Interval = 0.001f, ColumnNames = new[] { "VCMD", "VELF", "NONE", "NONE" } }, Data = new float[,] { { 1, 2, 0, 0 }, { 3, 4, 0, 0 } } });
             Assert.IsTrue(Pump(() => UTM.Tools["Save As CSV"].SharedProps.Enabled && UTM.Tools["Save As PDF"].SharedProps.Enabled));
             var csv = new MemoryStream();
@@ -296,7 +296,7 @@ namespace INControl.Tests.Device007
         public void RealTimeCaptureCancelledDuringAReadStaysStopped()
         {
             Ribbon("Analyze");
-            var capture = Get<DorroBex.Capture>(main, "analyze");
+            var capture = Get<global::DorroBex.Capture>(main, "analyze");
             var depth = Get<ToolStripDropDownButton>(main, "CaptureDepth");
             Call(capture, "CAPDEPTH_DropDownItemClicked", depth, new ToolStripItemClickedEventArgs(depth.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Real-time")));
             Get<ComboBox>(main, "cpanel1").SelectedItem = "ADC1";
@@ -353,7 +353,7 @@ namespace INControl.Tests.Device007
                 var button = Get<Button>(main, "capButton");
                 Assert.IsTrue(Pump(() => button.Enabled), "capture allowed");
                 button.PerformClick();
-                var result = Get<DorroBex.Capture>(main, "analyze").CaptureResult;
+                var result = Get<global::DorroBex.Capture>(main, "analyze").CaptureResult;
                 Assert.IsTrue(Pump(() => result.datalength > 0, 30000), "capture");
                 StringAssert.StartsWith("TPOS@2", result.legendNames[0]);
                 Assert.AreEqual(Convert.ToDouble(main.DriveOrController.ValueFor("TPOS@2")), result.data[0][0], 1e-3);

@@ -6,7 +6,7 @@ using Infragistics.Win.UltraWinToolbars;
 using NUnit.Framework;
 using TalteDex;
 
-namespace INControl.Tests.DorroBex006
+namespace INControl.Tests.DorroBex
 {
     [TestFixture]
     public class MRUTests
