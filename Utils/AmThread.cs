@@ -56,41 +56,36 @@ namespace Utils
         {
             // The list is copied to an array on every call, so handles added or cleared later only
             // take effect on the next wait.
-            var waits = this.eventWaitHandles.Cast<EventWaitHandle>().ToArray();
             // Index 0 is always the exit event, so a return of 0 means Stop was called; an index
             // of 1 or more is the handle added in that order minus nothing, and
             // WaitHandle.WaitTimeout means the limit ran out.
-            return WaitHandle.WaitAny(waits, millisecondsTimeout);
+            return WaitHandle.WaitAny(this.eventWaitHandles.ToArray(), millisecondsTimeout);
         }
 
         [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.MayFail)]
         public int WaitForExitOrEventWaits()
         {
-            var waits = this.eventWaitHandles.Cast<EventWaitHandle>().ToArray();
-            return WaitHandle.WaitAny(waits);
+            return WaitHandle.WaitAny(this.eventWaitHandles.ToArray());
         }
 
         [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.MayFail)]
         public int WaitForExitOrEventWaits(TimeSpan timeout)
         {
-            var waits = this.eventWaitHandles.Cast<EventWaitHandle>().ToArray();
-            return WaitHandle.WaitAny(waits, timeout);
+            return WaitHandle.WaitAny(this.eventWaitHandles.ToArray(), timeout);
             
         }
 
         [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.MayFail)]
         public int WaitForExitOrEventWaits(TimeSpan timeout, Boolean exitContext)
         {
-            var waits = this.eventWaitHandles.Cast<EventWaitHandle>().ToArray();
-            return WaitHandle.WaitAny(waits, timeout, exitContext);
+            return WaitHandle.WaitAny(this.eventWaitHandles.ToArray(), timeout, exitContext);
         }
 
         [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.MayFail)]
         [System.Security.SecuritySafeCritical]
         public int WaitForExitOrEventWaits(Int32 millisecondsTimeout, Boolean exitContext)
         {
-            var waits = this.eventWaitHandles.Cast<EventWaitHandle>().ToArray();
-            return WaitHandle.WaitAny(waits, millisecondsTimeout, exitContext);
+            return WaitHandle.WaitAny(this.eventWaitHandles.ToArray(), millisecondsTimeout, exitContext);
         }
 
         public Boolean IsExiting()
