@@ -57,7 +57,7 @@ namespace Utils
             // The list is copied to an array on every call, so handles added or cleared later only
             // take effect on the next wait.
             // Index 0 is always the exit event, so a return of 0 means Stop was called; an index
-            // of 1 or more is the handle added in that order minus nothing, and
+            // of 1 or more is the handle added in that order, and
             // WaitHandle.WaitTimeout means the limit ran out.
             return WaitHandle.WaitAny(this.eventWaitHandles.ToArray(), millisecondsTimeout);
         }
