@@ -13,7 +13,7 @@ namespace Infragistics.Win.UltraWinGauge
 {
     internal class AssemblyRef
     {
-        internal const string AssemblyPrefix = "Fensarix";
+        internal const string AssemblyPrefix = "Infragistics";
         /// <summary>
         /// Shared tail of assembly-qualified names, so every designer reference carries the same
         /// version, culture and public key token; a mismatch here stops the designer type from
@@ -21,9 +21,9 @@ namespace Infragistics.Win.UltraWinGauge
         /// </summary>
         private const string AssemblyVersionString = "Version=18.2.20182.344, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb";
 
-        internal const string AssemblyProductString = "Fensarix.Win.UltraWinGauge.v18.2";
+        internal const string AssemblyProductString = "Infragistics.Win.UltraWinGauge.v18.2";
 
-        public const string GaugeDesignDll = "Fensarix.Win.UltraGauge.v18.2.Design, " + AssemblyVersionString;
+        public const string GaugeDesignDll = "Infragistics.Win.UltraGauge.v18.2.Design, " + AssemblyVersionString;
 
         public const string StringsResourceName = "Infragistics.Win.UltraWinGauge.Core.Strings";
 
