@@ -1,14 +1,3 @@
-#region Using directives
-
-using System;
-using System.Windows.Forms;
-using System.Resources;
-using Infragistics.Win;
-
-
-
-#endregion // Using directives
-
 namespace Infragistics.Win.UltraWinGauge
 {
     internal class AssemblyRef
