@@ -815,7 +815,7 @@ namespace ZALLETO {
         }
 
         [MethodImplAttribute(MethodImplOptions.Synchronized)]
-        public virtual bool ExecuteOTFPOB(int axis, bool foregreound, byte[] contents)
+        public virtual bool ExecuteOTFPOB(int axis, bool inForeground, byte[] contents)
         {
             return true;
         }

@@ -1794,14 +1794,14 @@ namespace ZALLETO
         }
 
         [MethodImpl(MethodImplOptions.Synchronized)]
-        public override bool ExecuteOTFPOB(int axis, bool foregreound, byte[] contents)
+        public override bool ExecuteOTFPOB(int axis, bool inForeground, byte[] contents)
         {
             if (axis < 1)
                 return false;
             List<byte> check = new List<byte>();
             check.Add(3);
             check.Add((byte)axis);
-            check.Add(foregreound ? (byte)'F' : (byte)'B');
+            check.Add(inForeground ? (byte)'F' : (byte)'B');
             check.Add(0); // Reserved - needs to be 0
             check.AddRange(contents);
             SendCommand("UPLD", check.ToArray());

@@ -170,14 +170,14 @@ namespace ZALLETO
 
                     case 1:
                         // WAIT FOR CAPTURING TO FINISH
-                        CAPINFO? info1 = getCaptureInfo();
-                        if (!info1.HasValue)
+                        CAPINFO? captureInfo = getCaptureInfo();
+                        if (!captureInfo.HasValue)
                         {
                             OnCaptureProgress(CAPTURESTATUS.FAILED, 0, 1);
                         }
                         else
                         {
-                            if (info1.Value.Capturing)
+                            if (captureInfo.Value.Capturing)
                             {
                                 // The progress shown is WAITING while a trigger is armed (trigger
                                 // mode above 0 with a trigger source, or mode 7). Otherwise rows
@@ -188,14 +188,14 @@ namespace ZALLETO
                                 }
                                 else
                                 {
-                                    OnCaptureProgress(CAPTURESTATUS.CAPTURING, info1.Value.Progress, info1.Value.Rows);
+                                    OnCaptureProgress(CAPTURESTATUS.CAPTURING, captureInfo.Value.Progress, captureInfo.Value.Rows);
                                 }
                                 workQueue.Enqueue(item);
                                 return;
                             }
                             else
                             {
-                                OnCaptureProgress(CAPTURESTATUS.LOADING, 0, info1.Value.Rows);
+                                OnCaptureProgress(CAPTURESTATUS.LOADING, 0, captureInfo.Value.Rows);
                                 cap.submode++;
                                 workQueue.Enqueue(item);
                                 return;
@@ -291,25 +291,25 @@ namespace ZALLETO
             if (item is QWI_FWPROGRESS)
             {
                 QWI_FWPROGRESS progress = item as QWI_FWPROGRESS;
-                FLASHSTATUS c1;
+                FLASHSTATUS fwStatus;
                 // ERROR here means no recognised status reply was received after all retries.
-                if ((c1 = getFLASHStatus(progress.type)) == FLASHSTATUS.ERROR)
+                if ((fwStatus = getFLASHStatus(progress.type)) == FLASHSTATUS.ERROR)
                 {
                     OnFirmwareStatus(FLASHSTATUS.ERROR, 0, 1);
                     return;
                 }
-                if (c1 == FLASHSTATUS.FAILED)
+                if (fwStatus == FLASHSTATUS.FAILED)
                 {
                     OnFirmwareStatus(FLASHSTATUS.FAILED, 0, 1);
                     return;
                 }
-                if (c1 == FLASHSTATUS.PROGRAMMING)
+                if (fwStatus == FLASHSTATUS.PROGRAMMING)
                 {
                     workQueue.Enqueue(new QWI_FWPROGRESS(progress.type));
                     Thread.Sleep(100);
                     return;
                 }
-                if (c1 == FLASHSTATUS.VERIFIED)
+                if (fwStatus == FLASHSTATUS.VERIFIED)
                 {
                     OnFirmwareStatus(FLASHSTATUS.VERIFIED, 0, 1);
                 }
@@ -319,9 +319,9 @@ namespace ZALLETO
 
             if (item is QWI_LOADFW_ALT)
             {
-                QWI_LOADFW_ALT qwi_loadfw_alt = item as QWI_LOADFW_ALT;
-                QWI_FWPROGRESS_ALT qwi_fwprogress_alt = new QWI_FWPROGRESS_ALT();
-                qwi_fwprogress_alt.bytes = qwi_loadfw_alt.bytes;
+                QWI_LOADFW_ALT altLoad = item as QWI_LOADFW_ALT;
+                QWI_FWPROGRESS_ALT altProgress = new QWI_FWPROGRESS_ALT();
+                altProgress.bytes = altLoad.bytes;
                 // Setting 'programming' suspends all framed requests, pings included, until the
                 // transfer ends. The read timeout is raised to ALTFW_TIMEOUT for the slower
                 // transfer replies.
@@ -331,7 +331,7 @@ namespace ZALLETO
                 // and the second is 0 (header).
                 packetnum = -2;
                 sport.ReadTimeout = ALTFW_TIMEOUT;
-                workQueue.Enqueue(qwi_fwprogress_alt);
+                workQueue.Enqueue(altProgress);
 
                 OnFirmwareStatus(FLASHSTATUS.ERASING, 0, 1);
                 Util.DoEvents();
@@ -340,13 +340,13 @@ namespace ZALLETO
 
             if (item is QWI_FWPROGRESS_ALT)
             {
-                QWI_FWPROGRESS_ALT qwi_fwprogress_alt2 = item as QWI_FWPROGRESS_ALT;
+                QWI_FWPROGRESS_ALT altProgress = item as QWI_FWPROGRESS_ALT;
                 if (programming)
                 {
                     packetnum++;
                     // A failed packet aborts the transfer and restores the normal timeout and
                     // framed traffic. No retry is made.
-                    if (!sendBinaryFilePacket(packetnum, qwi_fwprogress_alt2.bytes))
+                    if (!sendBinaryFilePacket(packetnum, altProgress.bytes))
                     {
                         OnFirmwareStatus(FLASHSTATUS.FAILED, 0, 1);
                         sport.ReadTimeout = DEFAULT_TIMEOUT;
@@ -355,7 +355,7 @@ namespace ZALLETO
                     }
                     else
                     {
-                        OnFirmwareStatus(FLASHSTATUS.LOADING, (lastbc > qwi_fwprogress_alt2.bytes.Length) ? qwi_fwprogress_alt2.bytes.Length : lastbc, qwi_fwprogress_alt2.bytes.Length);
+                        OnFirmwareStatus(FLASHSTATUS.LOADING, (lastbc > altProgress.bytes.Length) ? altProgress.bytes.Length : lastbc, altProgress.bytes.Length);
                         Util.DoEvents();
                         workQueue.Enqueue(item);
                         return;
@@ -1849,18 +1849,18 @@ namespace ZALLETO
             // most 16 rows each. For example, 40 rows take three requests: 16, 16 and 8.
             for (int j = 0; j < rows;)
             {
-                int rows2 = rows - j;
-                if (rows2 > 16)
+                int blockRows = rows - j;
+                if (blockRows > 16)
                 {
-                    rows2 = 16;
+                    blockRows = 16;
                 }
-                List<byte> list2 = new List<byte>();
-                list2.Add(Convert.ToByte('B'));
-                list2.AddRange(Util.encodeBase16(4, j));
-                list2.AddRange(Util.encodeBase16(4, rows2));
+                List<byte> blockRequest = new List<byte>();
+                blockRequest.Add(Convert.ToByte('B'));
+                blockRequest.AddRange(Util.encodeBase16(4, j));
+                blockRequest.AddRange(Util.encodeBase16(4, blockRows));
                 for (int i = 0; i < RETRIES; i++)
                 {
-                    sendMessage(CAPTURE, list2.ToArray());
+                    sendMessage(CAPTURE, blockRequest.ToArray());
                     if (getReply())
                     {
                         string s = System.Text.Encoding.UTF8.GetString(lastmsg);
@@ -1875,12 +1875,12 @@ namespace ZALLETO
                         string[] split = s.Split( new char[] { ' ' } );
                         // A reply with the wrong number of fields abandons the whole download. A
                         // block that fails all retries is left as zeros, and the loop moves on.
-                        if (split.Length != cols * rows2)
+                        if (split.Length != cols * blockRows)
                         {
                             Flush();
                             return null;
                         }
-                        for (int l = 0; l < rows2; l++)
+                        for (int l = 0; l < blockRows; l++)
                         {
                             for (int m = 0; m < cols; m++)
                             {
@@ -1902,7 +1902,7 @@ namespace ZALLETO
                         Flush();
                     }
                 }
-                j += rows2;
+                j += blockRows;
                 if (callback != null)
                 {
                     callback( j, rows, null );
@@ -2156,13 +2156,13 @@ namespace ZALLETO
                 }
                 byte[] temp = new byte[len];
                 Array.Copy(bytes, start, temp, 0, len);
-                Packet packet2 = new Packet();
-                packet2.packetnum = (ushort)packet;
-                packet2.longpacket = true;
-                packet2.isinit = false;
-                packet2.data = temp;
-                packet2.createPacket();
-                sport.Write(packet2.packet, 0, packet2.packet.Length);
+                Packet dataPacket = new Packet();
+                dataPacket.packetnum = (ushort)packet;
+                dataPacket.longpacket = true;
+                dataPacket.isinit = false;
+                dataPacket.data = temp;
+                dataPacket.createPacket();
+                sport.Write(dataPacket.packet, 0, dataPacket.packet.Length);
                 // Each data packet succeeds only if an ACK (0x06) arrives before a read times out.
                 // Any other bytes received before it are skipped.
                 return waitforack();

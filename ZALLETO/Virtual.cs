@@ -542,13 +542,13 @@ namespace ZALLETO
 			
 			// Replacing the stored values here drops any changes made through ChangeParameter.
 			virtualParameterValues = (SerializableSortedDictionary<string, object>)Util.DeserializeObject (vv, virtualParameterValues.GetType());
-			SerializableDictionary<string, PARAM> vvDict = (SerializableDictionary<string, PARAM>)Util.DeserializeObject (vd, dictionary.GetType());
+			SerializableDictionary<string, PARAM> vdDict = (SerializableDictionary<string, PARAM>)Util.DeserializeObject (vd, dictionary.GetType());
 			SerializableDictionary<string, PARAM> result = new SerializableDictionary<string, PARAM>();
 			
-			Logger.Log.D (LOG_TAG, "getDictionary() dictionary count: " + vvDict.Count.ToString ());
+			Logger.Log.D (LOG_TAG, "getDictionary() dictionary count: " + vdDict.Count.ToString ());
 			Logger.Log.D (LOG_TAG, "getDictionary() values count: " + virtualParameterValues.Count.ToString ());
 			
-			foreach (KeyValuePair<string, PARAM> pair in vvDict) {
+			foreach (KeyValuePair<string, PARAM> pair in vdDict) {
 				PARAM p = pair.Value;
 				// Each entry is pointed back at this object so it reads its values from the
 				// virtual drive.
