@@ -51,7 +51,7 @@ namespace ZALLETO
             StreamSocket.SetSocketOption(SocketOptionLevel.Udp, SocketOptionName.Debug, 1);
             StreamSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
             if (UseMulticastForStreaming)
-                StreamSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, (int) 2);
+                StreamSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, 2);
             StreamSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveBuffer, ZALLETO_Stream_Size * 4096);
             IPEndPoint localEndPoint = new IPEndPoint(IPAddress.Any, ZALLETO_Stream_Port);
             try
@@ -146,7 +146,7 @@ namespace ZALLETO
 
         private bool StreamPacketFits(STREAMDATA_HEADER header, int received)
         {
-            long nPoints = (long)header.NPoints;
+            long nPoints = header.NPoints;
             return nPoints >= 0 && nPoints <= ZALLETO_Stream_Max_Points &&
                    ZALLETO_StreamHeader_Size + nPoints * 5 * sizeof(float) <= received;
         }
@@ -584,7 +584,7 @@ namespace ZALLETO
                     pd.Category = (CATEGORY)bytes[i++];
                     pd.PFlags = (PFLAGS)BitConverter.ToInt32(bytes, i);
                     i += 4;
-                    pd.WidthInBytes = (int)bytes[i++];
+                    pd.WidthInBytes = bytes[i++];
                     string[] Ss = Encoding.ASCII.GetString(bytes, i, bytes.Length - i).Split(new char[] { '\0' });
                     pd.Name = Ss[0]; // Add local index into the name if non-zero (local index is absent for the global axis).
                     pd.EValues = Ss[1].Split(new char[] { ' ' });
@@ -602,13 +602,13 @@ namespace ZALLETO
                     pd.Category = (CATEGORY)bytes[i++];
                     pd.PFlags = (PFLAGS)BitConverter.ToInt32(bytes, i);
                     i += 4;
-                    pd.MinValue = (double)BitConverter.ToDouble(bytes, i);
+                    pd.MinValue = BitConverter.ToDouble(bytes, i);
                     i += 8;
-                    pd.MaxValue = (double)BitConverter.ToDouble(bytes, i);
+                    pd.MaxValue = BitConverter.ToDouble(bytes, i);
                     i += 8;
-                    pd.Scale = (double)BitConverter.ToDouble(bytes, i);
+                    pd.Scale = BitConverter.ToDouble(bytes, i);
                     i += 8;
-                    pd.WidthInBytes = (int)bytes[i++];
+                    pd.WidthInBytes = bytes[i++];
                     string[] Ss = Encoding.ASCII.GetString(bytes, i, bytes.Length - i).Split(new char[] { '\0' });
                     pd.Name = Ss[0]; // Add local index into the Name if non-zero (local index is absent for the global axis)
                     if (localIndex != 0xff)
@@ -650,14 +650,14 @@ namespace ZALLETO
 
                 if (response[ptr++] == 1) // string
                 {
-                    pd.Index = (int)index;
+                    pd.Index = index;
                     byte localIndex = response[ptr++]; // local index; 255 if none
                     pd.PType = (PTYPE)response[ptr++];
                     pd.AltType = (ALTTYPE)response[ptr++];
                     pd.Category = (CATEGORY)response[ptr++];
                     pd.PFlags = (PFLAGS)BitConverter.ToInt32(response, ptr);
                     ptr += 4;
-                    pd.WidthInBytes = (int)response[ptr++];
+                    pd.WidthInBytes = response[ptr++];
                     ushort len = BitConverter.ToUInt16(response, ptr);
                     ptr += 2;
                     string[] Ss = Encoding.ASCII.GetString(response, ptr, len).Split(new char[] { '\0' });
@@ -672,19 +672,19 @@ namespace ZALLETO
                 }
                 else // numeric
                 {
-                    pd.Index = (int)index;
+                    pd.Index = index;
                     byte localIndex = response[ptr++]; // local index; 255 if none
                     pd.PType = (PTYPE)response[ptr++];
                     pd.Category = (CATEGORY)response[ptr++];
                     pd.PFlags = (PFLAGS)BitConverter.ToInt32(response, ptr);
                     ptr += 4;
-                    pd.MinValue = (double)BitConverter.ToDouble(response, ptr);
+                    pd.MinValue = BitConverter.ToDouble(response, ptr);
                     ptr += 8;
-                    pd.MaxValue = (double)BitConverter.ToDouble(response, ptr);
+                    pd.MaxValue = BitConverter.ToDouble(response, ptr);
                     ptr += 8;
-                    pd.Scale = (double)BitConverter.ToDouble(response, ptr);
+                    pd.Scale = BitConverter.ToDouble(response, ptr);
                     ptr += 8;
-                    pd.WidthInBytes = (int)response[ptr++];
+                    pd.WidthInBytes = response[ptr++];
                     ushort len = BitConverter.ToUInt16(response, ptr);
                     ptr += 2;
                     string[] Ss = Encoding.ASCII.GetString(response, ptr, len).Split(new char[] { '\0' });
@@ -1050,19 +1050,19 @@ namespace ZALLETO
                             values[j] = BitConverter.ToUInt64(data, 0);
                             break;
                         case PTYPE.FLOAT:
-                            values[j] = (double)BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
+                            values[j] = BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
                             break;
                         case PTYPE.DOUBLE:
                             if (width[j] == 4)
-                                values[j] = (double)BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
+                                values[j] = BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
                             else
-                                values[j] = (double)BitConverter.ToDouble(data, 0) * scale[j] + offset[j];
+                                values[j] = BitConverter.ToDouble(data, 0) * scale[j] + offset[j];
                             break;
                         case PTYPE.SMALL:
-                            values[j] = (double)BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
+                            values[j] = BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
                             break;
                         case PTYPE.LARGE:
-                            values[j] = (double)BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
+                            values[j] = BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
                             break;
                         case PTYPE.INT16E: // enumeration
                             values[j] = BitConverter.ToInt16(data, 0);
@@ -1290,20 +1290,20 @@ namespace ZALLETO
                         case PTYPE.FLOAT:
                         case PTYPE.SMALL:
                         case PTYPE.LARGE:
-                            var p = (float)((((double)Convert.ToDouble(newValues[i])) - offset[i]) / scale[i]);
+                            var p = (float)((Convert.ToDouble(newValues[i]) - offset[i]) / scale[i]);
                             tooBig = p < minValue[i] || p > maxValue[i];
                             Array.Copy(BitConverter.GetBytes(p), 0, v, 0, 4);
                             break;
                         case PTYPE.DOUBLE:
                             if (width == 8)
                             {
-                                var q = (double)(((double)Convert.ToDouble(newValues[i])) - offset[i]) / scale[i];
+                                var q = (Convert.ToDouble(newValues[i]) - offset[i]) / scale[i];
                                 tooBig = q < minValue[i] || q > maxValue[i];
                                 Array.Copy(BitConverter.GetBytes(q), 0, v, 0, 8);
                             }
                             else
                             {
-                                var q = (float)((((double)Convert.ToDouble(newValues[i])) - offset[i]) / scale[i]);
+                                var q = (float)((Convert.ToDouble(newValues[i]) - offset[i]) / scale[i]);
                                 tooBig = q < minValue[i] || q > maxValue[i];
                                 Array.Copy(BitConverter.GetBytes(q), 0, v, 0, 4);
                             }
@@ -1391,7 +1391,7 @@ namespace ZALLETO
                     var dir = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Local);
                     if (Sx.Length > 2)
                     {
-                        dir = dir.AddSeconds((UInt32)Convert.ToUInt32(Sx[2]));
+                        dir = dir.AddSeconds(Convert.ToUInt32(Sx[2]));
                     }
                     var n = new FSDIR
                     {
@@ -1519,16 +1519,16 @@ namespace ZALLETO
                     }
                 case ARG_FLOAT32: // float
                     {
-                        value = (float)BitConverter.ToSingle(response, 1);
+                        value = BitConverter.ToSingle(response, 1);
                         break;
                     }
                 case ARG_FLOAT64:
                     {
                         // Need more logic here to distinguish float from double - which is, which?
                         if (response.Length - 1 == 4)
-                            value = (float)BitConverter.ToSingle(response, 1);
+                            value = BitConverter.ToSingle(response, 1);
                         else
-                            value = (double)BitConverter.ToDouble(response, 1);
+                            value = BitConverter.ToDouble(response, 1);
                         break;
                     }
             }
@@ -1878,7 +1878,7 @@ namespace ZALLETO
                 // Setup the capture rate...
                 if (cap.capType == CAPTYPE.C500x10000)
                 {
-                    result.Info.Interval = response[0] == 0 ? 0.05e-3 : (double)response[0] * 0.5e-3;
+                    result.Info.Interval = response[0] == 0 ? 0.05e-3 : response[0] * 0.5e-3;
                 }
                 else
                 {
@@ -2097,9 +2097,9 @@ namespace ZALLETO
             RSTATUS? status;
             for (i = 0; i < positions.Length; i++)
             {
-                check.AddRange(BitConverter.GetBytes((float)positions[i]));
-                check.AddRange(BitConverter.GetBytes((float)velocities[i]));
-                check.AddRange(BitConverter.GetBytes((float)times[i]));
+                check.AddRange(BitConverter.GetBytes(positions[i]));
+                check.AddRange(BitConverter.GetBytes(velocities[i]));
+                check.AddRange(BitConverter.GetBytes(times[i]));
             }
             SendCommand("PVTC", check.ToArray());
             GetResponse(out status);
@@ -2112,15 +2112,15 @@ namespace ZALLETO
             if (positions.Length != velocities.Length)
                 return false;
 
-            byte[] timeBytes = BitConverter.GetBytes((float)time);
+            byte[] timeBytes = BitConverter.GetBytes(time);
 
             List<byte> message = new List<byte>();
             message.Add((byte)axis);
             message.Add(2);
             for (int i = 0; i < positions.Length; i++)
             {
-                message.AddRange(BitConverter.GetBytes((float)positions[i]));
-                message.AddRange(BitConverter.GetBytes((float)velocities[i]));
+                message.AddRange(BitConverter.GetBytes(positions[i]));
+                message.AddRange(BitConverter.GetBytes(velocities[i]));
                 message.AddRange(timeBytes);
             }
             SendCommand("PVTC", message.ToArray());
@@ -2168,7 +2168,7 @@ namespace ZALLETO
             if (m != null)
             {
                 uint value = Convert.ToUInt32(m);
-                result.AddRange(Util.DecodeSWFaults((uint)value));
+                result.AddRange(Util.DecodeSWFaults(value));
                 if (value > 0U)
                 {
                     m = ValueFor("MFLT1@" + axis.ToString());
@@ -2200,17 +2200,17 @@ namespace ZALLETO
             while (pos < bytes.Length)
             {
                 ushort nValid = BitConverter.ToUInt16(bytes, pos);
-                uint axis = (uint)BitConverter.ToUInt16(bytes, pos + 2);
-                uint mfault1 = (uint)BitConverter.ToUInt32(bytes, pos + 4);
-                uint mfault2 = (uint)BitConverter.ToUInt32(bytes, pos + 8);
-                uint faultsw = (uint)BitConverter.ToUInt32(bytes, pos + 44);
-                uint faulthw = (uint)BitConverter.ToUInt32(bytes, pos + 48);
-                uint year = (uint)BitConverter.ToUInt16(bytes, pos + 52);
-                uint month = (uint)BitConverter.ToUInt16(bytes, pos + 54);
-                uint day = (uint)BitConverter.ToUInt16(bytes, pos + 56);
-                uint hour = (uint)BitConverter.ToUInt16(bytes, pos + 58);
-                uint minute = (uint)BitConverter.ToUInt16(bytes, pos + 60);
-                uint second = (uint)BitConverter.ToUInt16(bytes, pos + 62);
+                uint axis = BitConverter.ToUInt16(bytes, pos + 2);
+                uint mfault1 = BitConverter.ToUInt32(bytes, pos + 4);
+                uint mfault2 = BitConverter.ToUInt32(bytes, pos + 8);
+                uint faultsw = BitConverter.ToUInt32(bytes, pos + 44);
+                uint faulthw = BitConverter.ToUInt32(bytes, pos + 48);
+                uint year = BitConverter.ToUInt16(bytes, pos + 52);
+                uint month = BitConverter.ToUInt16(bytes, pos + 54);
+                uint day = BitConverter.ToUInt16(bytes, pos + 56);
+                uint hour = BitConverter.ToUInt16(bytes, pos + 58);
+                uint minute = BitConverter.ToUInt16(bytes, pos + 60);
+                uint second = BitConverter.ToUInt16(bytes, pos + 62);
                 pos += 64;
                 if (nValid != 0)
                 {
@@ -2425,7 +2425,7 @@ namespace ZALLETO
             if (bytes == null)
                 return new Tuple<byte[], RSTATUS?>(null, null);
             StatusUpdate(status.Value);
-            return new Tuple<byte[], RSTATUS?>((byte[])bytes, status);
+            return new Tuple<byte[], RSTATUS?>(bytes, status);
         }
 
         private byte[] RawGetBytes(int size)
