@@ -687,7 +687,7 @@ namespace ZALLETO
                 Flush();
                 return false;
             }
-            if (c != (int)head)
+            if (c != head)
             {
                 lasterr = 2;
                 Flush();
@@ -802,7 +802,7 @@ namespace ZALLETO
                     return false;
                 }
             }
-            if (ReadByte() != (int)tail)
+            if (ReadByte() != tail)
             {
                 lasterr = 15;
                 Flush();
@@ -2055,7 +2055,7 @@ namespace ZALLETO
                 {
                     return false;
                 }
-            } while( c != (char)0x06 );
+            } while( c != 0x06 );
             return true;
         }
 

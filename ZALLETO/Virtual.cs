@@ -306,7 +306,7 @@ namespace ZALLETO
                             for (int i = 0; i < 10; i++)
                             {
                                 Util.DoEvents();
-                                Thread.Sleep((int)200);
+                                Thread.Sleep(200);
                             }
 
                             // The port name is copied before the disconnect item runs, so the
