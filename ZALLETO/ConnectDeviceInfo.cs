@@ -21,9 +21,7 @@ namespace ZALLETO {
             this.Name = deviceName;
         }
         public override string ToString() {
-            string deviceName = (string.IsNullOrEmpty(this.Name)) ? $"{IpAddress}" : $"{{{Name}}} {IpAddress}";
-
-            return deviceName;
+            return (string.IsNullOrEmpty(this.Name)) ? $"{IpAddress}" : $"{{{Name}}} {IpAddress}";
         }
     }
 }

@@ -252,7 +252,7 @@ namespace ZALLETO {
 		/// </summary>
 		public static string[] FixedCaptureVariableNames {
 			get {
-				string[] c = {
+				return new string[] {
 						"ADC1", "ADC2", "TPOS", "FPOS", "PERR", "IQ", "VCMD", "VELF",
 						"TPWR", "TMOT", "IQAVG", "VBUS", "IQREF", "VEL", "IFA", "IFB", 
 						"VERR", "ECTR", "DATA1", "DATA2", "HALLS", "MANG", "EANG", 
@@ -260,7 +260,6 @@ namespace ZALLETO {
 						"IFC", "INS", "OUTS", "VD", "VQ", "RSLVSIN", "RSLVCOS", 
 						"REGP", "FHW"
 					};
-				return c;
 			}
 		}
 		
@@ -766,8 +765,7 @@ namespace ZALLETO {
 
         [MethodImplAttribute(MethodImplOptions.Synchronized)]
         public virtual FSDIR[] FSDirectory() {
-            List<FSDIR> dir = new List<FSDIR>();
-            return dir.ToArray();
+            return new List<FSDIR>().ToArray();
         }
 
         [MethodImplAttribute(MethodImplOptions.Synchronized)]

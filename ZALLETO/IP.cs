@@ -67,7 +67,7 @@ namespace ZALLETO
                 StreamSocket.Close();
                 return;
             }
-            var ar = StreamSocket.BeginReceiveMessageFrom(StreamBuffer, 0, ZALLETO_Stream_Size, SocketFlags.None, ref StreamEndPoint, new AsyncCallback(StreamingDataCallback), StreamSocket);
+            StreamSocket.BeginReceiveMessageFrom(StreamBuffer, 0, ZALLETO_Stream_Size, SocketFlags.None, ref StreamEndPoint, new AsyncCallback(StreamingDataCallback), StreamSocket);
             allowStream = true;
         }
 
@@ -807,8 +807,6 @@ namespace ZALLETO
                                 byte[] received = client.Receive(ref remote_endpoint);
                                 string result = remote_endpoint.Address.ToString();
 
-                                string testVal = String.Format("{0} Discovery response from {1}  length: {2}", now, result, received.Length);
-
                                 string local_device_id = Encoding.ASCII.GetString(received).Trim('\0');
                                 if (received.Length == 32 && local_device_id.Length > 0)
                                 {
@@ -832,8 +830,7 @@ namespace ZALLETO
                         }
                     }
                     client.Close();
-                    string[] portNames = list.ToArray();
-                    return portNames;
+                    return list.ToArray();
                 }
                 catch (Exception e)
                 {
@@ -2409,7 +2406,6 @@ namespace ZALLETO
             if (bytes == null)
                 return new Tuple<byte[], RSTATUS?>(null, null);
             UInt16 responseSequence = BitConverter.ToUInt16(bytes, 0);
-            UInt16? currentSequence = lastSeq;
 
             // Response byte count.
             bytes = RawGetBytes(4);

@@ -97,8 +97,7 @@ namespace ZALLETO
                     // successful ping (counter 0, 1, 2). Any failure resets the count.
                     if (ExtendedPingCounter++ >= 2)
                     {
-                        EXTPFLAGS epf = sendEPING();
-                        OnExtendedPingStatusUpdate(epf);
+                        OnExtendedPingStatusUpdate(sendEPING());
                         ExtendedPingCounter = 0;
                     }
                 }
@@ -856,8 +855,7 @@ namespace ZALLETO
                     {
                         return default(EXTPFLAGS);
                     }
-                    int val = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(lastmsg), 16);
-                    return (EXTPFLAGS)Enum.ToObject(typeof(EXTPFLAGS), val);
+                    return (EXTPFLAGS)Enum.ToObject(typeof(EXTPFLAGS), Convert.ToInt32(System.Text.Encoding.ASCII.GetString(lastmsg), 16));
                 }
                 else
                 {
@@ -2181,8 +2179,7 @@ namespace ZALLETO
 
         internal void debugCallback( int progress, int max, object obj )
         {
-            string mess = "callback " + progress.ToString() + "/" + max.ToString();
-            Log.D( LOG_TAG, mess );
+            Log.D( LOG_TAG, "callback " + progress.ToString() + "/" + max.ToString() );
         }
     }
 }

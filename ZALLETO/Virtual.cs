@@ -85,8 +85,7 @@ namespace ZALLETO
                     // Send extended ping every third time the PING QWI is processed
                     if (ExtendedPingCounter++ >= 2)
                     {
-                        EXTPFLAGS extpFlags = sendEPING();
-                        OnExtendedPingStatusUpdate(extpFlags);
+                        OnExtendedPingStatusUpdate(sendEPING());
                         ExtendedPingCounter = 0;
                     }
                 }
