@@ -148,14 +148,14 @@ namespace ZALLETO
         {
             long nPoints = header.NPoints;
             return nPoints >= 0 && nPoints <= ZALLETO_Stream_Max_Points &&
-                   ZALLETO_StreamHeader_Size + nPoints * 5 * sizeof(float) <= received;
+                   ZALLETO_StreamHeader_Size + nPoints * STREAM_SLOT_COUNT * sizeof(float) <= received;
         }
 
         internal void ProcessStreamData(STREAMDATA_HEADER header, ref STREAMDATA sd)
         {
-            sd.StreamIndex = new ushort[5];
-            sd.StreamAxis = new byte[5];
-            double[,] Data = new double[5, header.NPoints];
+            sd.StreamIndex = new ushort[STREAM_SLOT_COUNT];
+            sd.StreamAxis = new byte[STREAM_SLOT_COUNT];
+            double[,] Data = new double[STREAM_SLOT_COUNT, header.NPoints];
             sd.StreamIndex[0] = header.StreamIndex0;
             sd.StreamAxis[0] = header.StreamAxis0;
 
@@ -174,7 +174,7 @@ namespace ZALLETO
             int processed = ZALLETO_StreamHeader_Size;
             for (int i = 0; i < header.NPoints; i++)
             {
-                for (int a = 0; a < 5; a++)
+                for (int a = 0; a < STREAM_SLOT_COUNT; a++)
                 {
                     Data[a, i] = BitConverter.ToSingle(StreamBuffer, processed);
                     processed += 4;
@@ -1574,25 +1574,25 @@ namespace ZALLETO
             check.AddRange(Encoding.ASCII.GetBytes(varname + '\0'));
             if (newvalue is Int32)
             {
-                check.Add((byte)0);
+                check.Add(ARG_INT32);
                 // casting to a 32 bit signed integer
                 check.AddRange(BitConverter.GetBytes(Convert.ToInt32(newvalue)));
             }
             else if (newvalue is Int64)
             {
-                check.Add((byte)1);
+                check.Add(ARG_INT64);
                 // casting to a 64 bit signed integer
                 check.AddRange(BitConverter.GetBytes(Convert.ToInt64(newvalue)));
             }
             else if (newvalue is Single)
             {
-                check.Add((byte)2);
+                check.Add(ARG_FLOAT32);
                 // casting to a 32 bit Float
                 check.AddRange(BitConverter.GetBytes(Convert.ToSingle(newvalue)));
             }
             else if (newvalue is Double)
             {
-                check.Add((byte)3);
+                check.Add(ARG_FLOAT64);
                 // casting to a 64 bit Double
                 check.AddRange(BitConverter.GetBytes(Convert.ToDouble(newvalue)));
             }
@@ -1600,7 +1600,7 @@ namespace ZALLETO
             {
                 try
                 {
-                    check.Add((byte)2);
+                    check.Add(ARG_FLOAT32);
                     // casting to a string as 32 bit Float
                     check.AddRange(BitConverter.GetBytes(Convert.ToSingle(newvalue)));
                 }
@@ -1660,7 +1660,7 @@ namespace ZALLETO
         {
             if (op != POBOPERATION.STOPALL)
             {
-                if (axis < 0 || axis > 6)
+                if (axis < 0 || axis > MAX_AXES)
                     return true;
                 if (POBname == null)
                     return true;
@@ -1968,13 +1968,13 @@ namespace ZALLETO
                 check.Add(1); // Reset!
             else
             {
-                if (index.Length > 5)
+                if (index.Length > STREAM_SLOT_COUNT)
                 {
                     return false;
                 }
                 check.Add(triggeredStreaming ? (byte)3 : (byte)0);
                 streamDataBuffer.Reset();
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < STREAM_SLOT_COUNT; i++)
                 {
                     if (i < index.Length)
                         check.Add(index[i]);
