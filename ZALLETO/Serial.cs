@@ -1486,28 +1486,28 @@ namespace ZALLETO
                                     offset = p.Offset;
                                 }
                             }
-                            switch (type)
+                            switch ((PTYPE)type)
                             {
-                                case 1:
-                                case 0x12:
+                                case PTYPE.STATUS:
+                                case PTYPE.UINT8:
                                     return bytes[0];
-                                case 0x11:
+                                case PTYPE.INT8:
                                     return (sbyte)bytes[0];
-                                case 2:
+                                case PTYPE.INT16:
                                     return BitConverter.ToInt16(bytes, 0);
-                                case 3:
+                                case PTYPE.INT32:
                                     return BitConverter.ToInt32(bytes, 0);
-                                case 4:
+                                case PTYPE.INT64:
                                     return BitConverter.ToInt64(bytes, 0);
-                                case 5:
+                                case PTYPE.UINT16:
                                     return BitConverter.ToUInt16(bytes, 0);
-                                case 6:
+                                case PTYPE.UINT32:
                                     return BitConverter.ToUInt32(bytes, 0);
-                                case 7:
+                                case PTYPE.UINT64:
                                     return BitConverter.ToUInt64(bytes, 0);
-                                case 8:
+                                case PTYPE.FLOAT:
                                     return BitConverter.ToSingle(bytes, 0) * scale + offset;
-                                case 9:
+                                case PTYPE.DOUBLE:
                                     // For type 9, an index of 8 means an eight-byte double.
                                     // Otherwise the value is read as a single.
                                     if (index == 8)
@@ -1515,21 +1515,21 @@ namespace ZALLETO
                                         return BitConverter.ToDouble(bytes, 0) * scale + offset;
                                     }
                                     return BitConverter.ToSingle(bytes, 0) * scale + offset;
-                                case 10:
+                                case PTYPE.SMALL:
                                     return BitConverter.ToSingle(bytes, 0) * scale + offset;
-                                case 11:
+                                case PTYPE.LARGE:
                                     return BitConverter.ToSingle(bytes, 0) * scale + offset;
-                                case 12:
+                                case PTYPE.ENUM:
                                     return BitConverter.ToUInt32(bytes, 0);
-                                case 13:
+                                case PTYPE.CAPTURE:
                                     return BitConverter.ToUInt32(bytes, 0);
-                                case 14:
+                                case PTYPE.INT16E:
                                     return BitConverter.ToInt16(bytes, 0);
-                                case 15:
+                                case PTYPE.FASTFLOAT:
                                     // This is 16.16 fixed point: 0x00018000 gives 1.5 before
                                     // scaling.
                                     return BitConverter.ToInt32(bytes, 0) / 65536.0 * scale + offset;
-                                case 16:
+                                case PTYPE.FASTSMALL:
                                     // This divides by 2^24 in total: 0x01000000 gives 1.0 before
                                     // scaling.
                                     return BitConverter.ToInt32(bytes, 0) / 65536.0 / 256.0 * scale + offset;
