@@ -616,7 +616,7 @@ namespace ZALLETO
 						if (parameter.StartsWith ("IF")) {
 							// Third character minus 'A' selects the phase: IFA 0, IFB 1, IFC 2,
 							// each shifted 120 degrees from the last.
-							double ph = (double)parameter [2] - 65;
+							double ph = parameter [2] - 65;
 							sine += 0.03;
 							return 0.5 * (rand.NextDouble () - 0.5) + 4.0 * Math.Sin (sine + ph * 2 * 3.14159 * 120.0 / 360) * Math.Sign (rsign);
 						} else
