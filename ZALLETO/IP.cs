@@ -51,7 +51,7 @@ namespace ZALLETO
             StreamSocket.SetSocketOption(SocketOptionLevel.Udp, SocketOptionName.Debug, 1);
             StreamSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
             if (UseMulticastForStreaming)
-                StreamSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, (int) 2);
+                StreamSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, 2);
             StreamSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveBuffer, ZALLETO_Stream_Size * 4096);
             IPEndPoint localEndPoint = new IPEndPoint(IPAddress.Any, ZALLETO_Stream_Port);
             try
@@ -67,7 +67,7 @@ namespace ZALLETO
                 StreamSocket.Close();
                 return;
             }
-            var ar = StreamSocket.BeginReceiveMessageFrom(StreamBuffer, 0, ZALLETO_Stream_Size, SocketFlags.None, ref StreamEndPoint, new AsyncCallback(StreamingDataCallback), StreamSocket);
+            StreamSocket.BeginReceiveMessageFrom(StreamBuffer, 0, ZALLETO_Stream_Size, SocketFlags.None, ref StreamEndPoint, new AsyncCallback(StreamingDataCallback), StreamSocket);
             allowStream = true;
         }
 
@@ -146,16 +146,16 @@ namespace ZALLETO
 
         private bool StreamPacketFits(STREAMDATA_HEADER header, int received)
         {
-            long nPoints = (long)header.NPoints;
+            long nPoints = header.NPoints;
             return nPoints >= 0 && nPoints <= ZALLETO_Stream_Max_Points &&
-                   ZALLETO_StreamHeader_Size + nPoints * 5 * sizeof(float) <= received;
+                   ZALLETO_StreamHeader_Size + nPoints * STREAM_SLOT_COUNT * sizeof(float) <= received;
         }
 
         internal void ProcessStreamData(STREAMDATA_HEADER header, ref STREAMDATA sd)
         {
-            sd.StreamIndex = new ushort[5];
-            sd.StreamAxis = new byte[5];
-            double[,] Data = new double[5, header.NPoints];
+            sd.StreamIndex = new ushort[STREAM_SLOT_COUNT];
+            sd.StreamAxis = new byte[STREAM_SLOT_COUNT];
+            double[,] Data = new double[STREAM_SLOT_COUNT, header.NPoints];
             sd.StreamIndex[0] = header.StreamIndex0;
             sd.StreamAxis[0] = header.StreamAxis0;
 
@@ -174,7 +174,7 @@ namespace ZALLETO
             int processed = ZALLETO_StreamHeader_Size;
             for (int i = 0; i < header.NPoints; i++)
             {
-                for (int a = 0; a < 5; a++)
+                for (int a = 0; a < STREAM_SLOT_COUNT; a++)
                 {
                     Data[a, i] = BitConverter.ToSingle(StreamBuffer, processed);
                     processed += 4;
@@ -584,7 +584,7 @@ namespace ZALLETO
                     pd.Category = (CATEGORY)bytes[i++];
                     pd.PFlags = (PFLAGS)BitConverter.ToInt32(bytes, i);
                     i += 4;
-                    pd.WidthInBytes = (int)bytes[i++];
+                    pd.WidthInBytes = bytes[i++];
                     string[] Ss = Encoding.ASCII.GetString(bytes, i, bytes.Length - i).Split(new char[] { '\0' });
                     pd.Name = Ss[0]; // Add local index into the name if non-zero (local index is absent for the global axis).
                     pd.EValues = Ss[1].Split(new char[] { ' ' });
@@ -602,13 +602,13 @@ namespace ZALLETO
                     pd.Category = (CATEGORY)bytes[i++];
                     pd.PFlags = (PFLAGS)BitConverter.ToInt32(bytes, i);
                     i += 4;
-                    pd.MinValue = (double)BitConverter.ToDouble(bytes, i);
+                    pd.MinValue = BitConverter.ToDouble(bytes, i);
                     i += 8;
-                    pd.MaxValue = (double)BitConverter.ToDouble(bytes, i);
+                    pd.MaxValue = BitConverter.ToDouble(bytes, i);
                     i += 8;
-                    pd.Scale = (double)BitConverter.ToDouble(bytes, i);
+                    pd.Scale = BitConverter.ToDouble(bytes, i);
                     i += 8;
-                    pd.WidthInBytes = (int)bytes[i++];
+                    pd.WidthInBytes = bytes[i++];
                     string[] Ss = Encoding.ASCII.GetString(bytes, i, bytes.Length - i).Split(new char[] { '\0' });
                     pd.Name = Ss[0]; // Add local index into the Name if non-zero (local index is absent for the global axis)
                     if (localIndex != 0xff)
@@ -650,14 +650,14 @@ namespace ZALLETO
 
                 if (response[ptr++] == 1) // string
                 {
-                    pd.Index = (int)index;
+                    pd.Index = index;
                     byte localIndex = response[ptr++]; // local index; 255 if none
                     pd.PType = (PTYPE)response[ptr++];
                     pd.AltType = (ALTTYPE)response[ptr++];
                     pd.Category = (CATEGORY)response[ptr++];
                     pd.PFlags = (PFLAGS)BitConverter.ToInt32(response, ptr);
                     ptr += 4;
-                    pd.WidthInBytes = (int)response[ptr++];
+                    pd.WidthInBytes = response[ptr++];
                     ushort len = BitConverter.ToUInt16(response, ptr);
                     ptr += 2;
                     string[] Ss = Encoding.ASCII.GetString(response, ptr, len).Split(new char[] { '\0' });
@@ -672,19 +672,19 @@ namespace ZALLETO
                 }
                 else // numeric
                 {
-                    pd.Index = (int)index;
+                    pd.Index = index;
                     byte localIndex = response[ptr++]; // local index; 255 if none
                     pd.PType = (PTYPE)response[ptr++];
                     pd.Category = (CATEGORY)response[ptr++];
                     pd.PFlags = (PFLAGS)BitConverter.ToInt32(response, ptr);
                     ptr += 4;
-                    pd.MinValue = (double)BitConverter.ToDouble(response, ptr);
+                    pd.MinValue = BitConverter.ToDouble(response, ptr);
                     ptr += 8;
-                    pd.MaxValue = (double)BitConverter.ToDouble(response, ptr);
+                    pd.MaxValue = BitConverter.ToDouble(response, ptr);
                     ptr += 8;
-                    pd.Scale = (double)BitConverter.ToDouble(response, ptr);
+                    pd.Scale = BitConverter.ToDouble(response, ptr);
                     ptr += 8;
-                    pd.WidthInBytes = (int)response[ptr++];
+                    pd.WidthInBytes = response[ptr++];
                     ushort len = BitConverter.ToUInt16(response, ptr);
                     ptr += 2;
                     string[] Ss = Encoding.ASCII.GetString(response, ptr, len).Split(new char[] { '\0' });
@@ -807,8 +807,6 @@ namespace ZALLETO
                                 byte[] received = client.Receive(ref remote_endpoint);
                                 string result = remote_endpoint.Address.ToString();
 
-                                string testVal = String.Format("{0} Discovery response from {1}  length: {2}", now, result, received.Length);
-
                                 string local_device_id = Encoding.ASCII.GetString(received).Trim('\0');
                                 if (received.Length == 32 && local_device_id.Length > 0)
                                 {
@@ -832,8 +830,7 @@ namespace ZALLETO
                         }
                     }
                     client.Close();
-                    string[] portNames = list.ToArray();
-                    return portNames;
+                    return list.ToArray();
                 }
                 catch (Exception e)
                 {
@@ -1050,19 +1047,19 @@ namespace ZALLETO
                             values[j] = BitConverter.ToUInt64(data, 0);
                             break;
                         case PTYPE.FLOAT:
-                            values[j] = (double)BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
+                            values[j] = BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
                             break;
                         case PTYPE.DOUBLE:
                             if (width[j] == 4)
-                                values[j] = (double)BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
+                                values[j] = BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
                             else
-                                values[j] = (double)BitConverter.ToDouble(data, 0) * scale[j] + offset[j];
+                                values[j] = BitConverter.ToDouble(data, 0) * scale[j] + offset[j];
                             break;
                         case PTYPE.SMALL:
-                            values[j] = (double)BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
+                            values[j] = BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
                             break;
                         case PTYPE.LARGE:
-                            values[j] = (double)BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
+                            values[j] = BitConverter.ToSingle(data, 0) * scale[j] + offset[j];
                             break;
                         case PTYPE.INT16E: // enumeration
                             values[j] = BitConverter.ToInt16(data, 0);
@@ -1290,20 +1287,20 @@ namespace ZALLETO
                         case PTYPE.FLOAT:
                         case PTYPE.SMALL:
                         case PTYPE.LARGE:
-                            var p = (float)((((double)Convert.ToDouble(newValues[i])) - offset[i]) / scale[i]);
+                            var p = (float)((Convert.ToDouble(newValues[i]) - offset[i]) / scale[i]);
                             tooBig = p < minValue[i] || p > maxValue[i];
                             Array.Copy(BitConverter.GetBytes(p), 0, v, 0, 4);
                             break;
                         case PTYPE.DOUBLE:
                             if (width == 8)
                             {
-                                var q = (double)(((double)Convert.ToDouble(newValues[i])) - offset[i]) / scale[i];
+                                var q = (Convert.ToDouble(newValues[i]) - offset[i]) / scale[i];
                                 tooBig = q < minValue[i] || q > maxValue[i];
                                 Array.Copy(BitConverter.GetBytes(q), 0, v, 0, 8);
                             }
                             else
                             {
-                                var q = (float)((((double)Convert.ToDouble(newValues[i])) - offset[i]) / scale[i]);
+                                var q = (float)((Convert.ToDouble(newValues[i]) - offset[i]) / scale[i]);
                                 tooBig = q < minValue[i] || q > maxValue[i];
                                 Array.Copy(BitConverter.GetBytes(q), 0, v, 0, 4);
                             }
@@ -1391,7 +1388,7 @@ namespace ZALLETO
                     var dir = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Local);
                     if (Sx.Length > 2)
                     {
-                        dir = dir.AddSeconds((UInt32)Convert.ToUInt32(Sx[2]));
+                        dir = dir.AddSeconds(Convert.ToUInt32(Sx[2]));
                     }
                     var n = new FSDIR
                     {
@@ -1519,16 +1516,16 @@ namespace ZALLETO
                     }
                 case ARG_FLOAT32: // float
                     {
-                        value = (float)BitConverter.ToSingle(response, 1);
+                        value = BitConverter.ToSingle(response, 1);
                         break;
                     }
                 case ARG_FLOAT64:
                     {
                         // Need more logic here to distinguish float from double - which is, which?
                         if (response.Length - 1 == 4)
-                            value = (float)BitConverter.ToSingle(response, 1);
+                            value = BitConverter.ToSingle(response, 1);
                         else
-                            value = (double)BitConverter.ToDouble(response, 1);
+                            value = BitConverter.ToDouble(response, 1);
                         break;
                     }
             }
@@ -1577,25 +1574,25 @@ namespace ZALLETO
             check.AddRange(Encoding.ASCII.GetBytes(varname + '\0'));
             if (newvalue is Int32)
             {
-                check.Add((byte)0);
+                check.Add(ARG_INT32);
                 // casting to a 32 bit signed integer
                 check.AddRange(BitConverter.GetBytes(Convert.ToInt32(newvalue)));
             }
             else if (newvalue is Int64)
             {
-                check.Add((byte)1);
+                check.Add(ARG_INT64);
                 // casting to a 64 bit signed integer
                 check.AddRange(BitConverter.GetBytes(Convert.ToInt64(newvalue)));
             }
             else if (newvalue is Single)
             {
-                check.Add((byte)2);
+                check.Add(ARG_FLOAT32);
                 // casting to a 32 bit Float
                 check.AddRange(BitConverter.GetBytes(Convert.ToSingle(newvalue)));
             }
             else if (newvalue is Double)
             {
-                check.Add((byte)3);
+                check.Add(ARG_FLOAT64);
                 // casting to a 64 bit Double
                 check.AddRange(BitConverter.GetBytes(Convert.ToDouble(newvalue)));
             }
@@ -1603,7 +1600,7 @@ namespace ZALLETO
             {
                 try
                 {
-                    check.Add((byte)2);
+                    check.Add(ARG_FLOAT32);
                     // casting to a string as 32 bit Float
                     check.AddRange(BitConverter.GetBytes(Convert.ToSingle(newvalue)));
                 }
@@ -1663,7 +1660,7 @@ namespace ZALLETO
         {
             if (op != POBOPERATION.STOPALL)
             {
-                if (axis < 0 || axis > 6)
+                if (axis < 0 || axis > MAX_AXES)
                     return true;
                 if (POBname == null)
                     return true;
@@ -1794,14 +1791,14 @@ namespace ZALLETO
         }
 
         [MethodImpl(MethodImplOptions.Synchronized)]
-        public override bool ExecuteOTFPOB(int axis, bool foregreound, byte[] contents)
+        public override bool ExecuteOTFPOB(int axis, bool inForeground, byte[] contents)
         {
             if (axis < 1)
                 return false;
             List<byte> check = new List<byte>();
             check.Add(3);
             check.Add((byte)axis);
-            check.Add(foregreound ? (byte)'F' : (byte)'B');
+            check.Add(inForeground ? (byte)'F' : (byte)'B');
             check.Add(0); // Reserved - needs to be 0
             check.AddRange(contents);
             SendCommand("UPLD", check.ToArray());
@@ -1878,7 +1875,7 @@ namespace ZALLETO
                 // Setup the capture rate...
                 if (cap.capType == CAPTYPE.C500x10000)
                 {
-                    result.Info.Interval = response[0] == 0 ? 0.05e-3 : (double)response[0] * 0.5e-3;
+                    result.Info.Interval = response[0] == 0 ? 0.05e-3 : response[0] * 0.5e-3;
                 }
                 else
                 {
@@ -1971,13 +1968,13 @@ namespace ZALLETO
                 check.Add(1); // Reset!
             else
             {
-                if (index.Length > 5)
+                if (index.Length > STREAM_SLOT_COUNT)
                 {
                     return false;
                 }
                 check.Add(triggeredStreaming ? (byte)3 : (byte)0);
                 streamDataBuffer.Reset();
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < STREAM_SLOT_COUNT; i++)
                 {
                     if (i < index.Length)
                         check.Add(index[i]);
@@ -2097,9 +2094,9 @@ namespace ZALLETO
             RSTATUS? status;
             for (i = 0; i < positions.Length; i++)
             {
-                check.AddRange(BitConverter.GetBytes((float)positions[i]));
-                check.AddRange(BitConverter.GetBytes((float)velocities[i]));
-                check.AddRange(BitConverter.GetBytes((float)times[i]));
+                check.AddRange(BitConverter.GetBytes(positions[i]));
+                check.AddRange(BitConverter.GetBytes(velocities[i]));
+                check.AddRange(BitConverter.GetBytes(times[i]));
             }
             SendCommand("PVTC", check.ToArray());
             GetResponse(out status);
@@ -2112,15 +2109,15 @@ namespace ZALLETO
             if (positions.Length != velocities.Length)
                 return false;
 
-            byte[] timeBytes = BitConverter.GetBytes((float)time);
+            byte[] timeBytes = BitConverter.GetBytes(time);
 
             List<byte> message = new List<byte>();
             message.Add((byte)axis);
             message.Add(2);
             for (int i = 0; i < positions.Length; i++)
             {
-                message.AddRange(BitConverter.GetBytes((float)positions[i]));
-                message.AddRange(BitConverter.GetBytes((float)velocities[i]));
+                message.AddRange(BitConverter.GetBytes(positions[i]));
+                message.AddRange(BitConverter.GetBytes(velocities[i]));
                 message.AddRange(timeBytes);
             }
             SendCommand("PVTC", message.ToArray());
@@ -2168,7 +2165,7 @@ namespace ZALLETO
             if (m != null)
             {
                 uint value = Convert.ToUInt32(m);
-                result.AddRange(Util.DecodeSWFaults((uint)value));
+                result.AddRange(Util.DecodeSWFaults(value));
                 if (value > 0U)
                 {
                     m = ValueFor("MFLT1@" + axis.ToString());
@@ -2200,17 +2197,17 @@ namespace ZALLETO
             while (pos < bytes.Length)
             {
                 ushort nValid = BitConverter.ToUInt16(bytes, pos);
-                uint axis = (uint)BitConverter.ToUInt16(bytes, pos + 2);
-                uint mfault1 = (uint)BitConverter.ToUInt32(bytes, pos + 4);
-                uint mfault2 = (uint)BitConverter.ToUInt32(bytes, pos + 8);
-                uint faultsw = (uint)BitConverter.ToUInt32(bytes, pos + 44);
-                uint faulthw = (uint)BitConverter.ToUInt32(bytes, pos + 48);
-                uint year = (uint)BitConverter.ToUInt16(bytes, pos + 52);
-                uint month = (uint)BitConverter.ToUInt16(bytes, pos + 54);
-                uint day = (uint)BitConverter.ToUInt16(bytes, pos + 56);
-                uint hour = (uint)BitConverter.ToUInt16(bytes, pos + 58);
-                uint minute = (uint)BitConverter.ToUInt16(bytes, pos + 60);
-                uint second = (uint)BitConverter.ToUInt16(bytes, pos + 62);
+                uint axis = BitConverter.ToUInt16(bytes, pos + 2);
+                uint mfault1 = BitConverter.ToUInt32(bytes, pos + 4);
+                uint mfault2 = BitConverter.ToUInt32(bytes, pos + 8);
+                uint faultsw = BitConverter.ToUInt32(bytes, pos + 44);
+                uint faulthw = BitConverter.ToUInt32(bytes, pos + 48);
+                uint year = BitConverter.ToUInt16(bytes, pos + 52);
+                uint month = BitConverter.ToUInt16(bytes, pos + 54);
+                uint day = BitConverter.ToUInt16(bytes, pos + 56);
+                uint hour = BitConverter.ToUInt16(bytes, pos + 58);
+                uint minute = BitConverter.ToUInt16(bytes, pos + 60);
+                uint second = BitConverter.ToUInt16(bytes, pos + 62);
                 pos += 64;
                 if (nValid != 0)
                 {
@@ -2409,7 +2406,6 @@ namespace ZALLETO
             if (bytes == null)
                 return new Tuple<byte[], RSTATUS?>(null, null);
             UInt16 responseSequence = BitConverter.ToUInt16(bytes, 0);
-            UInt16? currentSequence = lastSeq;
 
             // Response byte count.
             bytes = RawGetBytes(4);
@@ -2425,7 +2421,7 @@ namespace ZALLETO
             if (bytes == null)
                 return new Tuple<byte[], RSTATUS?>(null, null);
             StatusUpdate(status.Value);
-            return new Tuple<byte[], RSTATUS?>((byte[])bytes, status);
+            return new Tuple<byte[], RSTATUS?>(bytes, status);
         }
 
         private byte[] RawGetBytes(int size)

@@ -85,8 +85,7 @@ namespace ZALLETO
                     // Send extended ping every third time the PING QWI is processed
                     if (ExtendedPingCounter++ >= 2)
                     {
-                        EXTPFLAGS extpFlags = sendEPING();
-                        OnExtendedPingStatusUpdate(extpFlags);
+                        OnExtendedPingStatusUpdate(sendEPING());
                         ExtendedPingCounter = 0;
                     }
                 }
@@ -306,7 +305,7 @@ namespace ZALLETO
                             for (int i = 0; i < 10; i++)
                             {
                                 Util.DoEvents();
-                                Thread.Sleep((int)200);
+                                Thread.Sleep(200);
                             }
 
                             // The port name is copied before the disconnect item runs, so the
@@ -542,13 +541,13 @@ namespace ZALLETO
 			
 			// Replacing the stored values here drops any changes made through ChangeParameter.
 			virtualParameterValues = (SerializableSortedDictionary<string, object>)Util.DeserializeObject (vv, virtualParameterValues.GetType());
-			SerializableDictionary<string, PARAM> vvDict = (SerializableDictionary<string, PARAM>)Util.DeserializeObject (vd, dictionary.GetType());
+			SerializableDictionary<string, PARAM> vdDict = (SerializableDictionary<string, PARAM>)Util.DeserializeObject (vd, dictionary.GetType());
 			SerializableDictionary<string, PARAM> result = new SerializableDictionary<string, PARAM>();
 			
-			Logger.Log.D (LOG_TAG, "getDictionary() dictionary count: " + vvDict.Count.ToString ());
+			Logger.Log.D (LOG_TAG, "getDictionary() dictionary count: " + vdDict.Count.ToString ());
 			Logger.Log.D (LOG_TAG, "getDictionary() values count: " + virtualParameterValues.Count.ToString ());
 			
-			foreach (KeyValuePair<string, PARAM> pair in vvDict) {
+			foreach (KeyValuePair<string, PARAM> pair in vdDict) {
 				PARAM p = pair.Value;
 				// Each entry is pointed back at this object so it reads its values from the
 				// virtual drive.
@@ -617,7 +616,7 @@ namespace ZALLETO
 						if (parameter.StartsWith ("IF")) {
 							// Third character minus 'A' selects the phase: IFA 0, IFB 1, IFC 2,
 							// each shifted 120 degrees from the last.
-							double ph = (double)parameter [2] - 65;
+							double ph = parameter [2] - 65;
 							sine += 0.03;
 							return 0.5 * (rand.NextDouble () - 0.5) + 4.0 * Math.Sin (sine + ph * 2 * 3.14159 * 120.0 / 360) * Math.Sign (rsign);
 						} else
