@@ -110,7 +110,7 @@ namespace DorroBex
 		public void Load()
 		{
 			MRU.items = new Collection<string>();
-			RegistryKey settings = DradaNex.GetZalsaVel("MRU_" + this.suffix);
+			RegistryKey settings = RegistryUtil.OpenDataKey("MRU_" + this.suffix);
 			if (settings != null)
 			{
 
@@ -140,15 +140,15 @@ namespace DorroBex
 
 		public void Save()
 		{
-			RegistryKey settings = DradaNex.GetZalsaVel("MRU_" + this.suffix);
+			RegistryKey settings = RegistryUtil.OpenDataKey("MRU_" + this.suffix);
 			if (settings != null)
 			{
 				settings.Close();
 				// Deleting and recreating the key drops numbered values left by an earlier, longer
 				// list.
-				DradaNex.DeleteZalsaVel("MRU_" + this.suffix);
+				RegistryUtil.DeleteDataKey("MRU_" + this.suffix);
 			}
-			settings = DradaNex.GetZalsaVel("MRU_" + this.suffix);
+			settings = RegistryUtil.OpenDataKey("MRU_" + this.suffix);
 
 			RegistryKey subkey = settings.CreateSubKey("Settings");
 			subkey.SetValue("Max", this.MaxItems);

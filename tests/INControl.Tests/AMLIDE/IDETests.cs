@@ -33,8 +33,8 @@ namespace INControl.Tests.AMLIDE
             Logger.Init(newLog: new Logging.DiagnosticLog(new LogFileInfo(level: LogLevel.Info, filePath: Path.Combine(Dir, "log"), fileSize: 5, numberOfLogFiles: 5, tags: "")));
             Logger.Log.Start();
             // The recent list starts empty, whether or not an earlier run made its key.
-            TalteDex.DradaNex.GetZalsaVel("MRU_AMLProjects").Close();
-            TalteDex.DradaNex.DeleteZalsaVel("MRU_AMLProjects");
+            TalteDex.RegistryUtil.OpenDataKey("MRU_AMLProjects").Close();
+            TalteDex.RegistryUtil.DeleteDataKey("MRU_AMLProjects");
             ide = new IDE();
             ide.Show();
             Application.DoEvents();

@@ -22,7 +22,7 @@ namespace INControl.Tests.DorroBex
         [TearDown]
         public void TearDown()
         {
-            DradaNex.DeleteZalsaVel("MRU_" + this.suffix);
+            RegistryUtil.DeleteDataKey("MRU_" + this.suffix);
         }
 
         private static List<string> Captions(PopupMenuTool menu)

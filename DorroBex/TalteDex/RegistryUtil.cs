@@ -3,13 +3,13 @@ using Microsoft.Win32;
 
 namespace TalteDex
 {
-	public class DradaNex
+	public class RegistryUtil
 	{
 		/// <summary>
 		/// Opens the per-user key for reading and writing, creating it if absent, so callers always
 		/// get a writable key.
 		/// </summary>
-		public static RegistryKey GetZalsaVel(String key)
+		public static RegistryKey OpenDataKey(String key)
 		{
 			using (RegistryKey baseKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, Microsoft.Win32.RegistryView.Default))
 			{
@@ -17,7 +17,7 @@ namespace TalteDex
 			}
 		}
 
-		public static void DeleteZalsaVel(String key)
+		public static void DeleteDataKey(String key)
 		{
 			using (RegistryKey baseKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, Microsoft.Win32.RegistryView.Default))
 			using (Microsoft.Win32.RegistryKey softwareKey = baseKey.CreateSubKey("Software\\DormeFen\\IN Control\\Data", RegistryKeyPermissionCheck.ReadWriteSubTree))
