@@ -43,7 +43,7 @@ namespace AMLIDE {
         /// </summary>
         private POBSTATUS?[] pobStatusAxes;
 
-        private AutoResetEvent posStatusReceivedEvent;
+        private AutoResetEvent pobStatusReceivedEvent;
         /// <summary>
         /// Result of WaitForExitOrEventWaits that Run treats as the status event having fired.
         /// </summary>
@@ -132,13 +132,13 @@ namespace AMLIDE {
 
                         string key = "IDEConnect_" + (n++);
 
-                        ButtonTool portTools = new ButtonTool(key);
-                        portTools.SharedProps.Category = "IDEConnect";
+                        ButtonTool portTool = new ButtonTool(key);
+                        portTool.SharedProps.Category = "IDEConnect";
                         // The caption is the port name, which UTM_ToolClick passes to
                         // controller.Open.
-                        portTools.SharedProps.Caption = pair.Key;
+                        portTool.SharedProps.Caption = pair.Key;
 
-                        this.UTM.Tools.Add(portTools);
+                        this.UTM.Tools.Add(portTool);
 
                         (this.UTM.Tools["Connect To"] as PopupMenuTool).Tools.AddTool(key);
                     }
@@ -280,7 +280,7 @@ namespace AMLIDE {
                     byte arg = ((QWI_COMMAND_PROCESS_WITH_PARAM<byte>)qwi).param;
                     this.pobStatusAxes[arg] = this.controller.GetPOBStatus(arg);
 
-                    this.posStatusReceivedEvent.Set();
+                    this.pobStatusReceivedEvent.Set();
                 }
             } catch (Exception e) {
                 Log.E(LOG_TAG, "driveOrController_CommandProcess failed.", e);
@@ -507,9 +507,9 @@ namespace AMLIDE {
             // are created before the thread starts because Run and CommandProcess use them at
             // once.
             this.pobStatusAxes = new POBSTATUS?[this.controller.Axes + 1];
-            this.posStatusReceivedEvent = new AutoResetEvent(false);
+            this.pobStatusReceivedEvent = new AutoResetEvent(false);
             this.commThread = new AmThread(new ThreadStart(Run));
-            this.commThread.AddEventWait(this.posStatusReceivedEvent);
+            this.commThread.AddEventWait(this.pobStatusReceivedEvent);
             this.commThread.Start();
         }
 
