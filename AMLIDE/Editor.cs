@@ -51,7 +51,7 @@ namespace AMLIDE
             for (int i = 0; i < Document.SpanIndicatorLayers["errors"].Count; i++) {
                 var indic = Document.SpanIndicatorLayers["errors"][i] as SquiggleLineIndicator;
                 if ((indic != null) && (e.HitTestResult.Token.StartOffset >= indic.Offset) && (e.HitTestResult.Token.EndOffset <= indic.Offset + indic.Length))
-                    e.ToolTipText = (indic).Name;
+                    e.ToolTipText = indic.Name;
             }
         }
         public void Cut()

@@ -589,13 +589,13 @@ namespace AMLIDE {
                 this.controller.Open(e.Tool.SharedProps.Caption);
             } else if(e.Tool.SharedProps.Category == "ROTF") {
                 // ROTF.
-                int val = Convert.ToInt32(((ButtonTool)e.Tool).Key.Substring(10));
+                int val = Convert.ToInt32(e.Tool.Key.Substring(10));
 
                 // The bytes sent are the compiled result of the document whose name matches the
                 // selected tab.
                 String docKey = this.FindKeyByName(this.editTS.SelectedTab.Text);
                 AMLEditorDocument doc = this.documents[docKey];
-                this.controller.ExecuteOTFPOB(Math.Abs(val), val < 0 ? false : true, doc.CompileResult.POBasBytes());
+                this.controller.ExecuteOTFPOB(Math.Abs(val), val >= 0, doc.CompileResult.POBasBytes());
             } else {
                 switch (e.Tool.Key) {
                     #region New
