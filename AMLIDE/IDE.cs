@@ -991,7 +991,7 @@ namespace AMLIDE {
                             }
 
                             // Process the result.
-                            waitResult = this.commThread.WaitForExitOrEventWaits(-1);
+                            waitResult = this.commThread.WaitForExitOrEventWaits(Timeout.Infinite);
                             if (waitResult == POB_STATUS_RECEIVED_EVENT_FIRED && this.pobStatusAxes[pob] != null) {
                                 POBSTATUS status = this.pobStatusAxes[pob].Value;
                                 foreach (POBSTATE pobState in status.POBState) {
