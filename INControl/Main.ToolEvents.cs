@@ -26,7 +26,7 @@ namespace DorroBex
           "MSTAT", "TPOS", "FPOS", "PERR", "RPM", "VCMD", "VELF", "TRQC"});       // 27-Aug-2014    5:46 PM
         
         /*  DropDown field of the combo box selector is updated, now show selected data  */
-        private void eu(object sender, ToolDropdownEventArgs e)
+        private void GaugeList_AfterToolCloseup(object sender, ToolDropdownEventArgs e)
         {
             var cbt = (ComboBoxTool)UTM.Tools["Gauge List"];
             if (cbt.SelectedIndex >= 0)
@@ -40,7 +40,7 @@ namespace DorroBex
         }
 
         /*   Axis Selector is clicked, show the axis name   */
-        private void ev(object sender, ToolEventArgs e)
+        private void AxisSelector_ToolValueChanged(object sender, ToolEventArgs e)
         {
             /*   handle appropriate UI enable/disable before anything else   */
             var cbt = (ComboBoxTool)UTM.Tools["Axis Selector"];
@@ -56,7 +56,7 @@ namespace DorroBex
             ParamFilterBy(null);
         }
 
-        private void es(CaptureEventType e)
+        private void analyze_CaptureEvent(CaptureEventType e)
         {
             // Capture events may arrive off the UI thread, so toolbar changes are posted through
             // the Context.
@@ -70,20 +70,20 @@ namespace DorroBex
         /// <summary>
         /// The Load Capture list is rebuilt from the device directory each time it opens.
         /// </summary>
-        private void ew(object sender, BeforeToolDropdownEventArgs e)
+        private void LoadCapture_BeforeToolDropdown(object sender, BeforeToolDropdownEventArgs e)
         {
             /*  get rid of the current drop-down list completely  */
             ((PopupMenuTool)UTM.Tools["Load Capture"]).Tools.Clear();
 
             /*  find all tools in the UltraToolbarsManager whose Category is CAPFILE and remove them  */
-            List<ToolBase> _tlist = new List<ToolBase>();
+            List<ToolBase> capFileTools = new List<ToolBase>();
             // Both capture drop-downs share the CAPFILE category, so opening either one also
             // removes the buttons the other created.
             foreach (ToolBase t in UTM.Tools)
-                if (t.SharedProps.Category == "CAPFILE") _tlist.Add(t);
+                if (t.SharedProps.Category == "CAPFILE") capFileTools.Add(t);
             // Removal happens in a second pass because removing from UTM.Tools while enumerating
             // it would invalidate the enumeration.
-            foreach (ToolBase t in _tlist) UTM.Tools.Remove(t);
+            foreach (ToolBase t in capFileTools) UTM.Tools.Remove(t);
 
             /*  capture files: CAPFILE - FLASH??.CAP respectively  */
             Int32 i = 0;
@@ -96,8 +96,8 @@ namespace DorroBex
                     // Keys restart at 0 on every drop-down, which is safe only because the earlier
                     // CAPFILE buttons were removed first; Add would otherwise meet a duplicate
                     // key.
-                    var _capt = "CAPFILE_LOAD_" + i++;
-                    var bt = new ButtonTool(_capt)
+                    var toolKey = "CAPFILE_LOAD_" + i++;
+                    var bt = new ButtonTool(toolKey)
                     {
                         SharedProps =
                         {
@@ -108,22 +108,22 @@ namespace DorroBex
                     // A tool must exist in the manager's collection before the popup can reference
                     // it by key with AddTool.
                     UTM.Tools.Add(bt);
-                    ((PopupMenuTool)UTM.Tools["Load Capture"]).Tools.AddTool(_capt);
+                    ((PopupMenuTool)UTM.Tools["Load Capture"]).Tools.AddTool(toolKey);
                 }
             }
         }
 
         /*  Remove Capture File... Delete button is clicked  */
-        private void ex(object sender, BeforeToolDropdownEventArgs e)
+        private void DeleteCapture_BeforeToolDropdown(object sender, BeforeToolDropdownEventArgs e)
         {            
             /*  get rid of the current drop-down list completely  */
             ((PopupMenuTool)UTM.Tools["Delete Capture"]).Tools.Clear();            
 
             /*  find all tools in the UltraToolbarsManager whose Category is CAPFILE and remove them  */
-            List<ToolBase> _tlist = new List<ToolBase>();
+            List<ToolBase> capFileTools = new List<ToolBase>();
             foreach (ToolBase t in UTM.Tools)
-                if (t.SharedProps.Category == "CAPFILE") _tlist.Add(t);
-            foreach (ToolBase t in _tlist) UTM.Tools.Remove(t);
+                if (t.SharedProps.Category == "CAPFILE") capFileTools.Add(t);
+            foreach (ToolBase t in capFileTools) UTM.Tools.Remove(t);
             
             /*  capture files: CAPFILE - FLASH??.CAP respectively  */
             Int32 i = 0;
@@ -131,8 +131,8 @@ namespace DorroBex
             {        //  8-May-2014 3:39 PM
                 if (d.FileName.ToUpper().Contains(".CAP"))
                 {
-                    var _capt = "CAPFILE_DEL_" + i++;
-                    var bt = new ButtonTool(_capt)
+                    var toolKey = "CAPFILE_DEL_" + i++;
+                    var bt = new ButtonTool(toolKey)
                     {
                         SharedProps =
                         {
@@ -141,7 +141,7 @@ namespace DorroBex
                         }
                     };
                     UTM.Tools.Add(bt);
-                    ((PopupMenuTool)UTM.Tools["Delete Capture"]).Tools.AddTool(_capt);
+                    ((PopupMenuTool)UTM.Tools["Delete Capture"]).Tools.AddTool(toolKey);
                 }
             }
         }

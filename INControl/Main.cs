@@ -266,19 +266,17 @@ namespace DorroBex
             // The chained assignment clears all four status panels at once.
             this.connectionStatus.Text = this.onlineStatus.Text = this.faultStatus.Text = this.enableStatus.Text = String.Empty;
 
-            this.analyze.CaptureEvent += this.es;
+            this.analyze.CaptureEvent += this.analyze_CaptureEvent;
 
             // Both export tools start disabled.
             this.UTM.Tools["Save As CSV"].SharedProps.Enabled = this.UTM.Tools["Save As PDF"].SharedProps.Enabled = false;
-            this.UTM.Tools["Gauge List"].AfterToolCloseup += this.eu;
-            this.UTM.Tools["Axis Selector"].ToolValueChanged += this.ev;
+            this.UTM.Tools["Gauge List"].AfterToolCloseup += this.GaugeList_AfterToolCloseup;
+            this.UTM.Tools["Axis Selector"].ToolValueChanged += this.AxisSelector_ToolValueChanged;
             this.UTM.BeforeToolbarListDropdown += this.UTM_BeforeToolbarListDropdown;
 
-            var tlt = this.UTM.Tools["Load Capture"] as PopupMenuTool;
-            tlt.BeforeToolDropdown += this.ew;
+            (this.UTM.Tools["Load Capture"] as PopupMenuTool).BeforeToolDropdown += this.LoadCapture_BeforeToolDropdown;
 
-            var dlt = this.UTM.Tools["Delete Capture"] as PopupMenuTool;
-            dlt.BeforeToolDropdown += this.ex;
+            (this.UTM.Tools["Delete Capture"] as PopupMenuTool).BeforeToolDropdown += this.DeleteCapture_BeforeToolDropdown;
 
             this.ParamFilterBy("Motor Parameters");
             // Every tool in the MONITOR category starts with the faded check image.
@@ -860,7 +858,7 @@ namespace DorroBex
             this.connectionStatus.Appearance.Image = this.mainIL.Images["COM_CONNECTION"];
             var gauges = this.preloadGauges.Length > 0 ? this.preloadGauges : this.defaultGauges[0];
             this.SetGauges(gauges.Substring(gauges.IndexOf("-") + 2).Split(','));
-            this.ev(axisSelector, null);
+            this.AxisSelector_ToolValueChanged(axisSelector, null);
             this.SelectTSTab();
         }
 

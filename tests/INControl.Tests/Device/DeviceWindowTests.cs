@@ -176,7 +176,7 @@ namespace INControl.Tests.Device
         {
             var list = UTM.Tools["Gauge List"] as ComboBoxTool;
             list.SelectedIndex = 1;
-            Call(main, "eu", UTM, new ToolDropdownEventArgs(list));
+            Call(main, "GaugeList_AfterToolCloseup", UTM, new ToolDropdownEventArgs(list));
             var user1 = Get<UltraGauge>(main, "user1");
             Assert.AreEqual("TPOS", (user1.Annotations[1] as BoxAnnotation).Label.FormatString);
             Assert.IsTrue(Pump(() => (user1.Gauges[1] as SegmentedDigitalGauge).Text.Length > 0), "gauge value");
