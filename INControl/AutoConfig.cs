@@ -409,8 +409,8 @@ namespace DorroBex
 
         private async Task UpdateGaugesAsync()
         {
-            await TalteDex.updateGaugeAsync(ui, this.user1);
-            await TalteDex.updateGaugeAsync(ui, this.user2);
+            await GaugeUpdater.updateGaugeAsync(ui, this.user1);
+            await GaugeUpdater.updateGaugeAsync(ui, this.user2);
         }
 
         private void AC_FormClosing(object sender, FormClosingEventArgs e)

@@ -426,14 +426,14 @@ namespace DorroBex {
         }
 
         private async Task UpdateDefaultGauges() {
-            await TalteDex.updateGaugeAsync(this, user1, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user2, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user3, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user4, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user5, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user6, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user7, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user8, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user1, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user2, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user3, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user4, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user5, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user6, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user7, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user8, null, null, null);
         }
 
         /// <summary>
@@ -453,7 +453,7 @@ namespace DorroBex {
                     if (plist.Count > 0) {
                         object[] values = await ValuesForAsync(plist.ToArray());
                         for(int j=0; j<plist.Count; j++) {
-                            TalteDex.updateGauge(this, pgauges[j], null, null, null, values[j]);
+                            GaugeUpdater.updateGauge(this, pgauges[j], null, null, null, values[j]);
                         }
                     }
                     return;
@@ -467,7 +467,7 @@ namespace DorroBex {
             if (plist.Count > 0) {
                 object[] values = await ValuesForAsync(plist.ToArray());
                 for(int j=0; j<plist.Count; j++) {
-                    TalteDex.updateGauge(this, pgauges[j], null, null, null, values[j]);
+                    GaugeUpdater.updateGauge(this, pgauges[j], null, null, null, values[j]);
                 }
             }
             // This is reached only when the end of the panel was not hit, so the index moves on by

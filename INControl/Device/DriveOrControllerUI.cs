@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 namespace DorroBex
 {
     /// <summary>
-    /// What a device window offers to the pieces it hosts (Capture, AutoConfig, TalteDex and the
+    /// What a device window offers to the pieces it hosts (Capture, AutoConfig, GaugeUpdater and the
     /// device dialogs). Main implements it.
     /// </summary>
     public interface DriveOrControllerUI

@@ -6,25 +6,25 @@ using Infragistics.UltraGauge.Resources;
 
 namespace DorroBex
 {
-    public class TalteDex
+    public class GaugeUpdater
     {
         /// <summary>
         /// Epoch for "DT:" values, counted in seconds; built with Local kind, so the result is not
         /// shifted from UTC.
         /// </summary>
-        internal static DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Local);
+        internal static DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Local);
 
         public static async Task updateGaugeAsync(DriveOrControllerUI ui, UltraGauge g, string param = null, string format = null, string units = null)
         {
             SegmentedDigitalGauge sdg = g.Gauges[1] as SegmentedDigitalGauge;
-            BoxAnnotation paramLabel = g.Annotations[0] as BoxAnnotation;
-            BoxAnnotation currentOp = g.Annotations[1] as BoxAnnotation;
+            BoxAnnotation unitsBox = g.Annotations[0] as BoxAnnotation;
+            BoxAnnotation nameBox = g.Annotations[1] as BoxAnnotation;
 
             if (param == null)
-                param = currentOp.Label.FormatString; // In the case that only the format and units are changed.
+                param = nameBox.Label.FormatString; // In the case that only the format and units are changed.
             if (param.Length == 0)
             {
-                paramLabel.Label.FormatString = string.Empty;
+                unitsBox.Label.FormatString = string.Empty;
                 sdg.Text = string.Empty;
             }
             else
@@ -38,15 +38,15 @@ namespace DorroBex
         public static void updateGauge(DriveOrControllerUI ui, UltraGauge g, string param, string format, string units, object value)
         {
             SegmentedDigitalGauge sdg = g.Gauges[1] as SegmentedDigitalGauge;
-            BoxAnnotation paramLabel = g.Annotations[0] as BoxAnnotation;
-            BoxAnnotation currentOp = g.Annotations[1] as BoxAnnotation;
+            BoxAnnotation unitsBox = g.Annotations[0] as BoxAnnotation;
+            BoxAnnotation nameBox = g.Annotations[1] as BoxAnnotation;
 
             if (param == null)
-                param = currentOp.Label.FormatString; // In the case that only the format and units are changed.
+                param = nameBox.Label.FormatString; // In the case that only the format and units are changed.
 
             if (param.Length == 0)
             {
-                paramLabel.Label.FormatString = string.Empty;
+                unitsBox.Label.FormatString = string.Empty;
                 sdg.Digits = 12;
                 sdg.Text = string.Empty;
                 return;
@@ -63,8 +63,8 @@ namespace DorroBex
             }
             // A null units argument leaves the shown units unchanged.
             if (units != null)
-                paramLabel.Label.FormatString = units;
-            currentOp.Label.FormatString = param;
+                unitsBox.Label.FormatString = units;
+            nameBox.Label.FormatString = param;
             if (value == null)
             {
                 sdg.Digits = 12;
@@ -82,7 +82,7 @@ namespace DorroBex
                 if (format.StartsWith("DT:"))
                 {
                     sdg.Digits = 16;
-                    sdg.Text = string.Format(CultureInfo.InvariantCulture, "{0:MMMdd/yy hhmmsst}", dt.AddSeconds(Convert.ToDouble(value)));
+                    sdg.Text = string.Format(CultureInfo.InvariantCulture, "{0:MMMdd/yy hhmmsst}", epoch.AddSeconds(Convert.ToDouble(value)));
                 }
                 else
                 {
