@@ -70,7 +70,7 @@ namespace DorroBex
       node.Override.Sort = Infragistics.Win.UltraWinTree.SortType.Ascending;
 
       // add parameters
-      foreach (var p in DriveOrController.Dictionary.Values.Select(p => p).ToList())
+      foreach (var p in DriveOrController.Dictionary.Values.ToList())
       {
         // Debug parameters are listed only in engineering mode, and always under the hidden node.
         if ((p.PFlags & ZALLETO.PFLAGS.HIDEUI) == ZALLETO.PFLAGS.HIDEUI)
@@ -302,8 +302,7 @@ namespace DorroBex
         return;
       }
 
-      Infragistics.Win.UltraWinTree.UltraTreeNode p = e.NewSelections[0];
-      Infragistics.Win.UltraWinTree.UltraTreeNode node = p;
+      Infragistics.Win.UltraWinTree.UltraTreeNode node = e.NewSelections[0];
 
       if (node.Key == "None" || node.Tag is PARAM)
       {
@@ -443,8 +442,7 @@ namespace DorroBex
     public string CategoryOf(string parameter)
     {
       // Looks up the name exactly as given, without the upper-casing UnitsOf applies.
-      PARAM @param = DriveOrController.Dictionary[parameter];
-      return @param.Category.ToString();
+      return DriveOrController.Dictionary[parameter].Category.ToString();
     }
 
     /// <summary>
@@ -586,26 +584,25 @@ namespace DorroBex
     {
       engineeringModeStatus.Visible = engineeringMode;
 
-      Infragistics.Win.UltraWinToolbars.UltraToolbarsManager uTM = UTM;
-      uTM.Tools["LLF"].SharedProps.Visible = engineeringMode;
-      uTM.Tools["LLF0"].SharedProps.Visible = engineeringMode;
-      uTM.Tools["LLF1"].SharedProps.Visible = engineeringMode;
-      uTM.Tools["MagAlign"].SharedProps.Visible = engineeringMode;
-      uTM.Tools["Sensorless"].SharedProps.Visible = engineeringMode;
+      UTM.Tools["LLF"].SharedProps.Visible = engineeringMode;
+      UTM.Tools["LLF0"].SharedProps.Visible = engineeringMode;
+      UTM.Tools["LLF1"].SharedProps.Visible = engineeringMode;
+      UTM.Tools["MagAlign"].SharedProps.Visible = engineeringMode;
+      UTM.Tools["Sensorless"].SharedProps.Visible = engineeringMode;
       // Frequency stimulus is offered only on controllers, and only in engineering mode.
-      uTM.Tools["Freq Stimulus"].SharedProps.Visible = DriveOrController.IsController & engineeringMode;
+      UTM.Tools["Freq Stimulus"].SharedProps.Visible = DriveOrController.IsController & engineeringMode;
 
       // Hidden in both modes.
-      uTM.Tools["Update Gauges"].SharedProps.Visible = false;
+      UTM.Tools["Update Gauges"].SharedProps.Visible = false;
 
-      uTM.Tools["Update Firmware"].SharedProps.Visible = engineeringMode;
-      uTM.Tools["Update Xilinx"].SharedProps.Visible = engineeringMode;
-      uTM.Tools["Update Slave FW"].SharedProps.Visible = engineeringMode;
+      UTM.Tools["Update Firmware"].SharedProps.Visible = engineeringMode;
+      UTM.Tools["Update Xilinx"].SharedProps.Visible = engineeringMode;
+      UTM.Tools["Update Slave FW"].SharedProps.Visible = engineeringMode;
 
       // Entering engineering mode resets the LLF choice to its first entry.
       if (engineeringMode)
       {
-        (uTM.Tools["LLF"] as Infragistics.Win.UltraWinToolbars.ComboBoxTool).SelectedIndex = 0;
+        (UTM.Tools["LLF"] as Infragistics.Win.UltraWinToolbars.ComboBoxTool).SelectedIndex = 0;
       }
     }
 

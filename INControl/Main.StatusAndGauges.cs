@@ -460,8 +460,7 @@ namespace DorroBex {
                 }
                 // The second annotation's FormatString holds the parameter name set in
                 // SetMonitorGauges; it is used here as the key for reading the value.
-                var label = (tgauges[counter].Annotations[1] as BoxAnnotation).Label;
-                plist.Add(label.FormatString);
+                plist.Add((tgauges[counter].Annotations[1] as BoxAnnotation).Label.FormatString);
                 pgauges.Add(tgauges[counter]);
             }
             if (plist.Count > 0) {
@@ -506,14 +505,14 @@ namespace DorroBex {
         }
 
         private void zeroDefaultGauges() {
-            ((user1.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user2.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user3.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user4.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user5.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user6.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user7.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user8.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
+            (user1.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user2.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user3.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user4.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user5.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user6.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user7.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user8.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
         }
 
 
@@ -534,8 +533,7 @@ namespace DorroBex {
                             if (row >= 0 && col >= 0) {
                                 UltraGauge gauge = new UltraGauge();
                                 gauge.Text = string.Empty;
-                                StringReader reader = new StringReader(DorroBex.Properties.Resources.Basic_LED);
-                                gauge.LoadPreset(reader, true);
+                                gauge.LoadPreset(new StringReader(DorroBex.Properties.Resources.Basic_LED), true);
                                 gauge.Dock = DockStyle.Fill;
                                 gauge.Margin = new Padding(0);
                                 // Add the gauge
@@ -553,10 +551,10 @@ namespace DorroBex {
 
             // Only the selected monitor tool gets the full check image; every other MONITOR tool
             // gets the faded one.
-            foreach (var tool in ((ToolsCollectionBase) UTM.Tools)) {
-                if (((ToolBase)tool).SharedProps.Category.Equals("MONITOR")) {
-                    ((ToolBase)tool).SharedProps.AppearancesSmall.Appearance.Image =
-                        ((ToolBase)tool).Key == key ? MIL.Images["checks"] : MIL.Images["checks_fade"];
+            foreach (var tool in UTM.Tools) {
+                if (tool.SharedProps.Category.Equals("MONITOR")) {
+                    tool.SharedProps.AppearancesSmall.Appearance.Image =
+                        tool.Key == key ? MIL.Images["checks"] : MIL.Images["checks_fade"];
                 }
             }
         }

@@ -52,7 +52,7 @@ namespace DorroBex
             else if (e.Tool.SharedProps.Category.Equals("AQL"))
             {
                 string itemText = e.Tool.Key;
-                string menuName = (e.Tool.OwningMenu as Infragistics.Win.UltraWinToolbars.PopupMenuTool).Tag as string;
+                string menuName = e.Tool.OwningMenu.Tag as string;
                 analyze.setVars(menuName, itemText);
             }
             // The AQL branch falls through to here. Capture-file tools carry the file name in
