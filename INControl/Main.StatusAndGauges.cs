@@ -560,11 +560,10 @@ namespace DorroBex {
         }
 
         private void updateFaultInfo() {
-            string str = faultTB.Text;
-            string str2 = string.Empty;
+            string shownText = faultTB.Text;
+            string faultText = string.Empty;
 
             if (DriveOrController == null) {
-                str2 = string.Empty;
                 return;
             }
 
@@ -598,33 +597,33 @@ namespace DorroBex {
             }
 
             if (res == null) {
-                str2 = "ERROR: Couldn't get fault status from drive/controller.";
+                faultText = "ERROR: Couldn't get fault status from drive/controller.";
             } else {
                 if (res.Length == 0) {
-                    str2 = "FAULTS: none.";
+                    faultText = "FAULTS: none.";
                 } else {
-                    str2 = "FAULTS:\r\n\r\n";
+                    faultText = "FAULTS:\r\n\r\n";
                     foreach (string f in res) {
-                        str2 += "     " + f + "\r\n";
+                        faultText += "     " + f + "\r\n";
                     }
                 }
 
                 // Fault history is shown only when the current faults were read successfully.
                 res = DriveOrController.FaultHistoryAsText();
                 if (res.Length == 0) {
-                    str2 += "\r\n\r\n\r\nPREVIOUS FAULTS: none.";
+                    faultText += "\r\n\r\n\r\nPREVIOUS FAULTS: none.";
                 } else {
-                    str2 += "\r\n\r\n\r\nPREVIOUS FAULTS:\r\n\r\n";
+                    faultText += "\r\n\r\n\r\nPREVIOUS FAULTS:\r\n\r\n";
                     foreach (string f in res) {
-                        str2 += "     " + f + "\r\n";
+                        faultText += "     " + f + "\r\n";
                     }
                 }
             }
 
             // The text box is updated only when the text has changed, which avoids a redraw on
             // every ping.
-            if (str2 == str) return;
-            faultTB.Text = str2;
+            if (faultText == shownText) return;
+            faultTB.Text = faultText;
         }
     }
 }
