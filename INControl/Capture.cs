@@ -1252,10 +1252,10 @@ namespace DorroBex
 
         public void _DictionaryChanged(ZALLETO.IALLNET dcon)
         {
-            // Drops dictionary entries with either flag bit in 0x201 set, and any name containing
-            // "@0". What remains is sorted by name.
+            // Drops writable and HIDEUI dictionary entries, and any name containing "@0". What
+            // remains is sorted by name.
             variables = dcon.Dictionary.Values.
-                Where(p => ((int)p.PFlags & 0x201) == 0 && !p.Name.Contains("@0")).OrderBy(p => p.Name).Select(p => p.Name).ToList();
+                Where(p => (p.PFlags & (PFLAGS.WRITEABLE | PFLAGS.HIDEUI)) == 0 && !p.Name.Contains("@0")).OrderBy(p => p.Name).Select(p => p.Name).ToList();
             updateVariables(variables);
         }
 
@@ -1556,8 +1556,7 @@ namespace DorroBex
         {
             Container.Logger.Log.D(LOG_TAG, "updatedAB");
             double v = Math.Abs(achart.ChartArea.AxisX.ValueLabels["A"].Value - achart.ChartArea.AxisX.ValueLabels["B"].Value);
-            string s = string.Format(CultureInfo.InvariantCulture, "A={0:#0.000} B={1:#0.000} ΔAB={2:#0.000}", achart.ChartArea.AxisX.ValueLabels["A"].Value, achart.ChartArea.AxisX.ValueLabels["B"].Value, v);
-            AB.Text = s;
+            AB.Text = string.Format(CultureInfo.InvariantCulture, "A={0:#0.000} B={1:#0.000} ΔAB={2:#0.000}", achart.ChartArea.AxisX.ValueLabels["A"].Value, achart.ChartArea.AxisX.ValueLabels["B"].Value, v);
         }
 
         private void adjustAxisPositions()
