@@ -281,8 +281,8 @@ namespace DorroBex
                 for (int i = 0; i < rtvars.Length; i++)
                 {
                     float val = Convert.ToSingle(res[i]);
-                    float maxxx = addPoint(rtds[i], val, ms_accum);
-                    if (maxxx > maxx) maxx = maxxx;
+                    float seriesMaxX = addPoint(rtds[i], val, ms_accum);
+                    if (seriesMaxX > maxx) maxx = seriesMaxX;
                 }
 
                 ms_accum = 0;
@@ -404,7 +404,7 @@ namespace DorroBex
                 {
                     // The axis selectors are visible only when the variable list contains per-axis
                     // names. In that case each name gets an "@axis" suffix.
-                    bool upto2 = (panel.Controls["ax1"] as ComboBox).Visible;
+                    bool perAxis = (panel.Controls["ax1"] as ComboBox).Visible;
                     ClearCharts();
                     List<string> sl = new List<string>();
                     rtds = new List<ChartDataSeries>();
@@ -421,9 +421,9 @@ namespace DorroBex
                     // rtds[i].
                     if (cp1.SelectedItem.ToString() != "NONE")
                     {
-                        sl.Add(cp1.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax1.SelectedIndex + 1).ToString() : string.Empty));
+                        sl.Add(cp1.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax1.SelectedIndex + 1).ToString() : string.Empty));
                         rt_cds1 = achart.ChartGroups[0].ChartData.SeriesList.AddNewSeries();
-                        rt_cds1.Label = cp1.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax1.SelectedIndex + 1).ToString() : string.Empty);
+                        rt_cds1.Label = cp1.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax1.SelectedIndex + 1).ToString() : string.Empty);
                         rt_cds1.LineStyle.Color = cp1.ForeColor;
                         rt_cds1.SymbolStyle.Shape = SymbolShapeEnum.None;
                         rtds.Add(rt_cds1);
@@ -434,9 +434,9 @@ namespace DorroBex
                     }
                     if (cp2.SelectedItem.ToString() != "NONE")
                     {
-                        sl.Add(cp2.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax2.SelectedIndex + 1).ToString() : string.Empty));
+                        sl.Add(cp2.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax2.SelectedIndex + 1).ToString() : string.Empty));
                         rt_cds2 = achart.ChartGroups[0].ChartData.SeriesList.AddNewSeries();
-                        rt_cds2.Label = cp2.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax2.SelectedIndex + 1).ToString() : string.Empty);
+                        rt_cds2.Label = cp2.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax2.SelectedIndex + 1).ToString() : string.Empty);
                         rt_cds2.LineStyle.Color = cp2.ForeColor;
                         rt_cds2.SymbolStyle.Shape = SymbolShapeEnum.None;
                         rtds.Add(rt_cds2);
@@ -447,9 +447,9 @@ namespace DorroBex
                     }
                     if (cp3.SelectedItem.ToString() != "NONE")
                     {
-                        sl.Add(cp3.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax3.SelectedIndex + 1).ToString() : string.Empty));
+                        sl.Add(cp3.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax3.SelectedIndex + 1).ToString() : string.Empty));
                         rt_cds3 = achart.ChartGroups[1].ChartData.SeriesList.AddNewSeries();
-                        rt_cds3.Label = cp3.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax3.SelectedIndex + 1).ToString() : string.Empty);
+                        rt_cds3.Label = cp3.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax3.SelectedIndex + 1).ToString() : string.Empty);
                         rt_cds3.LineStyle.Color=cp3.ForeColor;
                         rt_cds3.SymbolStyle.Shape = SymbolShapeEnum.None;
                         rtds.Add(rt_cds3);
@@ -460,9 +460,9 @@ namespace DorroBex
                     }
                     if (cp4.SelectedItem.ToString() != "NONE")
                     {
-                        sl.Add(cp4.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax4.SelectedIndex + 1).ToString() : string.Empty));
+                        sl.Add(cp4.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax4.SelectedIndex + 1).ToString() : string.Empty));
                         rt_cds4 = achart.ChartGroups[1].ChartData.SeriesList.AddNewSeries();
-                        rt_cds4.Label = cp4.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax4.SelectedIndex + 1).ToString() : string.Empty);
+                        rt_cds4.Label = cp4.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax4.SelectedIndex + 1).ToString() : string.Empty);
                         rt_cds4.LineStyle.Color = cp4.ForeColor;
                         rt_cds4.SymbolStyle.Shape = SymbolShapeEnum.None;
                         rtds.Add(rt_cds4);
@@ -488,7 +488,7 @@ namespace DorroBex
                     {
                         string capname = string.Empty;
                         string units = string.Empty;
-                        bool upto2 = (panel.Controls["ax1"] as ComboBox).Visible;
+                        bool perAxis = (panel.Controls["ax1"] as ComboBox).Visible;
                         ClearCharts();
                         List<string> sl = new List<string>();
                         rtds = new List<ChartDataSeries>();
@@ -502,11 +502,11 @@ namespace DorroBex
                         ComboBox ax4 = panel.Controls["ax4"] as ComboBox;
                         if (cp1.SelectedItem.ToString() != "NONE")
                         {
-                            capname = cp1.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax1.SelectedIndex + 1).ToString() : string.Empty);
+                            capname = cp1.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax1.SelectedIndex + 1).ToString() : string.Empty);
                             sl.Add(capname);
                             units = Util.lookupInDB(ui.DriveOrController, capname, "units");
                             rt_cds1 = achart.ChartGroups[0].ChartData.SeriesList.AddNewSeries();
-                            rt_cds1.Label = cp1.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax1.SelectedIndex + 1).ToString() : string.Empty) + "(" + units + ")";
+                            rt_cds1.Label = cp1.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax1.SelectedIndex + 1).ToString() : string.Empty) + "(" + units + ")";
                             rt_cds1.LineStyle.Color = cp1.ForeColor;
                             rt_cds1.SymbolStyle.Shape = SymbolShapeEnum.None;
                             rtds.Add(rt_cds1);
@@ -517,11 +517,11 @@ namespace DorroBex
                         }
                         if (cp2.SelectedItem.ToString() != "NONE")
                         {
-                            capname = cp2.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax2.SelectedIndex + 1).ToString() : string.Empty);
+                            capname = cp2.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax2.SelectedIndex + 1).ToString() : string.Empty);
                             sl.Add(capname);
                             units = Util.lookupInDB(ui.DriveOrController, capname, "units");
                             rt_cds2 = achart.ChartGroups[0].ChartData.SeriesList.AddNewSeries();
-                            rt_cds2.Label = cp2.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax2.SelectedIndex + 1).ToString() : string.Empty) + "(" +units +")";
+                            rt_cds2.Label = cp2.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax2.SelectedIndex + 1).ToString() : string.Empty) + "(" +units +")";
                             rt_cds2.LineStyle.Color = cp2.ForeColor;
                             rt_cds2.SymbolStyle.Shape = SymbolShapeEnum.None;
                             rtds.Add(rt_cds2);
@@ -532,11 +532,11 @@ namespace DorroBex
                         }
                         if (cp3.SelectedItem.ToString() != "NONE")
                         {
-                            capname = cp3.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax3.SelectedIndex + 1).ToString() : string.Empty);
+                            capname = cp3.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax3.SelectedIndex + 1).ToString() : string.Empty);
                             sl.Add(capname);
                             units = Util.lookupInDB(ui.DriveOrController, capname, "units");
                             rt_cds3 = achart.ChartGroups[1].ChartData.SeriesList.AddNewSeries();
-                            rt_cds3.Label = cp3.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax3.SelectedIndex + 1).ToString() : string.Empty) + "(" +units +")";
+                            rt_cds3.Label = cp3.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax3.SelectedIndex + 1).ToString() : string.Empty) + "(" +units +")";
                             rt_cds3.LineStyle.Color = cp3.ForeColor;
                             rt_cds3.SymbolStyle.Shape = SymbolShapeEnum.None;
                             rtds.Add(rt_cds3);
@@ -547,11 +547,11 @@ namespace DorroBex
                         }
                         if (cp4.SelectedItem.ToString() != "NONE")
                         {
-                            capname = cp4.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax4.SelectedIndex + 1).ToString() : string.Empty);
+                            capname = cp4.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax4.SelectedIndex + 1).ToString() : string.Empty);
                             sl.Add(capname);
                             units = Util.lookupInDB(ui.DriveOrController, capname, "units");
                             rt_cds4 = achart.ChartGroups[1].ChartData.SeriesList.AddNewSeries();
-                            rt_cds4.Label = cp4.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax4.SelectedIndex + 1).ToString() : string.Empty) + "(" +units +")";
+                            rt_cds4.Label = cp4.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax4.SelectedIndex + 1).ToString() : string.Empty) + "(" +units +")";
                             rt_cds4.LineStyle.Color = cp4.ForeColor;
                             rt_cds4.SymbolStyle.Shape = SymbolShapeEnum.None;
                             rtds.Add(rt_cds4);
@@ -604,12 +604,12 @@ namespace DorroBex
         /// </summary>
         internal void submitCaptureWork(bool informatory)
         {
-            bool upto2 = (panel.Controls["ax1"] as ComboBox).Visible;
+            bool perAxis = (panel.Controls["ax1"] as ComboBox).Visible;
             capturework.submode = 0;
             capturework.informatory = informatory;
             // An empty trigger selection is sent as "NONE". The axis suffix is added only when
             // per-axis variables are in use.
-            capturework.trig = (TRIGVAR.Text.Length == 0 ? "NONE" : TRIGVAR.Text) + (upto2 ? "@" +  Util.GetAxis(TRIGAX.SelectedIndex + 1).ToString() : string.Empty);
+            capturework.trig = (TRIGVAR.Text.Length == 0 ? "NONE" : TRIGVAR.Text) + (perAxis ? "@" +  Util.GetAxis(TRIGAX.SelectedIndex + 1).ToString() : string.Empty);
             capturework.trigmode = TRIGMODE.SelectedIndex;
             // Assumes TRIG1 and TRIG2 contain parseable numbers. Their Validating handler resets
             // bad input to "0".
@@ -652,7 +652,7 @@ namespace DorroBex
                 }
                 else
                 {
-                    v[i] = cp.SelectedItem?.ToString() + (upto2 ? "@" + Util.GetAxis(ax.SelectedIndex + 1).ToString() : string.Empty);
+                    v[i] = cp.SelectedItem?.ToString() + (perAxis ? "@" + Util.GetAxis(ax.SelectedIndex + 1).ToString() : string.Empty);
                 }
             }
             capturework.vars = v;
@@ -810,29 +810,29 @@ namespace DorroBex
                 achart.ChartArea.AxisX.ValueLabels["B"].Value = 0;
                 achart.ChartArea.AxisX.ScrollBar.Visible = true;
                 achart.ChartArea.AxisX.Reversed = false;
-                ToolStripItem[] varis;
+                ToolStripItem[] intervalItems;
                 ToolStripItem intToBeSet;
                 ToolStripItem[] depths;
                 ToolStripItem depthTobeSet;
                 switch (CapType)
                 {
                     case ZALLETO.CAPTYPE.C250x10000:
-                        varis = nonrt_intervals_250;
-                        intToBeSet = varis[1];
+                        intervalItems = nonrt_intervals_250;
+                        intToBeSet = intervalItems[1];
                         depths = depth10000;
                         // Index 6 assumes the designer depth list has at least seven items. Both
                         // arrays start with those same items.
                         depthTobeSet = depth10000[6];
                         break;
                     case ZALLETO.CAPTYPE.C500x10000:
-                        varis = nonrt_intervals_500;
-                        intToBeSet = varis[1];
+                        intervalItems = nonrt_intervals_500;
+                        intToBeSet = intervalItems[1];
                         depths = depth10000;
                         depthTobeSet = depth10000[6];
                         break;
                     default:
-                        varis = nonrt_intervals_100;
-                        intToBeSet = varis[0];
+                        intervalItems = nonrt_intervals_100;
+                        intToBeSet = intervalItems[0];
                         depths = depth2500;
                         depthTobeSet = depth2500[6];
                         break;
@@ -844,10 +844,10 @@ namespace DorroBex
                 {
                     // The lists are replaced only when their text differs, so a user's selection
                     // survives updates that change nothing.
-                    if (!CompareDropDownItems(CAPINT, varis))
+                    if (!CompareDropDownItems(CAPINT, intervalItems))
                     {
                         CAPINT.DropDownItems.Clear();
-                        CAPINT.DropDownItems.AddRange(varis);
+                        CAPINT.DropDownItems.AddRange(intervalItems);
                         CAPINT.Text = intToBeSet.Text;
                         CAPINT.Tag = intToBeSet;
                     }
@@ -986,31 +986,31 @@ namespace DorroBex
             {
                 case "left":
                 {
-                        ComboBox ax1 = panel.Controls["cpanel1"] as ComboBox;
-                        ComboBox ax2 = panel.Controls["cpanel2"] as ComboBox;
-                        ax1.SelectedItem = v[0];
+                        ComboBox firstSlot = panel.Controls["cpanel1"] as ComboBox;
+                        ComboBox secondSlot = panel.Controls["cpanel2"] as ComboBox;
+                        firstSlot.SelectedItem = v[0];
                         if (v.Length == 1)
                         {
-                            ax2.SelectedItem = "NONE";
+                            secondSlot.SelectedItem = "NONE";
                         }
                         else
                         {
-                            ax2.SelectedItem = v[1];
+                            secondSlot.SelectedItem = v[1];
                         }
                         break;
                     }
                 case "right":
                     {
-                        ComboBox ax1 = panel.Controls["cpanel3"] as ComboBox;
-                        ComboBox ax2 = panel.Controls["cpanel4"] as ComboBox;
-                        ax1.SelectedItem = v[0];
+                        ComboBox firstSlot = panel.Controls["cpanel3"] as ComboBox;
+                        ComboBox secondSlot = panel.Controls["cpanel4"] as ComboBox;
+                        firstSlot.SelectedItem = v[0];
                         if (v.Length == 1)
                         {
-                            ax2.SelectedItem = "NONE";
+                            secondSlot.SelectedItem = "NONE";
                         }
                         else
                         {
-                            ax2.SelectedItem = v[1];
+                            secondSlot.SelectedItem = v[1];
                         }
                         break;
                     }
