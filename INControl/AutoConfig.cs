@@ -350,8 +350,8 @@ namespace DorroBex
             {
                 // The designer adds the units box (bounds 80,70) first and the name box (bounds
                 // 0,70) second. Index 0 is units and index 1 is the name.
-                Infragistics.UltraGauge.Resources.BoxAnnotation ba =  gg[i].Annotations[0] as Infragistics.UltraGauge.Resources.BoxAnnotation;
-                Infragistics.UltraGauge.Resources.BoxAnnotation ba2 = gg[i].Annotations[1] as Infragistics.UltraGauge.Resources.BoxAnnotation;
+                Infragistics.UltraGauge.Resources.BoxAnnotation unitsBox =  gg[i].Annotations[0] as Infragistics.UltraGauge.Resources.BoxAnnotation;
+                Infragistics.UltraGauge.Resources.BoxAnnotation nameBox = gg[i].Annotations[1] as Infragistics.UltraGauge.Resources.BoxAnnotation;
 
                 if (i < list.Length)
                 {
@@ -359,8 +359,8 @@ namespace DorroBex
                     // "NONE" blanks both labels.
                     if (parameter.Equals("NONE"))
                     {
-                        ba2.Label.FormatString = string.Empty;
-                        ba.Label.FormatString  = string.Empty;
+                        nameBox.Label.FormatString = string.Empty;
+                        unitsBox.Label.FormatString  = string.Empty;
                     }
                     else
                     {
@@ -371,16 +371,16 @@ namespace DorroBex
                             ? parameter.Substring(0, parameter.IndexOf("@"))
                             : parameter;
 
-                        ba2.Label.FormatString = parameter + ( parameter.Contains("@") 
+                        nameBox.Label.FormatString = parameter + ( parameter.Contains("@") 
                             ? string.Empty : pchar);
 
-                        ba.Label.FormatString  = UnitsOf(paramN);
+                        unitsBox.Label.FormatString  = UnitsOf(paramN);
                     }
                 }
                 else
                 {
-                    ba2.Label.FormatString = string.Empty;
-                    ba.Label.FormatString  = string.Empty;
+                    nameBox.Label.FormatString = string.Empty;
+                    unitsBox.Label.FormatString  = string.Empty;
                 }
             }
         }
