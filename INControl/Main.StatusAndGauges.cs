@@ -19,7 +19,6 @@ using Infragistics.Win.UltraWinTabControl;
 using System.IO.Compression;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Linq;
 using Container;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;
