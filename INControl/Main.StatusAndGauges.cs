@@ -19,7 +19,6 @@ using Infragistics.Win.UltraWinTabControl;
 using System.IO.Compression;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Linq;
 using Container;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;
@@ -426,14 +425,14 @@ namespace DorroBex {
         }
 
         private async Task UpdateDefaultGauges() {
-            await TalteDex.updateGaugeAsync(this, user1, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user2, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user3, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user4, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user5, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user6, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user7, null, null, null);
-            await TalteDex.updateGaugeAsync(this, user8, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user1, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user2, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user3, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user4, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user5, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user6, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user7, null, null, null);
+            await GaugeUpdater.updateGaugeAsync(this, user8, null, null, null);
         }
 
         /// <summary>
@@ -453,21 +452,20 @@ namespace DorroBex {
                     if (plist.Count > 0) {
                         object[] values = await ValuesForAsync(plist.ToArray());
                         for(int j=0; j<plist.Count; j++) {
-                            TalteDex.updateGauge(this, pgauges[j], null, null, null, values[j]);
+                            GaugeUpdater.updateGauge(this, pgauges[j], null, null, null, values[j]);
                         }
                     }
                     return;
                 }
                 // The second annotation's FormatString holds the parameter name set in
                 // SetMonitorGauges; it is used here as the key for reading the value.
-                var label = (tgauges[counter].Annotations[1] as BoxAnnotation).Label;
-                plist.Add(label.FormatString);
+                plist.Add((tgauges[counter].Annotations[1] as BoxAnnotation).Label.FormatString);
                 pgauges.Add(tgauges[counter]);
             }
             if (plist.Count > 0) {
                 object[] values = await ValuesForAsync(plist.ToArray());
                 for(int j=0; j<plist.Count; j++) {
-                    TalteDex.updateGauge(this, pgauges[j], null, null, null, values[j]);
+                    GaugeUpdater.updateGauge(this, pgauges[j], null, null, null, values[j]);
                 }
             }
             // This is reached only when the end of the panel was not hit, so the index moves on by
@@ -506,14 +504,14 @@ namespace DorroBex {
         }
 
         private void zeroDefaultGauges() {
-            ((user1.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user2.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user3.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user4.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user5.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user6.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user7.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
-            ((user8.Gauges[1] as SegmentedDigitalGauge) as DigitalGauge).Text = string.Empty;
+            (user1.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user2.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user3.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user4.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user5.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user6.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user7.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
+            (user8.Gauges[1] as SegmentedDigitalGauge).Text = string.Empty;
         }
 
 
@@ -534,8 +532,7 @@ namespace DorroBex {
                             if (row >= 0 && col >= 0) {
                                 UltraGauge gauge = new UltraGauge();
                                 gauge.Text = string.Empty;
-                                StringReader reader = new StringReader(DorroBex.Properties.Resources.Basic_LED);
-                                gauge.LoadPreset(reader, true);
+                                gauge.LoadPreset(new StringReader(DorroBex.Properties.Resources.Basic_LED), true);
                                 gauge.Dock = DockStyle.Fill;
                                 gauge.Margin = new Padding(0);
                                 // Add the gauge
@@ -553,20 +550,19 @@ namespace DorroBex {
 
             // Only the selected monitor tool gets the full check image; every other MONITOR tool
             // gets the faded one.
-            foreach (var tool in ((ToolsCollectionBase) UTM.Tools)) {
-                if (((ToolBase)tool).SharedProps.Category.Equals("MONITOR")) {
-                    ((ToolBase)tool).SharedProps.AppearancesSmall.Appearance.Image =
-                        ((ToolBase)tool).Key == key ? MIL.Images["checks"] : MIL.Images["checks_fade"];
+            foreach (var tool in UTM.Tools) {
+                if (tool.SharedProps.Category.Equals("MONITOR")) {
+                    tool.SharedProps.AppearancesSmall.Appearance.Image =
+                        tool.Key == key ? MIL.Images["checks"] : MIL.Images["checks_fade"];
                 }
             }
         }
 
         private void updateFaultInfo() {
-            string str = faultTB.Text;
-            string str2 = string.Empty;
+            string shownText = faultTB.Text;
+            string faultText = string.Empty;
 
             if (DriveOrController == null) {
-                str2 = string.Empty;
                 return;
             }
 
@@ -600,33 +596,33 @@ namespace DorroBex {
             }
 
             if (res == null) {
-                str2 = "ERROR: Couldn't get fault status from drive/controller.";
+                faultText = "ERROR: Couldn't get fault status from drive/controller.";
             } else {
                 if (res.Length == 0) {
-                    str2 = "FAULTS: none.";
+                    faultText = "FAULTS: none.";
                 } else {
-                    str2 = "FAULTS:\r\n\r\n";
+                    faultText = "FAULTS:\r\n\r\n";
                     foreach (string f in res) {
-                        str2 += "     " + f + "\r\n";
+                        faultText += "     " + f + "\r\n";
                     }
                 }
 
                 // Fault history is shown only when the current faults were read successfully.
                 res = DriveOrController.FaultHistoryAsText();
                 if (res.Length == 0) {
-                    str2 += "\r\n\r\n\r\nPREVIOUS FAULTS: none.";
+                    faultText += "\r\n\r\n\r\nPREVIOUS FAULTS: none.";
                 } else {
-                    str2 += "\r\n\r\n\r\nPREVIOUS FAULTS:\r\n\r\n";
+                    faultText += "\r\n\r\n\r\nPREVIOUS FAULTS:\r\n\r\n";
                     foreach (string f in res) {
-                        str2 += "     " + f + "\r\n";
+                        faultText += "     " + f + "\r\n";
                     }
                 }
             }
 
             // The text box is updated only when the text has changed, which avoids a redraw on
             // every ping.
-            if (str2 == str) return;
-            faultTB.Text = str2;
+            if (faultText == shownText) return;
+            faultTB.Text = faultText;
         }
     }
 }
