@@ -44,7 +44,7 @@ namespace DorroBex {
       private TabPage connectionMenuPage;
       private AmThread upgradePackagedFirmwareThread = null;
       private PortDiscoveryAgent portDiscoAgent;
-      private UpgradePacakgedFirmwareData upgradePacakgedFirmwareData = null;
+      private UpgradePackagedFirmwareData upgradePackagedFirmwareData = null;
       private ProgressForm upgradeProgressForm = null;
       private FLASHSTATUS upgradeFlashStatus;
       #region ideList
@@ -333,23 +333,23 @@ namespace DorroBex {
 
       public void UpdatePackagedFirmware(Type connectionType, string connectionPort, Stream zipStream) {
          upgradePackagedFirmwareThread = new AmThread(Run);
-         upgradePacakgedFirmwareData = new UpgradePacakgedFirmwareData(connectionType, connectionPort, zipStream);
-         upgradePackagedFirmwareThread.AddEventWait(upgradePacakgedFirmwareData.ConnectedEvent);
-         upgradePackagedFirmwareThread.AddEventWait(upgradePacakgedFirmwareData.DisconnectedEvent);
-         upgradePackagedFirmwareThread.AddEventWait(upgradePacakgedFirmwareData.FlashFileUploadEvent);
+         upgradePackagedFirmwareData = new UpgradePackagedFirmwareData(connectionType, connectionPort, zipStream);
+         upgradePackagedFirmwareThread.AddEventWait(upgradePackagedFirmwareData.ConnectedEvent);
+         upgradePackagedFirmwareThread.AddEventWait(upgradePackagedFirmwareData.DisconnectedEvent);
+         upgradePackagedFirmwareThread.AddEventWait(upgradePackagedFirmwareData.FlashFileUploadEvent);
          upgradePackagedFirmwareThread.Start();
       }
 
       protected void Run() {
          if ((null != upgradePackagedFirmwareThread) &&
-             (null != upgradePacakgedFirmwareData)) {
+             (null != upgradePackagedFirmwareData)) {
             // Create interface
-            IALLNET driveOrController = Activator.CreateInstance(upgradePacakgedFirmwareData.ConnectionType) as IALLNET;
+            IALLNET driveOrController = Activator.CreateInstance(upgradePackagedFirmwareData.ConnectionType) as IALLNET;
             driveOrController.ConnectionChanged += DriveOrController_ConnectionChanged;
             driveOrController.FirmwareStatus += DriveOrController_FirmwareStatus;
 
             // Connect to port
-            driveOrController.Connect(upgradePacakgedFirmwareData.ConnectionPort);
+            driveOrController.Connect(upgradePackagedFirmwareData.ConnectionPort);
 
             Context.Post(delegate {
                upgradeProgressForm = new ProgressForm();
@@ -394,7 +394,7 @@ namespace DorroBex {
                   bool hasSecondFpga = false;
                   bool hasSecondFw = false;
                   bool himemory_needed = false;
-                  using (ZipArchive archive = new ZipArchive(upgradePacakgedFirmwareData.ZipStream, ZipArchiveMode.Read)) {
+                  using (ZipArchive archive = new ZipArchive(upgradePackagedFirmwareData.ZipStream, ZipArchiveMode.Read)) {
                      bool validFilesInZipFile = true;
                      foreach (ZipArchiveEntry entry in archive.Entries) {
                         zippedFilenames.Add(entry.FullName);
@@ -711,7 +711,7 @@ namespace DorroBex {
                driveOrController.Disconnect();
             } else {
                // Reconnect to port
-               driveOrController.Connect(upgradePacakgedFirmwareData.ConnectionPort);
+               driveOrController.Connect(upgradePackagedFirmwareData.ConnectionPort);
                bool connected = false;
                secondsLeft = 10;
                while (!connected && (!upgradePackagedFirmwareThread.IsExiting()) && (secondsLeft > 0)) {
@@ -772,7 +772,7 @@ namespace DorroBex {
                   var progText = string.Format("{0} programmed and verified", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
-                  upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
+                  upgradePackagedFirmwareData.FlashFileUploadEvent.Set();
                   break;
                }
             case FLASHSTATUS.LOADING: {
@@ -786,35 +786,35 @@ namespace DorroBex {
                   var progText = string.Format("Failed to write {0} (FAILED)", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
-                  upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
+                  upgradePackagedFirmwareData.FlashFileUploadEvent.Set();
                   break;
                }
             case FLASHSTATUS.ERROR: {
                   var progText = string.Format("Failed to write {0} (ERROR)", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
-                  upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
+                  upgradePackagedFirmwareData.FlashFileUploadEvent.Set();
                   break;
                }
             case FLASHSTATUS.ERRORLOADING: {
                   var progText = string.Format("Error uploading {0}", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
-                  upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
+                  upgradePackagedFirmwareData.FlashFileUploadEvent.Set();
                   break;
                }
             case FLASHSTATUS.ERRORPROGRAMMING: {
                   var progText = string.Format("Error programming {0}", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
-                  upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
+                  upgradePackagedFirmwareData.FlashFileUploadEvent.Set();
                   break;
                }
             case FLASHSTATUS.ERRORVERIFYING: {
                   var progText = string.Format("Error verifying {0}", upgradeTypeText);
                   global::Container.Logger.Log.D(LOG_TAG, progText);
                   ProgressText = progText;
-                  upgradePacakgedFirmwareData.FlashFileUploadEvent.Set();
+                  upgradePackagedFirmwareData.FlashFileUploadEvent.Set();
                   break;
                }
             case FLASHSTATUS.ERASING: {
@@ -831,12 +831,12 @@ namespace DorroBex {
          switch (connectStatus) {
             case CONNECTSTATUS.CONNECTED: {
                   // Set the connected event
-                  upgradePacakgedFirmwareData.ConnectedEvent.Set();
+                  upgradePackagedFirmwareData.ConnectedEvent.Set();
                   break;
                }
             case CONNECTSTATUS.DISCONNECTED: {
                   // Set the disconnected event
-                  upgradePacakgedFirmwareData.DisconnectedEvent.Set();
+                  upgradePackagedFirmwareData.DisconnectedEvent.Set();
                   break;
                }
          }

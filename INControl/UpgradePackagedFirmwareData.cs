@@ -3,7 +3,7 @@ using System.Threading;
 using System.IO;
 
 namespace DorroBex {
-    internal class UpgradePacakgedFirmwareData {
+    internal class UpgradePackagedFirmwareData {
 
         public AutoResetEvent ConnectedEvent { get; private set; } = new AutoResetEvent(false);
         public AutoResetEvent DisconnectedEvent { get; private set; } = new AutoResetEvent(false);
@@ -12,7 +12,7 @@ namespace DorroBex {
         public string ConnectionPort { get; private set; }
         public Stream ZipStream { get; private set; }
 
-        public UpgradePacakgedFirmwareData(Type connectionType, string connectionPort, Stream zipStream) {
+        public UpgradePackagedFirmwareData(Type connectionType, string connectionPort, Stream zipStream) {
             ConnectionType = connectionType;
             ConnectionPort = connectionPort;
             ZipStream = zipStream;
