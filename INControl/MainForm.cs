@@ -364,16 +364,16 @@ namespace DorroBex {
                   int exitOrEventWaitsResult;
                   exitOrEventWaitsResult = upgradePackagedFirmwareThread.WaitForExitOrEventWaits(1000);
                   switch (exitOrEventWaitsResult) {
-                     case (AmThread.EVENT_WAIT + 0): {
+                     case CONNECTED_EVENT_FIRED: {
                            // connected
                            connected = true;
                            break;
                         }
-                     case (AmThread.EVENT_WAIT + 1): {
+                     case DISCONNECTED_EVENT_FIRED: {
                            // disconnected, do nothing
                            break;
                         }
-                     case (AmThread.EVENT_WAIT + 2): {
+                     case FLASH_FILE_UPLOAD_EVENT_FIRED: {
                            // flash file uploaded, do nothing
                            break;
                         }
@@ -670,12 +670,12 @@ namespace DorroBex {
             exitOrEventWaitsResult = upgradePackagedFirmwareThread.WaitForExitOrEventWaits(1000);
 
             switch (exitOrEventWaitsResult) {
-               case AmThread.EVENT_WAIT + 1: {
+               case DISCONNECTED_EVENT_FIRED: {
                      // disconnected, abort
                      stillConnected = false;
                      break;
                   }
-               case AmThread.EVENT_WAIT + 2: {
+               case FLASH_FILE_UPLOAD_EVENT_FIRED: {
                      // flash file uploaded
                      if (upgradeFlashStatus == FLASHSTATUS.VERIFIED) {
                         firstProgram = true;
@@ -717,16 +717,16 @@ namespace DorroBex {
                while (!connected && (!upgradePackagedFirmwareThread.IsExiting()) && (secondsLeft > 0)) {
                   exitOrEventWaitsResult = upgradePackagedFirmwareThread.WaitForExitOrEventWaits(1000);
                   switch (exitOrEventWaitsResult) {
-                     case AmThread.EVENT_WAIT: {
+                     case CONNECTED_EVENT_FIRED: {
                            // connected
                            connected = true;
                            break;
                         }
-                     case (AmThread.EVENT_WAIT + 1): {
+                     case DISCONNECTED_EVENT_FIRED: {
                            // disconnected, do nothing
                            break;
                         }
-                     case (AmThread.EVENT_WAIT + 2): {
+                     case FLASH_FILE_UPLOAD_EVENT_FIRED: {
                            // flash file uploaded, do nothing
                            break;
                         }
