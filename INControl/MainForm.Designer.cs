@@ -29,7 +29,7 @@ namespace DorroBex {
             Infragistics.Win.UltraWinToolbars.ButtonTool _AML_ButtonTool = new Infragistics.Win.UltraWinToolbars.ButtonTool("AML");
             Infragistics.Win.UltraWinToolbars.ButtonTool _IPScan2_ButtonTool = new Infragistics.Win.UltraWinToolbars.ButtonTool("IPScan");
             Infragistics.Win.UltraWinToolbars.ButtonTool _AML2_ButtonTool = new Infragistics.Win.UltraWinToolbars.ButtonTool("AML");
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool toolsAML_PopupMenuTool = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Connection");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool _Connection_PopupMenuTool = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Connection");
             Infragistics.Win.UltraWinToolbars.ButtonTool _Reconnect_ButtonTool = new Infragistics.Win.UltraWinToolbars.ButtonTool("Reconnect");
             Infragistics.Win.UltraWinToolbars.ButtonTool _Close_ButtonTool = new Infragistics.Win.UltraWinToolbars.ButtonTool("Close");
             Infragistics.Win.UltraWinToolbars.ButtonTool _Reconnect2_ButtonTool = new Infragistics.Win.UltraWinToolbars.ButtonTool("Reconnect");
@@ -113,9 +113,9 @@ namespace DorroBex {
             this.UTM.Ribbon.QuickAccessToolbar.Settings.ToolDisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.ImageAndText;
             this.UTM.Ribbon.Visible = true;
             this.UTM.ShowFullMenusDelay = 500;
-            toolsAML_PopupMenuTool.SharedPropsInternal.Caption = "Connection";
-            toolsAML_PopupMenuTool.SharedPropsInternal.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.ImageAndText;
-            toolsAML_PopupMenuTool.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            _Connection_PopupMenuTool.SharedPropsInternal.Caption = "Connection";
+            _Connection_PopupMenuTool.SharedPropsInternal.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.ImageAndText;
+            _Connection_PopupMenuTool.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
             _Reconnect_ButtonTool,
             _Close_ButtonTool});
             _Reconnect2_ButtonTool.SharedPropsInternal.Caption = "Reconnect";
@@ -129,7 +129,7 @@ namespace DorroBex {
             _IPScan1_ButtonTool.SharedPropsInternal.AppearancesSmall.Appearance = appearance3;
             _IPScan1_ButtonTool.SharedPropsInternal.Caption = "IP Scan";
             this.UTM.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            toolsAML_PopupMenuTool,
+            _Connection_PopupMenuTool,
             _Reconnect2_ButtonTool,
             _Close2_ButtonTool,
             _AML1_ButtonTool,
