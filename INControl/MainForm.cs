@@ -211,8 +211,7 @@ namespace DorroBex {
             }
 
             var installer = (Installer)Activator.CreateInstance(Type.GetTypeFromProgID("WindowsInstaller.Installer"));
-            var installed = installer.RelatedProducts[VersionConstants.UpgradeCode];
-            foreach (var prodToCheck in installed) {
+            foreach (var prodToCheck in installer.RelatedProducts[VersionConstants.UpgradeCode]) {
                var version_InCache = installer.ProductInfo[prodToCheck.ToString(), "VersionString"];
                if (version_InCache.CompareTo(InstalledVersion) > 0)
                   InstalledVersion = version_InCache;
@@ -260,8 +259,7 @@ namespace DorroBex {
                      var install = new Process();
                      install.StartInfo.FileName = sExplorerPath;
                      install.StartInfo.Arguments = "\"" + UPDATE_URI + "IN Control Install.exe\"";
-                     var res = DorroBexUtil.getYesNo("An update to IN Control is available.  Do you want to download it?");
-                     if (res == DialogResult.No)
+                     if (DorroBexUtil.getYesNo("An update to IN Control is available.  Do you want to download it?") == DialogResult.No)
                         return;
                      DorroBexUtil.Info("IN Control will now shut down.  Please run the installer after you've downloaded the file.");
                      install.Start();
@@ -361,9 +359,7 @@ namespace DorroBex {
                int connAttempts = 5;
                bool connected = false;
                while (!connected && (!upgradePackagedFirmwareThread.IsExiting()) && (connAttempts > 0)) {
-                  int exitOrEventWaitsResult;
-                  exitOrEventWaitsResult = upgradePackagedFirmwareThread.WaitForExitOrEventWaits(1000);
-                  switch (exitOrEventWaitsResult) {
+                  switch (upgradePackagedFirmwareThread.WaitForExitOrEventWaits(1000)) {
                      case CONNECTED_EVENT_FIRED: {
                            // connected
                            connected = true;

@@ -64,8 +64,7 @@ namespace DorroBex
                 Infragistics.Win.UltraWinTabs.TabLineUIElement lineElem = new Infragistics.Win.UltraWinTabs.TabLineUIElement( parent, ta.TabManager );
                 // The line keeps the full width of the header area but only its bottom 2 pixels,
                 // e.g. a header at Y 10 with height 24 gives a line from Y 32 to 34.
-                Rectangle rect = new Rectangle( ta.Rect.X, ta.Rect.Y + ta.Rect.Height - 2, ta.Rect.Width, 2 );
-                lineElem.Rect = rect;
+                lineElem.Rect = new Rectangle( ta.Rect.X, ta.Rect.Y + ta.Rect.Height - 2, ta.Rect.Width, 2 );
                 ta.ChildElements.Add( lineElem );
 
                 // Returning true stops the default tab headers from being created, so the line

@@ -43,8 +43,7 @@ namespace DorroBex
             files.Items.Clear();
             foreach (FSDIR d in ui.DriveOrController.FSDirectory())
             {
-                ListViewItem item = new ListViewItem(new string[] { d.FileName, d.LengthInBytes.ToString(), d.Stamp.ToString() });
-                files.Items.Add(item);
+                files.Items.Add(new ListViewItem(new string[] { d.FileName, d.LengthInBytes.ToString(), d.Stamp.ToString() }));
             }
             FSUSE use = ui.DriveOrController.FSUsage();
             usage.Text = files.Items.Count + " file(s), " + use.FreeInK + "K free of " + use.TotalInK + "K";
