@@ -1418,17 +1418,17 @@ namespace ZALLETO
             faultnames.Sort();
 
             SerializableDictionary<string, PARAM> returnedDict = new SerializableDictionary<string, PARAM>();
-            foreach (KeyValuePair<string, PARAM> ow in dict)
+            foreach (KeyValuePair<string, PARAM> paramEntry in dict)
             {
-                if (ow.Value.PType == PTYPE.CAPTURE)
+                if (paramEntry.Value.PType == PTYPE.CAPTURE)
                 {
-                    PARAM value = dict[ow.Value.Name];
+                    PARAM value = dict[paramEntry.Value.Name];
                     value.EValues = faultnames.ToArray();
                     returnedDict[value.Name] = value;
                 }
                 else
                 {
-                    returnedDict[ow.Key] = ow.Value;
+                    returnedDict[paramEntry.Key] = paramEntry.Value;
                 }
             }
             return returnedDict;
